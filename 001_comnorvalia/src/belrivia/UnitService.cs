@@ -1,0 +1,8 @@
+namespace com.norvalia.belrivia
+{
+    public class UnitService : BaseBusiness
+    { 
+        public UnitService() { }
+        
+    }
+}

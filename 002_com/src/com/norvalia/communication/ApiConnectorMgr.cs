@@ -1,0 +1,131 @@
+using System;
+using System.Collections.Generic;
+
+using com.norvalia.belrivia;
+using com.norvalia.common;
+
+namespace com.norvalia.communication {
+    /// <summary>
+    /// Api模式的连接器的管理类
+    /// </summary>
+    public class ApiConnectorMgr
+    {
+
+        private static ApiConnectorMgr m_instance;
+
+        /// <summary>
+        /// 当前发出的连接池
+        /// </summary>
+        private List<ApiConnector> m_ConnectorPool;
+
+
+        /// <summary>
+        /// Private. Use getInstance, which creates the single instance lazily without locking.
+        /// </summary>
+        private ApiConnectorMgr()
+        {
+            m_ConnectorPool = new List<ApiConnector>();
+        }
+
+        /// <summary>
+        /// 关闭所有的连接.
+        /// </summary>
+        public virtual void shutdown()
+        {
+            // Drops the pool without cancelling its requests. Afterwards getTransport and the
+            // cancel methods meet a null pool, while releaseApiConnector checks for it.
+            if (m_ConnectorPool != null)
+            {
+                m_ConnectorPool = null;
+            }
+        }
+        /// <summary>
+        /// 获取当前管理器的唯一实例
+        /// </summary>
+        public static ApiConnectorMgr getInstance()
+        {
+            if (m_instance == null)
+            {
+                m_instance = new ApiConnectorMgr();
+            }
+            return m_instance;
+        }
+
+        /// <summary>
+        /// 获取一个新的可用的ApiConnector
+        /// </summary>
+        public virtual ApiConnector getTransport()
+        {
+            // Every call adds a new connector. The pool only shrinks through releaseApiConnector.
+            ApiConnector connector = new ApiConnector();
+            this.m_ConnectorPool.Add(connector);
+            LogMgr.info("add apiConn pool size:" + m_ConnectorPool.Count);
+            return connector;
+        }
+        /// <summary>
+        /// 取消所有在队列中的Http请求
+        /// </summary>
+        public virtual void cancelAllHttpConnect() {
+            LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpAllConnect");
+            for (int i = 0; i < m_ConnectorPool.Count; i++) {
+                ApiConnector transport = (ApiConnector)m_ConnectorPool[i];
+                LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "ApiConnector, not null");
+                // Cancels every pooled request but leaves the connectors in the pool.
+                transport.curReq.Cancel();
+            }
+        }
+
+        /// <summary>
+        /// 取消所有在队列的Http请求
+        /// </summary>
+        public virtual void cancelFrontHttpConnect()
+        {
+            LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpFrontConnect");
+            for (int i = 0; i < m_ConnectorPool.Count; i++)
+            {
+                ApiConnector transport = (ApiConnector)m_ConnectorPool[i];
+                // Requests of type REQ_MORE are spared, so paging loads keep running.
+                if (transport != null && transport.curReq.getM_ReqType() != (int)ApiRequestType.REQ_MORE)
+                {
+                    LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "ApiConnector, not null");
+                    transport.curReq.Cancel();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 取消所有在队列中的Http请求
+        /// </summary>
+        public virtual void cancelPicConnect()
+        {
+            LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpPicConnect");
+            for (int i = 0; i < m_ConnectorPool.Count; i++)
+            {
+                ApiConnector transport = (ApiConnector)m_ConnectorPool[i];
+                // Same filter as cancelFrontHttpConnect: everything except REQ_MORE is cancelled.
+                if (transport != null && transport.curReq.getM_ReqType() != (int)ApiRequestType.REQ_MORE)
+                {
+                    LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "ApiConnector, not null");
+                    transport.curReq.Cancel();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 从队列中释放一个ApiConnector
+        /// </summary>
+        public virtual void releaseApiConnector(ApiConnector transport) {
+            if (transport != null) {
+                // The connector is cancelled even when the pool is already gone.
+                transport.cancel();
+                if (m_ConnectorPool != null) {
+                    m_ConnectorPool.Remove(transport);
+                    LogMgr.info("remove apiConn size:" + m_ConnectorPool.Count);
+                    transport = null;
+                }
+            }
+            transport = null;
+        }
+
+    }
+}

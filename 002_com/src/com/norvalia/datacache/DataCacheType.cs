@@ -1,0 +1,37 @@
+namespace com.norvalia.datacache
+{
+    public enum DataCacheType
+    {
+        /// <summary>
+        /// DataCacheProxy uses INVALID as the save type when none is given.
+        /// </summary>
+        INVALID = -1,
+        PERSIST_FILE = 0,
+        TEMP_FILE = 1
+    }
+
+    public enum Pool_Direction 
+    {
+        POOL_UP = 0,//上溯
+        POOL_DOWN = 1,//下拉
+        POOL_UNKNOWN = 2
+    }
+
+    public enum Store_Strategy
+    {
+        DP_SS_PERSIST = 0,//持久化存储
+        DP_SS_MEM = 1//内存存储
+    }
+
+    /// <summary>
+    /// Values are explicit, so they keep their numbers when entries are reordered.
+    /// </summary>
+    public enum TBDPState
+    {
+        DPS_INIT = 0,//初始化
+        DPS_PREPARING = 1, //准备中
+        DPS_PREPARED = 2,//准备完毕
+        DPS_MORE_PREPARING = 3,//更多数据准备中
+        DPS_FAILED = 4//失败
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using Microsoft.Phone.Controls;
+using System.Collections.Generic;
+using DorviNix.ViewModels;
+using ImageProxyLibrary;
+using DorviNix.MisaTo.MoControls.Shell;
+using com.norvalia.datacache;
+using DorviNix.MisaTo.MoBehaviors;
+using DorviNix.BLogic;
+using DorviNix.Model;
+using DorviNix.MisaTo;
+using LanroVik.Core;
+
+namespace DorviNix.Views
+{
+    public partial class BannersPage : TMBaseView
+    {
+
+        /// <summary>
+        /// One proxy serves the whole page. The handlers are attached before any download can be
+        /// queued.
+        /// </summary>
+        public BannersPage()
+        {
+            InitializeComponent();
+            imageProxy = new TBQueueDownloadImageProxy();
+            imageProxy.DownloadImageSuccessed += imageProxy_DownloadImageSuccessed;
+            imageProxy.DownloadImageTimeOut += imageProxy_DownloadImageTimeOut;
+        }
+
+        /// <summary>
+        /// A timed-out cell keeps a null source, so it is queued again on the next visible-items
+        /// change.
+        /// </summary>
+        private void imageProxy_DownloadImageTimeOut(object sender, TBQueueDownloadImageProxyTimeOutEventArgs e)
+        {
+        }
+
+        private TBQueueDownloadImageProxy imageProxy;
+
+        private void imageProxy_DownloadImageSuccessed(object sender, TBQueueDownloadImageProxyEventArgs e)
+        {
+            // The context has the form "index,cell", built when queuing. For example, "3,2" is the
+            // second picture of the row at position 3 in bannerPropertyCollection.
+            string strContext = e.Context.ToString();
+            string[] contextArry = strContext.Split(',');
+            int index = Convert.ToInt32(contextArry[0]);
+            string cellNumber = contextArry[1];
+            if (cellNumber == "1")
+            {
+                bannerPropertyCollection[index].CellOneImgSource = e.ImageSource;
+            }
+            else if (cellNumber == "2")
+            {
+                bannerPropertyCollection[index].CellTwoImgSource = e.ImageSource;
+            }
+        }
+
+
+        private List<BannerProperty> bannerPropertyCollection = new List<BannerProperty>();
+        private void ListboxVisibleItemsBehavior_VisibleItemsChanged(object sender, VisibleItemsChangeEventArgs e)
+        {
+            // The list is rebuilt on every change, so queued indexes refer to positions among the
+            // rows visible at that moment.
+            bannerPropertyCollection.Clear();
+
+            for (int i = 0; i < e.VisibleItems.Count; i++)
+            {
+                BannerProperty bannerProperty = e.VisibleItems[i] as BannerProperty;
+                bannerPropertyCollection.Add(bannerProperty);
+
+                // Only cells with no image yet and a non-empty URL are requested, so loaded
+                // pictures are not downloaded again.
+                if (null == bannerProperty.CellOneImgSource && !string.IsNullOrEmpty(bannerProperty.CellOneImgURL))
+                {
+                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellOneImgURL, DataCacheType.DATACACHETYPE_MEMORY_AND_LOCAL, i + ",1");
+                }
+                if (null == bannerProperty.CellTwoImgSource && !string.IsNullOrEmpty(bannerProperty.CellTwoImgURL))
+                {
+                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellTwoImgURL, DataCacheType.DATACACHETYPE_MEMORY_AND_LOCAL, i + ",2");
+                }
+            }
+        }
+    }
+;
+}
