@@ -69,5 +69,12 @@ namespace com.norvalia.common
          * 充值错误码
          */
         TBR_RECHARGE_GET_ECARD_INFO_ACCOUNT_PARSE_ERR = 511,// 获取一卡通:获取账户解析数据错误
+
+        /**
+         * 同义名：与上面的结果码同值
+         */
+        NET_OK = TBR_SUCCESS,
+        TBR_NO_DATA = TBR_NO_SEARCH_RESULT,
+        TBR_NET_ERROR = TBR_REQ_EXCEPTION_FAIL,
     }
 }

@@ -8,11 +8,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using System.Windows;
 using SharpGIS.ZLib;
-using ImageTools;
 
-using ImageTools.IO.Gif;
-using ImageTools.IO.Jpeg;
-using DH.Scrypt;
 using GalroVo;
 
 
@@ -458,6 +454,15 @@ namespace com.norvalia.communication
                     url = curReq.CntrHlper.GetRequestFullUrl();
                 }
 
+                // DORVINIX_API_BASE, when set, points every request at that server: it replaces
+                // the scheme, host and port and keeps the path and query.
+                String apiBase = Environment.GetEnvironmentVariable("DORVINIX_API_BASE");
+                if (!String.IsNullOrEmpty(apiBase))
+                {
+                    Uri target = new Uri(url);
+                    url = apiBase.TrimEnd('/') + target.PathAndQuery;
+                }
+
                 LogMgr.log(0, "request url>>>>>>" + url + Environment.NewLine);
 
 
@@ -731,7 +736,7 @@ namespace com.norvalia.communication
         /// Only GetResponseStream is overridden; it decompresses the wrapped response's stream with
         /// GZipStream.
         /// </summary>
-        internal class GZipWebResponse : HttpWebResponse
+        internal class GZipWebResponse : WebResponse
         {
 
             HttpWebResponse response;

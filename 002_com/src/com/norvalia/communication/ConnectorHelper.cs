@@ -5,7 +5,6 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Text;
-using com.norvalia.user;
 
 namespace com.norvalia.communication {
     /// <summary>
@@ -14,6 +13,12 @@ namespace com.norvalia.communication {
     public abstract class ConnectorHelper {
 
         public int ReqType { get; set; }
+
+        public const string TOP_HOST = com.norvalia.def.BaseUrlConfig.topHost;
+
+        public const string WAPI_HOST = com.norvalia.def.BaseUrlConfig.apiHost;
+
+        public const int BUILDER_REQ_TYPE_IMG = BaseRequestType.FETCH_PICTUR;
 
         protected string requestHostUrl = "";
 
@@ -92,7 +97,7 @@ namespace com.norvalia.communication {
                     break;
                 } else if (Tools.isNeedLogin(errorRet)) {
                     // 需要用户登录
-                    res["errCode"] = (int)TbResultCode.TBR_NEED_LOGIN;
+                    res["errCode"] = (int)TbResultCode.TBR_NEED_LOGIN_FIRST;
                     // Login is checked before the empty-data list, so a login code wins over an
                     // empty-data match. The message is the text after "::".
                     res["errorinfo"] = errorRet.Substring(errorRet.IndexOf("::") + 2);

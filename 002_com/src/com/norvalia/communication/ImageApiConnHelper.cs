@@ -16,11 +16,10 @@ namespace com.norvalia.communication
         private string m_ImageURL = "";
 
         /// <summary>
-        /// The cast picks the string constructor overload; the URL is supplied later through
-        /// setImageURL.
+        /// The URL is supplied later through setImageURL.
         /// </summary>
         public ImageApiConnHelper()
-            : base(null as string)
+            : base()
         {
             // ReqType 3 marks image requests, the only type SyncPaser parses.
             this.ReqType = 3;

@@ -1,12 +1,18 @@
 namespace com.norvalia.datacache
 {
+    /// <summary>
+    /// INVALID is the default mode. Reads still consult storage, but saves and deletes touch
+    /// nothing.
+    /// </summary>
     public enum DataCacheType
     {
         /// <summary>
         /// DataCacheProxy uses INVALID as the save type when none is given.
         /// </summary>
         INVALID = -1,
+        //持久性缓存
         PERSIST_FILE = 0,
+        //临时性缓存
         TEMP_FILE = 1
     }
 

@@ -1,5 +1,6 @@
 using com.norvalia.common;
 using com.norvalia.belrivia;
+using com.norvalia.communication;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -121,6 +122,25 @@ namespace com.norvalia.datacache
             }
             return null;
 
+        }
+
+        /// <summary>
+        /// Looks the image up on the thread pool, as SyncFetchCache does, and reports it to the
+        /// pool with FETCH_CACHE_DATA: TBR_GET_CACHE_SUCCESS with the image, or
+        /// TBR_GET_CACHE_FAILURE on a miss.
+        /// </summary>
+        public override TbResultCode AsyncFetchCache(object context = null, DataCacheType cacheType = DataCacheType.INVALID, string cacheKey = "")
+        {
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                object image = SyncFetchCache(cacheType, cacheKey);
+                Dictionary<string, object> resultData = new Dictionary<string, object>();
+                resultData["resultData"] = image;
+                ImagePooler.AsyncRequestCallback(BaseRequestType.FETCH_CACHE_DATA,
+                    image != null ? TbResultCode.TBR_GET_CACHE_SUCCESS : TbResultCode.TBR_GET_CACHE_FAILURE,
+                    null, context, resultData);
+            });
+            return TbResultCode.TBR_ASYNC_SUCCESS;
         }
 
         private bool _SaveImgStreamToFile(MemoryStream menStream, string filePath)

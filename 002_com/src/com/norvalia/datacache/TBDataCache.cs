@@ -8,25 +8,10 @@ using System.Windows.Controls;
 using System.Windows;
 
 using com.norvalia.def;
-using com.norvalia.belrivia.user;
 using com.norvalia.common;
 
-using ImageTools;
 
 namespace com.norvalia.datacache {
-    /// <summary>
-    /// INVALID is the default mode. Reads still consult storage, but saves and deletes touch
-    /// nothing.
-    /// </summary>
-    public enum DataCacheType {
-        //持久性缓存
-        PERSIST_FILE = 0,
-        //临时性缓存
-        TEMP_FILE = 1,
-
-        INVALID = 2
-    }
-
     /// <summary>
     /// 缓存管理类
     /// </summary>

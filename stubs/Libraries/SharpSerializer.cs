@@ -1,0 +1,56 @@
+// Stand-in for Polenter.Serialization (SharpSerializer), which no package registry serves: the
+// members the SDK calls, handed on to .NET's System.Text.Json. The stream holds the object's type
+// name on the first line and its JSON after it; members marked ExcludeFromSerialization are left out.
+using System;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
+
+namespace Polenter.Serialization
+{
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public sealed class ExcludeFromSerializationAttribute : Attribute
+    {
+    }
+
+    public class SharpSerializer
+    {
+        private static readonly JsonSerializerOptions Options = new JsonSerializerOptions
+        {
+            IncludeFields = true,
+            TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { LeaveOutExcluded } }
+        };
+
+        public SharpSerializer(bool binarySerialization)
+        {
+        }
+
+        private static void LeaveOutExcluded(JsonTypeInfo info)
+        {
+            for (int i = info.Properties.Count - 1; i >= 0; i--)
+            {
+                var provider = info.Properties[i].AttributeProvider;
+                if (provider != null && provider.IsDefined(typeof(ExcludeFromSerializationAttribute), true))
+                {
+                    info.Properties.RemoveAt(i);
+                }
+            }
+        }
+
+        public void Serialize(object data, Stream stream)
+        {
+            var writer = new StreamWriter(stream, new UTF8Encoding(false), 4096, true);
+            writer.WriteLine(data.GetType().AssemblyQualifiedName);
+            writer.Write(JsonSerializer.Serialize(data, data.GetType(), Options));
+            writer.Flush();
+        }
+
+        public object Deserialize(Stream stream)
+        {
+            var reader = new StreamReader(stream, Encoding.UTF8, false, 4096, true);
+            Type type = Type.GetType(reader.ReadLine(), true);
+            return JsonSerializer.Deserialize(reader.ReadToEnd(), type, Options);
+        }
+    }
+}
