@@ -114,6 +114,7 @@ namespace System.Windows.Media.Animation
         public static implicit operator KeyTime(TimeSpan timeSpan) { return FromTimeSpan(timeSpan); }
     }
 
+    [System.Windows.Markup.ContentProperty("KeyFrames")]
     public sealed class ObjectAnimationUsingKeyFrames : Timeline
     {
         public ObjectAnimationUsingKeyFrames() { KeyFrames = new List<DiscreteObjectKeyFrame>(); }
@@ -125,6 +126,7 @@ namespace System.Windows.Media.Animation
         }
     }
 
+    [System.Windows.Markup.ContentProperty("Children")]
     public sealed class Storyboard : Timeline
     {
         private static readonly DependencyProperty TargetProperty = DependencyProperty.RegisterAttached("Target", typeof(DependencyObject), typeof(Storyboard), null);
@@ -198,9 +200,9 @@ namespace System.Windows.Media.Animation
                 DependencyObject d = target;
                 for (int i = 0; i < steps.Length - 1 && d != null; i++)
                 {
-                    if (IsTypeName(steps[i])) continue;
                     DependencyProperty step = DependencyProperty.Find(d.GetType(), steps[i]);
-                    d = step == null ? null : d.GetValue(step) as DependencyObject;
+                    if (step == null) continue; // a type qualifier such as "UIElement" in "(UIElement.RenderTransform)"
+                    d = d.GetValue(step) as DependencyObject;
                 }
                 if (d == null) return;
                 target = d;
@@ -213,9 +215,9 @@ namespace System.Windows.Media.Animation
             }
         }
 
-        private static bool IsTypeName(string s) { return s.Length > 0 && char.IsUpper(s[0]) && Type.GetType("System.Windows." + s) != null; }
     }
 
+    [System.Windows.Markup.ContentProperty("Storyboard")]
     public sealed class BeginStoryboard : System.Windows.TriggerAction
     {
         public Storyboard Storyboard { get; set; }
@@ -236,6 +238,7 @@ namespace System.Windows
         public TriggerActionCollection() { }
     }
 
+    [System.Windows.Markup.ContentProperty("Storyboard")]
     public sealed class VisualState : DependencyObject
     {
         public string Name { get; set; }
@@ -261,6 +264,7 @@ namespace System.Windows
         public Control Control { get; private set; }
     }
 
+    [System.Windows.Markup.ContentProperty("States")]
     public sealed class VisualStateGroup : DependencyObject
     {
         public VisualStateGroup()

@@ -206,6 +206,17 @@ namespace System.Windows
             d["PhoneHorizontalMargin"] = new Thickness(12, 0, 12, 0);
             d["PhoneMargin"] = new Thickness(12);
             d["PhoneTouchTargetOverhang"] = new Thickness(12);
+            d["PhoneContrastForegroundBrush"] = new SolidColorBrush(Colors.Black);
+            d["PhoneContrastBackgroundBrush"] = new SolidColorBrush(Colors.White);
+            d["PhoneBorderBrush"] = new SolidColorBrush(Color.FromArgb(0xBF, 0xFF, 0xFF, 0xFF));
+            d["PhoneTextBoxBrush"] = new SolidColorBrush(Color.FromArgb(0xBF, 0xFF, 0xFF, 0xFF));
+            d["PhoneInactiveBrush"] = new SolidColorBrush(Color.FromArgb(0x33, 0xFF, 0xFF, 0xFF));
+            d["PhoneTransparentBrush"] = new SolidColorBrush(Colors.Transparent);
+            d["PhoneAccentColor"] = Color.FromArgb(0xFF, 0x1B, 0xA1, 0xE2);
+            foreach (string style in new[] { "PhoneTextNormalStyle", "PhoneTextTitle1Style", "PhoneTextTitle2Style", "PhoneTextTitle3Style",
+                "PhoneTextLargeStyle", "PhoneTextExtraLargeStyle", "PhoneTextGroupHeaderStyle", "PhoneTextSmallStyle",
+                "PhoneTextSubtleStyle", "PhoneTextAccentStyle", "PhoneTextContrastStyle", "PhoneTextHugeStyle" })
+                d[style] = new Style(typeof(System.Windows.Controls.TextBlock));
         }
     }
 

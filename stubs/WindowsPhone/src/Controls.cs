@@ -53,6 +53,7 @@ namespace System.Windows.Controls
         }
     }
 
+    [System.Windows.Markup.ContentProperty("Children")]
     public abstract class Panel : FrameworkElement
     {
         public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(Panel), null);
@@ -136,6 +137,7 @@ namespace System.Windows.Controls
         public double MaxWidth { get; set; }
     }
 
+    [System.Windows.Markup.ContentProperty("Child")]
     public class Border : FrameworkElement
     {
         public static readonly DependencyProperty BackgroundProperty = DependencyProperty.Register("Background", typeof(Brush), typeof(Border), null);
@@ -161,6 +163,7 @@ namespace System.Windows.Controls
         }
     }
 
+    [System.Windows.Markup.ContentProperty("Inlines")]
     public sealed class TextBlock : FrameworkElement
     {
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(TextBlock), new PropertyMetadata("", OnTextChanged));
@@ -333,6 +336,7 @@ namespace System.Windows.Controls
         internal static void ClearFocus() { SetFocus(null); }
     }
 
+    [System.Windows.Markup.ContentProperty("Content")]
     public class ContentControl : Control
     {
         public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(ContentControl), new PropertyMetadata(OnContentChanged));
@@ -353,6 +357,7 @@ namespace System.Windows.Controls
         }
     }
 
+    [System.Windows.Markup.ContentProperty("Content")]
     public class ContentPresenter : FrameworkElement
     {
         public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(ContentPresenter), null);
@@ -360,6 +365,7 @@ namespace System.Windows.Controls
         public DataTemplate ContentTemplate { get; set; }
     }
 
+    [System.Windows.Markup.ContentProperty("Content")]
     public class UserControl : Control
     {
         public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(UIElement), typeof(UserControl), new PropertyMetadata(OnContentChanged));
@@ -720,6 +726,7 @@ namespace System.Windows.Controls
         }
     }
 
+    [System.Windows.Markup.ContentProperty("Items")]
     public class ItemsControl : Control
     {
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(ItemsControl), new PropertyMetadata(OnItemsSourceChanged));
@@ -1055,6 +1062,7 @@ namespace System.Windows.Controls.Primitives
     }
 
     /// <summary>Opening a popup is announced to the host (Popup.AnyOpened), which prints toasts and the like.</summary>
+    [System.Windows.Markup.ContentProperty("Child")]
     public sealed class Popup : FrameworkElement
     {
         public static readonly DependencyProperty ChildProperty = DependencyProperty.Register("Child", typeof(UIElement), typeof(Popup), new PropertyMetadata(OnChildChanged));
@@ -1133,6 +1141,7 @@ namespace System.Windows.Documents
         internal virtual string TextCore { get { return ""; } }
     }
 
+    [System.Windows.Markup.ContentProperty("Text")]
     public sealed class Run : Inline
     {
         public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(Run), new PropertyMetadata("", OnTextChanged));

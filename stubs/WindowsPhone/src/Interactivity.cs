@@ -182,6 +182,7 @@ namespace System.Windows.Interactivity
         protected virtual void OnTargetChanged(T oldTarget, T newTarget) { }
     }
 
+    [System.Windows.Markup.ContentProperty("Actions")]
     public abstract class TriggerBase : DependencyObject, IAttachedObject
     {
         private DependencyObject associatedObject;

@@ -165,7 +165,12 @@ namespace System.Windows.Navigation
             string path = Normalize(uri.OriginalString);
             Type t;
             lock (pages)
+            {
                 if (pages.TryGetValue(path, out t)) return t;
+                // registered relative to a folder above the pages' root (e.g. "/src/Views/X.xaml")
+                foreach (var kv in pages)
+                    if (kv.Key.EndsWith(path, StringComparison.OrdinalIgnoreCase)) return kv.Value;
+            }
             if (!path.EndsWith(".xaml", StringComparison.OrdinalIgnoreCase)) return null;
             string suffix = "." + path.Substring(1, path.Length - 6).Replace('/', '.');
             foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())

@@ -207,6 +207,7 @@ namespace Microsoft.Phone.Shell
         public bool IsMenuVisible { get; internal set; }
     }
 
+    [System.Windows.Markup.ContentProperty("Buttons")]
     public class ApplicationBar : IApplicationBar
     {
         public ApplicationBar()

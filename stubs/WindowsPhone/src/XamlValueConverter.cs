@@ -153,3 +153,56 @@ namespace System.Windows.Markup
         }
     }
 }
+
+namespace System.Windows.Markup
+{
+    using System.Windows.Data;
+
+    /// <summary>Names the property that an element's XAML children fill.</summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public sealed class ContentPropertyAttribute : Attribute
+    {
+        public ContentPropertyAttribute(string name) { Name = name; }
+        public string Name { get; private set; }
+    }
+
+    /// <summary>What the code made by the XAML step calls at run time.</summary>
+    public static class XamlRuntime
+    {
+        /// <summary>Makes an x:Name findable with FindName from anywhere in the page or control.</summary>
+        public static void RegisterName(FrameworkElement scope, string name, object element)
+        {
+            scope.RegisterNameCore(name, element);
+            var fe = element as FrameworkElement;
+            if (fe != null && !ReferenceEquals(fe, scope) && string.IsNullOrEmpty(fe.Name)) fe.Name = name;
+        }
+
+        /// <summary>{StaticResource key}: the resources of the element and its ancestors, then the application's.</summary>
+        public static object FindResource(object scope, object key)
+        {
+            var fe = scope as FrameworkElement;
+            if (fe != null)
+            {
+                object v = fe.FindResourceCore(key);
+                if (v != null || ContainsUpTree(fe, key)) return v;
+            }
+            var app = scope as Application ?? Application.Current;
+            if (app != null && app.Resources.Contains(key)) return app.Resources[key];
+            throw new XamlParseException("Cannot find a resource with the key '" + key + "'.");
+        }
+
+        private static bool ContainsUpTree(FrameworkElement fe, object key)
+        {
+            for (FrameworkElement e = fe; e != null; e = e.Parent as FrameworkElement)
+                if (e.Resources.Contains(key)) return true;
+            return false;
+        }
+
+        public static void SetBinding(DependencyObject target, DependencyProperty dp, Binding binding)
+        {
+            BindingOperations.SetBinding(target, dp, binding);
+        }
+
+        public static object Convert(string text, Type type) { return XamlValueConverter.Convert(text, type); }
+    }
+}

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using System.Windows.Shapes;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Runtime.Serialization;
