@@ -5,6 +5,7 @@ using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using com.norvalia.communication;
 namespace com.norvalia.belrivia
 {
     #region 收货地址信息

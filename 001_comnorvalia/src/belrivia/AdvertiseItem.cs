@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using Polenter.Serialization;
 using com.norvalia.common;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

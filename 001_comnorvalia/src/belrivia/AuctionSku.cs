@@ -6,6 +6,7 @@ namespace com.norvalia.belrivia {
 	using com.norvalia.common;
 
 	using Newtonsoft.Json;
+	using com.norvalia.communication;
 
 
 	/**

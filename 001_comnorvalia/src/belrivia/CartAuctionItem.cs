@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.norvalia.common;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using com.norvalia.Util;
 
 namespace com.norvalia.belrivia
 {

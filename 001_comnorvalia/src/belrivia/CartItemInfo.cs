@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using com.norvalia.net;
 using com.norvalia.datacache;
 using com.norvalia.common;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

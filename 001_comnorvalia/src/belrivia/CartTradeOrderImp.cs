@@ -12,6 +12,9 @@ namespace com.norvalia.belrivia
     //此类用于执行创建订单的业务搜索。
     public class CartTradeOrderImp : BaseBusiness
     {
+        private const string PROTOCOL_PARAM_SID = ConnectorHelper.PROTOCOL_PARAM_SID;
+        private const string RESULT_DATA = ConnectorHelper.RESULT_DATA;
+
         private ApiRequest m_CartTradeOrderReq;                             //创建订单搜索请求api
         /// <summary>
         /// Replaced only by a successful reply. Otherwise it keeps the previous order or the

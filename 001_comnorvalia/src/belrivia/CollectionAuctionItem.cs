@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
 using System.Windows.Controls;
 using com.norvalia.common;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

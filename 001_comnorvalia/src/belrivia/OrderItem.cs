@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using com.norvalia.common;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

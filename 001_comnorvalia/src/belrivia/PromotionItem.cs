@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using System.Windows.Controls;
 using com.norvalia.common;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

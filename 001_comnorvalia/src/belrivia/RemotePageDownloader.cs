@@ -18,6 +18,11 @@ namespace com.norvalia.belrivia
     /// </summary>
     public class RemotePageDownloader : BaseService, ITBRemotePageDownloader
     {
+        /// <summary>
+        /// TMS route of a remote page; the page name follows it.
+        /// </summary>
+        private const string PROTOCOL_REMOTEPAGE_ROUTE = "rgn.mobile.wp7_client_";
+
         private ApiRequest m_remotePageDownloaderReq;
 
         public event EventHandler<TBRemotePageDownloaderEventArgs> RemotePageDownloadSuccessed;

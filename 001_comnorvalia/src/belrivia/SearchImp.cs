@@ -4,7 +4,6 @@ using com.norvalia.communication;
 using com.norvalia.common;
 using com.norvalia.datacache;
 using Newtonsoft.Json;
-using com.norvalia.net;
 namespace com.norvalia.belrivia
 {
     /// <summary>
@@ -58,8 +57,7 @@ namespace com.norvalia.belrivia
         /// <returns>成功则返回RESULT_OK, 其他返回代码见上</returns>
         public virtual TbResultCode Init()
         {
-            // The saved keyword goes into m_keyword only. getKeyword reads
-            // m_SearchParam.m_KeyValue, which this does not set.
+            // The saved keyword goes into the search parameter, which getKeyword reads.
             m_keyword = Convert.ToString(PersistMgr.getInstance().load("SK"));
             LogMgr.log((int)ErrorLevelEnum.Info, "keyword:" + m_keyword);
             
@@ -67,6 +65,7 @@ namespace com.norvalia.belrivia
             {
                 m_keyword = "";
             }
+            m_SearchParam.m_KeyValue = m_keyword;
 
             return TbResultCode.RESULT_OK;
         }

@@ -5,6 +5,7 @@ using com.norvalia.belrivia;
 using System.Windows.Media.Imaging;
 using System.ComponentModel;
 using Newtonsoft.Json;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

@@ -7,8 +7,6 @@ namespace com.norvalia.belrivia {
 	
 	
 	using com.norvalia.common;
-	using com.norvalia.tool;
-	using com.norvalia.util;
 	using com.norvalia.communication;
 	
 	/**

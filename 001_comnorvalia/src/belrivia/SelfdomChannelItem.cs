@@ -6,7 +6,6 @@ namespace com.norvalia.belrivia {
 	
 	using com.norvalia.common;
 	using com.norvalia.communication;
-	using com.norvalia.tool;
 	
 	/**
 	 * @brief 获取频道相关信息

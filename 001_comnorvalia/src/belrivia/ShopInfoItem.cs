@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

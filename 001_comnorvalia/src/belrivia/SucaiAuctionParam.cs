@@ -1,6 +1,4 @@
 using com.norvalia.common;
-using com.norvalia.api.internals.model;
-using com.norvalia.api.response;
 
 namespace com.norvalia.belrivia
 {

@@ -8,6 +8,7 @@ using System.Windows.Media.Animation;
 
 
 using com.norvalia.common;
+using com.norvalia.communication;
 
 namespace com.norvalia.belrivia
 {

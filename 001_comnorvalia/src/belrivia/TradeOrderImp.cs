@@ -4,7 +4,6 @@ using System.Windows;
 using com.norvalia.common;
 using com.norvalia.communication;
 using com.norvalia.belrivia;
-using com.norvalia.belrivia.Constant;
 
 namespace com.norvalia.belrivia 
 {

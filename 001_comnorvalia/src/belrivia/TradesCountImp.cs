@@ -7,7 +7,6 @@ using System.Windows.Media.Animation;
 using com.norvalia.common;
 using com.norvalia.datacache;
 using com.norvalia.communication;
-using com.norvalia.baseparts.settings;
 using Newtonsoft.Json;
 
 namespace com.norvalia.belrivia

@@ -41,7 +41,7 @@ namespace com.norvalia.belrivia
         {
             // Forcing the local cache type makes RefreshData pass a CacheContext, so the online
             // result gets saved.
-            SetCacheType(DataCacheType.TAO_BAO_DATA_CACHE_TYPE_LOCAL);
+            SetCacheType(DataCacheType.PERSIST_FILE);
             // needRresh is set by RefreshData and cleared only after a successful save. Until
             // then, every FetchData goes online.
             if (needRresh)
@@ -54,7 +54,7 @@ namespace com.norvalia.belrivia
             // refresh.
             store_key = "WaterFallData";
             CacheContext cacheContext = new CacheContext(store_key, pageSize, context, CacheType);
-            proxy.AsyncGetCacheData<List<Object>>(store_key, DataCacheType.TAO_BAO_DATA_CACHE_TYPE_LOCAL, cacheContext);
+            proxy.AsyncGetCacheData<List<Object>>(store_key, DataCacheType.PERSIST_FILE, cacheContext);
             return TbResultCode.RESULT_WAITTING;
         }
 
@@ -91,7 +91,7 @@ namespace com.norvalia.belrivia
             m_GetWaterFallReq.registerObserver(this);
             // Only a CacheContext lets the callback save the result. With a plain context, nothing
             // is cached.
-            if (CacheType == DataCacheType.TAO_BAO_DATA_CACHE_TYPE_LOCAL)
+            if (CacheType == DataCacheType.PERSIST_FILE)
             {
                 CacheContext cacheContext = new CacheContext(store_key, pageSize, context, CacheType);
                 m_GetWaterFallReq.SendApiRequest(cacheContext, ApiRequest.REQUEST_TYPE_ASYNCHRONOUS);
@@ -214,7 +214,7 @@ namespace com.norvalia.belrivia
                             // again only if its context is one.
                             if (reqType != (int)HttpRequestType.REQUEST_TYPE_WF_SINGLE
                                 && _cacheContext != null
-                                && _cacheContext.CacheType != DataCacheType.TAO_BAO_DATA_CACHE_TYPE_NULL)
+                                && _cacheContext.CacheType != DataCacheType.INVALID)
                             {
                                 TBDataCache.GetDataCacheInstance().SyncSaveCacheData<List<Object>>(_cacheContext.Key, m_WaterFallList, _cacheContext.CacheType);
                                 needRresh = false;

@@ -18,6 +18,24 @@ public class BusinessDef
 
   public static string UpdateCartCountError = "UpdateCartCountError";
   public static string[] UpdateCartCountError_QuantityLack = new string[] { "CART_ITEM_QUANTITY_LACK", "更新数量失败，库存不足！" };
+
+  // Request types, numbered as their BusinessRequestType rows.
+  public const int RT_GetTmsUrl = communication.BusinessRequestType.GET_URL_CONFIG_REQ;
+  public const int RT_CloudSync = communication.BusinessRequestType.CHECK_UPGRADE_REQ;
+  public const int RT_FETCH_CURRENT_TRADEFULLINFO = communication.BusinessRequestType.GET_TRADEFULLINFO_REQ;
+  public const int RT_GET_CONFIRMGOODSURL = communication.BusinessRequestType.GET_CONFIRMGOODSURL_REQ;
+  public const int RT_FETCH_LOGISTICDETAIL = communication.BusinessRequestType.GET_LOGISTICSDETAIL_REQ;
+  public const int RT_FeedBack = communication.BusinessRequestType.USERFEEDBACK_REQ;
+  public const int RT_GetMainPageCat = communication.BusinessRequestType.GET_MAINCATEGORY_REQ;
+  public const int RT_AddItemToCart = communication.BusinessRequestType.ADD_AUCTION_CART_REQ;
+  public const int RT_DelItemFromCart = communication.BusinessRequestType.DEL_AUCTION_CART_REQ;
+  public const int RT_UpdateCartCount = communication.BusinessRequestType.UPDATE_AUCTIONCOUNT_CART_REQ;
+  public const int RT_FavCartItem = communication.BusinessRequestType.ADDFAV_AUCTION_CART_REQ;
+
+  /// <summary>
+  /// Passed to SendApiRequest as its retry count.
+  /// </summary>
+  public const int TIMEOUT_GENERAL = 2;
 }
 
 }

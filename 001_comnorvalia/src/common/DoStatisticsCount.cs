@@ -1,6 +1,5 @@
 using System;
 using com.norvalia.communication;
-using com.norvalia.net;
 using com.norvalia.belrivia;
 namespace com.norvalia.common
 {

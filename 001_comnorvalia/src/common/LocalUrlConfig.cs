@@ -44,9 +44,21 @@ namespace com.norvalia.common {
             }
         }
         
+        public static string BaseUrl {
+            get {
+                return ResourceManager.GetString("BaseUrl", resourceCulture);
+            }
+        }
+        
         public static string ClearIECookie {
             get {
                 return ResourceManager.GetString("ClearIECookie", resourceCulture);
+            }
+        }
+        
+        public static string CountLoginBaseUrl {
+            get {
+                return ResourceManager.GetString("CountLoginBaseUrl", resourceCulture);
             }
         }
         

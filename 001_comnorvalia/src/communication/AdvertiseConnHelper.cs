@@ -5,7 +5,6 @@ using com.norvalia.belrivia;
 using System.Windows;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using com.norvalia.mtopclient;
 
 
 namespace com.norvalia.communication

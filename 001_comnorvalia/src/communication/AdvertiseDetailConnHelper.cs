@@ -17,6 +17,9 @@ namespace com.norvalia.communication
     /// </summary>
     public class AdvertiseDetailConnHelper : ConnectorHelper
     {
+        private const string PROTOCOL_API_GETADSDETAILPAGE = "com.norvalia.client.api.market.getAdsDetailPage";
+        private const string STRING_GETADGROUPLIST_FAIL = "获取广告列表失败";
+
         private static String PROTOCOL_PARAM_PID = "pid";
 
         private static String PROTOCOL_PARAM_TYPE = "type";
@@ -105,8 +108,6 @@ namespace com.norvalia.communication
                         }
                         else
                         {
-                            // The indexer throws if no error code key is present, and the catch
-                            // turns that into a parser error.
                             if (Tools.IsNullOrEmpty(result[ERROR_CODE_STRING].ToString()))
                             {
                                 result[ERROR_CODE_STRING] = TbResultCode.RESULTCODE_JSON_PARSER_ERROR;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows;
 using Newtonsoft.Json.Linq;
 using com.norvalia.belrivia;
-using com.norvalia.mtopclient;
 
 namespace com.norvalia.communication
 {

@@ -17,6 +17,8 @@ namespace com.norvalia.communication
     /// </summary>
     public class BuyAuctionDeliverInfoConnHelper : ConnectorHelper
     {
+        private const string PROTOCOL_API_QUERYTRADEBUY = "mtop.trade.queryTradeBuy";
+
         public BuyAuctionDeliverInfoConnHelper() : base(null)
         {
             ReqType = (int)RequestType.NEWPIE_TRADE_GET_SELLERDELIVER;

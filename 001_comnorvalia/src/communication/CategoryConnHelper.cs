@@ -20,7 +20,7 @@ namespace com.norvalia.communication
             requestHostUrl = "http://api.m.shop.example/rest/api3.do?";
             SetParam("api", "com.norvalia.search.api.getCategory");
 
-            this.Builder = new JsonReqBuilder();
+            this.Builder = new JsonReqBuilder(SignElementType.NONE);
         }
 
         public override void SetBusinessParam(Object param, ApiRequest apiReq)

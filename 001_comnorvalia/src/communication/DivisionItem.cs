@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using com.norvalia.net;
 using com.norvalia.datacache;
 namespace com.norvalia.communication
 {

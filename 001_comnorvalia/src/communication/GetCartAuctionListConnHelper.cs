@@ -18,7 +18,7 @@ namespace com.norvalia.communication
             SetParam("api", (object)"com.norvalia.mtop.cart.queryCartList");
             SetParam("v", (object)"2.0");
 
-            Builder = new JsonReqBuilder(ConnectorHelper.SignElementType.TTID_APPKEY_USERID_TOP);
+            Builder = new JsonReqBuilder(SignElementType.TTID_APPKEY_USERID_TOP);
         }
         public override Dictionary<string, object> SyncPaser(object jsonObj, int reqType)
         {

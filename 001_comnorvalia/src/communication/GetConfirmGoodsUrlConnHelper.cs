@@ -17,6 +17,9 @@ namespace com.norvalia.communication
     /// </summary>
     public class GetConfirmGoodsUrlConnHelper : ConnectorHelper
     {
+        private const string PROTOCOL_API_GETCONFIRMPAGEURL = "com.norvalia.mtop.trade.getConfirmPageUrl";
+        private const string STRING_GETCONFIRMGOODS_FAIL = "获取确认收货地址失败";
+
         public GetConfirmGoodsUrlConnHelper()
             : base(null)
         {

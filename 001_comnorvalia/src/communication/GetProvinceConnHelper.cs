@@ -22,7 +22,7 @@ namespace com.norvalia.communication
             this.requestHostUrl = "http://api.mobile-shop.example/rest/api3.do?";
             SetParam("api", "com.norvalia.mtop.deliver.getProvince");
             //此处sign类型为checktoken
-            this.Builder = new JsonReqBuilder((int)SignElementType.CHECK_TOKEN);
+            this.Builder = new JsonReqBuilder(SignElementType.CHECK_TOKEN);
         }
         
         /// <summary>

@@ -56,8 +56,7 @@ namespace com.norvalia.communication
                         else
                         {
                             // The server's errCode and errorinfo are kept, and defaults fill in
-                            // only when they are empty. If ParseJsonRet did not add these keys,
-                            // the lookup throws and the catch reports RESULT_JSON_ERROR.
+                            // only when they are empty.
                             if (Tools.IsNullOrEmpty(result["errCode"].ToString()))
                                 result["errCode"] = TbResultCode.RESULT_FAILED;
                             if (Tools.IsNullOrEmpty((string)result["errorinfo"]))

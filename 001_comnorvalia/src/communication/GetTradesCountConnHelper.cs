@@ -10,10 +10,10 @@ namespace com.norvalia.communication
     {
         public GetTradesCountConnHelper() : base(null)
         {
-            ReqType = (int)ApiRequest.ApiRequestType.MyTaoboa_TradesCount;
+            ReqType = (int)ApiRequest.ApiRequestType.My_TradesCount;
             requestHostUrl = "http://gw.api.example/router/rest?";
             SetParam("method", (object)"norvalia.trades.bought.get");
-            Builder = new JsonReqBuilder(ConnectorHelper.SignElementType.TTID_APPKEY_USERID_TOP);
+            Builder = new JsonReqBuilder(SignElementType.TTID_APPKEY_USERID_TOP);
         }
 
         public override Dictionary<string, object> SyncPaser(object jsonObj, int reqType)
@@ -23,7 +23,7 @@ namespace com.norvalia.communication
 
             switch ((ApiRequest.ApiRequestType)reqType)
             {
-                case ApiRequest.ApiRequestType.MyTaoboa_TradesCount:
+                case ApiRequest.ApiRequestType.My_TradesCount:
                     {
                         try
                         {

@@ -8,12 +8,19 @@ namespace com.norvalia.communication
 {
     public class LoginConnHelper : ConnectorHelper
     {
+        private const int REQUEST_LOGIN = BusinessRequestType.LOGIN_REQ;
+        private const int REQUEST_AUTOLOGIN = BusinessRequestType.AUTO_LOGIN_REQ;
+        private const int REQUEST_GETAPPTOKEN = BusinessRequestType.GET_APPTOKEN;
+        private const int NET_NEED_CHECKCODE = (int)TbResultCode.TBR_LOGIN_NEED_CHECKCODE;
+        private const int NET_SIGN_WRONG = (int)TbResultCode.TBR_LOGIN_CHECKCODE_ERROR;
+        private const int NET_LOGIN_FAILED = (int)TbResultCode.TBR_LOGIN_USERNAME_OR_PASSWORD_ERROR;
+
         /// <param name="reqType">LOGIN、AUTOLOGIN、GETAPPTOKEN</param>
         public LoginConnHelper(int reqType)
             : base(null)
         {
-            this.reqType = reqType;
-            switch (this.reqType)
+            this.ReqType = reqType;
+            switch (this.ReqType)
             {
                 case REQUEST_LOGIN:
                     this.requestHostUrl = "http://api.m.norvalia.com/rest/api3.do?";
@@ -31,7 +38,7 @@ namespace com.norvalia.communication
                     break;
             }
 
-            builder = new JsonReqBuilder(SignElementType.PUBLIC);
+            Builder = new JsonReqBuilder(SignElementType.PUBLIC);
         }
 
       

@@ -39,6 +39,11 @@ namespace com.norvalia.communication
     /// </summary>
     public class ModifyAddressConnHelper : ConnectorHelper
     {
+        private const string PROTOCOL_API_CREATEADDRESS = "com.norvalia.mtop.deliver.createAddress";
+        private const string PROTOCOL_API_DELETEADDRESS = "com.norvalia.mtop.deliver.deleteAddress";
+        private const string PROTOCOL_API_EDITADDRESS = "com.norvalia.mtop.deliver.editAddress";
+        private const string PROTOCOL_API_EDITADDRESSSTATUS = "com.norvalia.mtop.deliver.editAddressStatus";
+
         public ModifyAddressConnHelper(int reqType)
             : base(null)
         {
@@ -106,8 +111,6 @@ namespace com.norvalia.communication
                 }
                 else
                 {
-                    // The indexer throws if no error code key is present, and the catch turns that
-                    // into a parser error.
                     if (Tools.IsNullOrEmpty(result[ERROR_CODE_STRING].ToString()))
                     {
                         result[ERROR_CODE_STRING] = TbResultCode.RESULTCODE_JSON_PARSER_ERROR;

@@ -119,7 +119,6 @@ namespace com.norvalia.communication
             bret = base.ParseJsonRet(res, jsonObj, emptyDataCodeList);
            
             JArray jarr = jsonObj.SelectToken("ret") as JArray;
-            res["errorinfo"] = "";
             for (int i = 0; i < jarr.Count; i++)
             {
                 string s = jarr[i].ToString();

@@ -18,6 +18,9 @@ namespace com.norvalia.communication
     /// </summary>
     public class PromotionConnHelper : ConnectorHelper
     {
+        private const string PROTOCOL_API_GETALLPROMOTION = "com.norvalia.mtop.trade.getAllPromotion";
+        private const string STRING_GETPROMOTION_FAIL = "获取优惠信息失败";
+
         public PromotionConnHelper()
             : base(null)
         {
@@ -52,8 +55,6 @@ namespace com.norvalia.communication
                 }
                 else
                 {
-                    // The indexer throws if no error code key is present. The catch then records a
-                    // parser error instead.
                     if (Tools.IsNullOrEmpty(result[ERROR_CODE_STRING].ToString()))
                     {
                         result[ERROR_CODE_STRING] = TbResultCode.RESULTCODE_JSON_PARSER_ERROR;

@@ -6,7 +6,6 @@ using System.Windows;
 using Newtonsoft.Json.Linq;
 
 using com.norvalia.belrivia;
-using com.norvalia.mtopclient;
 
 namespace com.norvalia.communication
 {

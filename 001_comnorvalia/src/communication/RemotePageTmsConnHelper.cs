@@ -4,8 +4,6 @@ namespace com.norvalia.communication
 	using System;
     using System.IO.IsolatedStorage;
     using System.Collections.Generic;
-    using com.norvalia.api;
-    using com.norvalia.api.domain;
     
     
 

@@ -12,6 +12,7 @@ namespace com.norvalia.communication
 {
     public class SearchConnHelper : ConnectorHelper
     {
+        private const int REQUEST_SEARCH_ITEMS = BusinessRequestType.SEARCH_ITEM_PAGE;
         private static string PROTOCOL_PARAM_KEYWORD = "q";
         private static string PROTOCOL_PARAM_PAGENO = "page";
         private static string PROTOCOL_PARAM_PAGESIZE = "n";
@@ -31,9 +32,9 @@ namespace com.norvalia.communication
         public SearchConnHelper()
             : base(null)
         {
-            reqType = REQUEST_SEARCH_ITEMS;
+            ReqType = REQUEST_SEARCH_ITEMS;
             this.requestHostUrl = "http://s.m.norvalia.com/search.htm?vm=nw&search_wap_mall=false";
-            builder = new JsonReqBuilder(SignElementType.PUBLIC);
+            Builder = new JsonReqBuilder(SignElementType.PUBLIC);
         }
 
         public override void SetBusinessParam(Object param,ApiRequest apiReq)

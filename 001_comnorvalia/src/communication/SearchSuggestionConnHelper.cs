@@ -27,7 +27,7 @@ namespace com.norvalia.communication
             this.requestHostUrl = "http://api.mobile-shop.example/rest/api3.do?";
             SetParam("api", "com.norvalia.search.api.getSuggest");
             // Built with no signing element, unlike the province helper, which uses CHECK_TOKEN.
-            this.Builder = new JsonReqBuilder((int)SignElementType.NONE);
+            this.Builder = new JsonReqBuilder(SignElementType.NONE);
         }
 
         public override Dictionary<string, object> SyncPaser(object jsonObj, int reqType)

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using com.norvalia.common;
+using com.norvalia.belrivia;
 using Newtonsoft.Json;
 
 namespace com.norvalia.communication
@@ -30,6 +31,7 @@ namespace com.norvalia.communication
             switch (reqType)
             {
                 case BusinessDef.RT_GetTmsUrl:
+                case HttpRequestType.REQUEST_TYPE_WF_URL:
                     try
                     {
                         JObject jobj = (JObject)jsonObj;

@@ -12,6 +12,7 @@ public class UserFeedBackConnHelp : ConnectorHelper
 
   public UserFeedBackConnHelp() : base(null)
   {
+      ReqType = BusinessDef.RT_FeedBack;
       requestHostUrl = "http://api.mall.example/rest/api2.do?";
       SetParam("api", "com.norvalia.client.user.feedback");
       Builder = new JsonReqBuilder(SignElementType.None);

@@ -44,7 +44,7 @@ namespace com.norvalia.communication{
             // SyncPaser reads only nick, user_id, created, last_visit, both credit blocks, and the
             // city and state of location.
             SetParam("fields", "avater,user_id,nick,sex,buyer_credit,seller_credit,location.city,location.state,location.country,created,last_visit");
-            Builder = new JsonReqBuilder((int)SignElementType.SE_ReqBody);
+            Builder = new JsonReqBuilder(SignElementType.SE_ReqBody);
         }
 
         /// <summary>

@@ -30,13 +30,15 @@ namespace com.norvalia.communication
 
     public class TradeBuyInfoConnHelper : ConnectorHelper
     {        
+        private const int REQUEST_TRADE_BUYINFO = BusinessRequestType.TRADE_BUY_INFO_REQ;
+
         public TradeBuyInfoConnHelper()
             : base(null)
         {
-            reqType = REQUEST_TRADE_BUYINFO;
+            ReqType = REQUEST_TRADE_BUYINFO;
             this.requestHostUrl = "http://api.m.norvalia.com/rest/api3.do?";
             SetParam(PROTOCOL_PARAM_API, "mtop.trade.queryTradeBuy");          
-            builder = new JsonReqBuilder(SignElementType.SECRET);
+            Builder = new JsonReqBuilder(SignElementType.SECRET);
         }
 
        

@@ -33,6 +33,27 @@ namespace com.norvalia.communication
         private const String uniwapUrl = "http://10.0.0.172:80";
         private const String telewapUrl = "http://10.0.0.200:80";
 
+        /// <summary>
+        /// 业务请求类型，与业务层BusinessRequestType的编号相同
+        /// </summary>
+        public enum ApiRequestType
+        {
+            URL_CONFIG = 201,
+            My_TradesCount = 217,
+            ADD_CART = 277,
+            DEL_CART = 278,
+            UPDATE_CART = 279,
+            ADD_FAV_CART = 280,
+            CART_LIST = 281,
+            BUILD_CONFIRM_ORDER_INFO = 282,
+            CREATE_CART_ORDER = 283
+        }
+
+        /// <summary>
+        /// 异步请求的重试次数
+        /// </summary>
+        public const int REQUEST_TYPE_ASYNCHRONOUS = 1;
+
         public RequestStatusType RequestStatus
         {
             get

@@ -20,6 +20,27 @@ namespace com.norvalia.communication {
 
         public const int BUILDER_REQ_TYPE_IMG = BaseRequestType.FETCH_PICTUR;
 
+        // 解析结果的键
+        public const string ERROR_CODE_STRING = com.norvalia.def.ProtocolCode.ResultDict_ErrorCode;
+        public const string ERROR_INFO = com.norvalia.def.ProtocolCode.ResultDict_ErrorInfo;
+        public const string RESULT_DATA = com.norvalia.def.ProtocolCode.ResultDict_ResultData;
+        public const string DATA_KEY = com.norvalia.def.ProtocolCode.JsonKey_Data;
+
+        // 请求参数名
+        public const string PROTOCOL_PARAM_API = "api";
+        public const string PROTOCOL_PARAM_V = "v";
+        public const string PROTOCOL_PARAM_SID = "sid";
+
+        /// <summary>
+        /// api3.do 网关
+        /// </summary>
+        public const string PROTOCOL_ITEM_HOST_ABSOLUTE = "http://api.m.norvalia.com/rest/api3.do?";
+
+        /// <summary>
+        /// Result code some helpers note for the request; nothing reads it.
+        /// </summary>
+        public int ResultCode { get; set; }
+
         protected string requestHostUrl = "";
 
         protected string connMethod = "GET"; // 两种类型GET/POST
@@ -84,15 +105,20 @@ namespace com.norvalia.communication {
             // after the first "::".
             var ret = jsonObj.SelectToken("ret") as JArray;
             var result = false;
-            // Always present, so callers can read it without checking.
+            // Always present, so callers can read them without checking. Every entry sets errCode;
+            // a reply with no entry keeps the helper's own errCode, or reports bad response data.
             res["errorinfo"] = "";
+            if (!res.ContainsKey("errCode")) {
+                res["errCode"] = (int)TbResultCode.TBR_BAD_RESPONSE_DATA;
+            }
             for (int i = 0; i < ret.Count; i++) {
                 var errorRet = ret[i].ToString();
-                // The first entry containing SUCCESS ends the scan with true. Otherwise later
-                // entries overwrite errCode and errorinfo, so the last failure wins. Example:
-                // ["FAIL_X::bad", "SUCCESS::ok"] returns true but keeps the error set by
-                // "FAIL_X::bad" if it matches no other rule.
+                // The first entry containing SUCCESS ends the scan with true and errCode success.
+                // Otherwise later entries overwrite errCode and errorinfo, so the last failure
+                // wins. Example: ["FAIL_X::bad", "SUCCESS::ok"] returns true but keeps errorinfo
+                // "bad".
                 if (errorRet.IndexOf("SUCCESS") >= 0) {
+                    res["errCode"] = (int)TbResultCode.TBR_SUCCESS;
                     result = true;
                     break;
                 } else if (Tools.isNeedLogin(errorRet)) {

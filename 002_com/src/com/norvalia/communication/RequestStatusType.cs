@@ -10,6 +10,8 @@ namespace com.norvalia.communication
         /// </summary>
         RequestFetching = 0,//请求中
         RequestFinished = 1,//请求完成
+        Requesting = RequestFetching,
+        Status_Init = RequestFinished,//未发请求
     }
 
 }

@@ -13,14 +13,23 @@ namespace com.norvalia.datacache
         //持久性缓存
         PERSIST_FILE = 0,
         //临时性缓存
-        TEMP_FILE = 1
+        TEMP_FILE = 1,
+
+        // 同义名
+        CACHE_INVALID = INVALID,
+        DCT_NONE_CACHE = INVALID,
+        CT_END = INVALID,
+        DCT_ALL = PERSIST_FILE,
+        MEM_CACHE = TEMP_FILE
     }
 
     public enum Pool_Direction 
     {
         POOL_UP = 0,//上溯
         POOL_DOWN = 1,//下拉
-        POOL_UNKNOWN = 2
+        POOL_UNKNOWN = 2,
+        PD_FORWARD = POOL_DOWN,
+        TB_POOL_BOTH = POOL_UNKNOWN
     }
 
     public enum Store_Strategy
@@ -38,6 +47,8 @@ namespace com.norvalia.datacache
         DPS_PREPARING = 1, //准备中
         DPS_PREPARED = 2,//准备完毕
         DPS_MORE_PREPARING = 3,//更多数据准备中
-        DPS_FAILED = 4//失败
+        DPS_FAILED = 4,//失败
+        DP_LOADING = DPS_PREPARING,
+        DPS_BUSY = DPS_PREPARING
     }
 }

@@ -1,7 +1,6 @@
 using com.norvalia.belrivia;
 using System;
 using System.Windows;
-using com.norvalia.networking;
 using com.norvalia.common;
 
 namespace SybeRo.com.norvalia.belrivia
