@@ -5,7 +5,6 @@ using System.Windows.Interactivity;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;
-using Microsoft.Phone.Controls;
 using LanroVik.Controls;
 using LanroVik.Core;
 

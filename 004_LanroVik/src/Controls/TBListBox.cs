@@ -8,6 +8,7 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using LanroVik.ViewModels;
 using LanroVik.Core;
+using UIExtensionMethods;
 namespace LanroVik.Controls
 {
     public class TBListBox :  ListBox

@@ -328,7 +328,7 @@ namespace LanroVik.Controls
                 WaitToFetchMore();
             }
 
-            if (e.NewStatus == TBPageListBoxModelStatus.Refreshing)
+            if (e.NewStatus == TBPageListBoxModelStatus.RefreshingData)
             {                
                 //刷新中 
                 if(scrollViewer != null)

@@ -244,37 +244,36 @@ namespace LanroVik.Navigation
                     VisualStateManager.GoToState(this, state, useTransitions);
                 });
                 Loaded -= loaded;
-                // StartMyState always switches without transitions. GoMyState passes the caller's
-                // flag.
-                vm.StartMyState += new Action<string>(delegate(string state)
+                // The view model's visual-state and navigation requests are carried out by this
+                // page. GoToVisualState passes the caller's transition flag.
+                vm.GoToVisualState = new Action<string, bool>(delegate(string state, bool useTransitions)
                 {
-                    TBLog.WriteLine("CalleVikPage StartMyState");
-                    govs(state, false);
-                });
-                vm.GoMyState += new Action<string, bool>(delegate(string state, bool useTransitions)
-                {
-                    TBLog.WriteLine("CalleVikPage GoMyState");
+                    TBLog.WriteLine("CalleVikPage GoToVisualState");
                     govs(state, useTransitions);
                 });
-                vm.Navigator.NavigateAction += new Action<IPageType>(delegate(IPageType newPage)
+                vm.NavigationService.RequestNavigation = new Action<IPageType>(delegate(IPageType newPage)
                 {
                     NavigationService.Navigate(newPage, null);
                 });
-                vm.Navigator.NavigateAndSetAction += new Action<IPageType, Dictionary<string, object>>(delegate(IPageType newPage, Dictionary<string, object> parameters)
+                vm.NavigationService.RequestNavigationWithParam = new Action<IPageType, Dictionary<string, object>>(delegate(IPageType newPage, Dictionary<string, object> parameters)
                 {
                     NavigationService.Navigate(newPage, parameters);
                 });
-                vm.Navigator.NavigateReplaceAction += new Action<IPageType, Dictionary<string, object>>(delegate(IPageType newPage, Dictionary<string, object> parameters)
+                vm.NavigationService.RequestNavigationReplaceWithParam = new Action<IPageType, Dictionary<string, object>>(delegate(IPageType newPage, Dictionary<string, object> parameters)
                 {
                     NavigationService.NavigateReplace(newPage, parameters);
                 });
-                vm.Navigator.NavigateReplaceCurrentAction += new Action<IPageType, Dictionary<string, object>>(delegate(IPageType newPage, Dictionary<string, object> parameters)
+                vm.NavigationService.RequestNavigationReplaceCurrentWithParam = new Action<IPageType, Dictionary<string, object>>(delegate(IPageType newPage, Dictionary<string, object> parameters)
                 {
                     NavigationService.NavigateReplaceCurrent(newPage, parameters);
                 });
-                vm.Navigator.NavigateBackAction += new Action<Dictionary<string, object>>(parameters =>
+                vm.NavigationService.GoBackWithParam = new Action<Dictionary<string, object>>(parameters =>
                 {
                     NavigationService.GoBack(parameters);
+                });
+                vm.NavigationService.GoBack = new Action(() =>
+                {
+                    NavigationService.GoBack(null);
                 });
             });
             Loaded += loaded;

@@ -5,13 +5,6 @@ using System.Collections.Specialized;
 
 namespace LanroVik.ViewModels
 {
-    public enum TBRefreshStatus
-    {
-        Init,
-        ReleaseToRefresh,
-        Refreshing
-    }
-
     /// <summary>
     /// List model backed by a dictionary keyed by data position 0..n-1. When UsingRefreshInfoItem
     /// is set, a pull-to-refresh hint row sits at list position 0 and every data row shifts down by

@@ -13,9 +13,9 @@ namespace LanroVik.ViewModels
                 return false;
             }
 
-            // Main cycle: None, FetchingData, WaitToAddListItems, AddingListItems,
+            // Main cycle: InitWithoutItems, FetchingData, WaitToAddListItems, AddingListItems,
             // FinishedAddListItems, WaitToFetchMore, then FetchingData again.
-            if (currentStatus == TBPageListBoxModelStatus.None && requestedStatus == TBPageListBoxModelStatus.FetchingData)
+            if (currentStatus == TBPageListBoxModelStatus.InitWithoutItems && requestedStatus == TBPageListBoxModelStatus.FetchingData)
             {
                 return true;
             }
@@ -93,7 +93,7 @@ namespace LanroVik.ViewModels
 
             // Cached data can appear at the start, after adding items or during a fetch. From
             // there the list either adds items or ends in an error, no-network or no-data status.
-            if (currentStatus == TBPageListBoxModelStatus.None && requestedStatus == TBPageListBoxModelStatus.ExistCacheData)
+            if (currentStatus == TBPageListBoxModelStatus.InitWithoutItems && requestedStatus == TBPageListBoxModelStatus.ExistCacheData)
             {
                 return true;
             }

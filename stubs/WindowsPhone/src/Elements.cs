@@ -321,7 +321,6 @@ namespace System.Windows
 
     public class MatrixTransform : GeneralTransform
     {
-        public Point Transform(Point point) { return point; }
     }
 
     public abstract class FrameworkElement : UIElement

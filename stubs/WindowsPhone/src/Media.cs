@@ -80,6 +80,8 @@ namespace System.Windows.Media
 
     public abstract class GeneralTransform : DependencyObject
     {
+        /// <summary>There is no layout, so every element sits at the origin: points map to themselves.</summary>
+        public Point Transform(Point point) { return point; }
     }
 
     public abstract class Transform : GeneralTransform

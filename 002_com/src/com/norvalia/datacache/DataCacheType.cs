@@ -20,6 +20,8 @@ namespace com.norvalia.datacache
         DCT_NONE_CACHE = INVALID,
         CT_END = INVALID,
         DCT_ALL = PERSIST_FILE,
+        BOTH = PERSIST_FILE,
+        DATACACHE_MemorycacheAndFlashstorage = PERSIST_FILE,
         MEM_CACHE = TEMP_FILE
     }
 

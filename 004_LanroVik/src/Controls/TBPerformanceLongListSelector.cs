@@ -1,0 +1,111 @@
+using System;
+using System.Collections;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+
+namespace LanroVik.Controls
+{
+    /// <summary>
+    /// Grouped list. ItemsSource holds the groups and each group enumerates its items; they are
+    /// shown flattened, a header row per group followed by its item rows. Tapping a header opens
+    /// the group view, a list of the groups in a popup. Picking a group there raises
+    /// GroupViewClosing; unless a handler cancels it, the view closes and the list scrolls to the
+    /// group.
+    /// </summary>
+    public class TBPerformanceLongListSelector : UserControl
+    {
+        public static readonly DependencyProperty ItemsSourceProperty =
+            DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(TBPerformanceLongListSelector), new PropertyMetadata(null, OnItemsSourcePropertyChanged));
+
+        private ListBox listBox = new ListBox();
+        private ListBox groupView;
+        private Popup groupViewPopup = new Popup();
+
+        public event EventHandler<GroupViewOpenedEventArgs> GroupViewOpened;
+        public event EventHandler<GroupViewClosingEventArgs> GroupViewClosing;
+
+        public IEnumerable ItemsSource
+        {
+            get { return (IEnumerable)GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public TBPerformanceLongListSelector()
+        {
+            Content = listBox;
+        }
+
+        private static void OnItemsSourcePropertyChanged(DependencyObject theTarget, DependencyPropertyChangedEventArgs theDependencyPropertyChangedEventArgs)
+        {
+            (theTarget as TBPerformanceLongListSelector).CreateRows();
+        }
+
+        private void CreateRows()
+        {
+            listBox.Items.Clear();
+            if (ItemsSource == null)
+            {
+                return;
+            }
+            foreach (object group in ItemsSource)
+            {
+                AddRow(new LongListSelectorItem { ItemType = LongListSelectorItemType.GroupHeader, Group = group }, group);
+                foreach (object item in (IEnumerable)group)
+                {
+                    AddRow(new LongListSelectorItem { ItemType = LongListSelectorItemType.Item, Group = group, Item = item }, item);
+                }
+            }
+        }
+
+        private void AddRow(LongListSelectorItem tuple, object content)
+        {
+            TemplatedListBoxItem row = new TemplatedListBoxItem { Tuple = tuple, Content = content };
+            if (tuple.ItemType == LongListSelectorItemType.GroupHeader)
+            {
+                row.Tap += (sender, e) => OpenGroupView();
+            }
+            listBox.Items.Add(row);
+        }
+
+        private void OpenGroupView()
+        {
+            groupView = new ListBox { ItemsSource = ItemsSource };
+            groupView.SelectionChanged += groupView_SelectionChanged;
+            groupViewPopup.Child = groupView;
+            groupViewPopup.IsOpen = true;
+            SafeRaise.Raise(GroupViewOpened, this, () => new GroupViewOpenedEventArgs(groupView));
+        }
+
+        void groupView_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            GroupViewClosingEventArgs args = new GroupViewClosingEventArgs(groupView, groupView.SelectedItem);
+            SafeRaise.Raise(GroupViewClosing, this, () => args);
+            if (!args.Cancel)
+            {
+                CloseGroupView();
+                ScrollToGroup(args.SelectedGroup);
+            }
+        }
+
+        public void CloseGroupView()
+        {
+            groupViewPopup.IsOpen = false;
+        }
+
+        /// <summary>
+        /// Brings the group's header row into view; a group the list does not hold is ignored.
+        /// </summary>
+        public void ScrollToGroup(object group)
+        {
+            foreach (TemplatedListBoxItem row in listBox.Items)
+            {
+                if (row.Tuple.ItemType == LongListSelectorItemType.GroupHeader && row.Tuple.Group == group)
+                {
+                    listBox.ScrollIntoView(row);
+                    return;
+                }
+            }
+        }
+    }
+}
