@@ -7,7 +7,6 @@ using Microsoft.Phone.Shell;
 using SybeRo;
 using GalroVo;
 using LanroVik;
-using LanroVik.Utils;
 using DorviNix.ViewModels;
 
 
@@ -115,6 +114,18 @@ namespace DorviNix {
 				// An unhandled exception has occurred; break into the debugger
 				Debugger.Break();
 			}
+		}
+
+		// 初始化 RootFrame 与导航处理；只执行一次。
+		private void InitializePhoneApplication() {
+			if (phoneApplicationInitialized)
+				return;
+
+			RootFrame = new PhoneApplicationFrame();
+			RootFrame.Navigated += CompleteInitializePhoneApplication;
+			RootFrame.NavigationFailed += RootFrame_NavigationFailed;
+
+			phoneApplicationInitialized = true;
 		}
 
 		// 执行初始化 RootFrame 的代码，然后启动根可视对象。

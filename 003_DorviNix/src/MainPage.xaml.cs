@@ -5,9 +5,7 @@ using Microsoft.Phone.Shell;
 using DorviNix.ViewModels;
 using TMSDK.TmClient;
 using System.Windows.Controls.Primitives;
-using TMSDK.TmDatastruct.ClientDataStruct;
 using System.Windows.Media.Animation;
-using com.norvalia.Constant;
 using com.norvalia.common;
 
 namespace DorviNix

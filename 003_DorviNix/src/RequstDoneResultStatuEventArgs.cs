@@ -42,39 +42,39 @@ namespace DorviNix
             }
             // Each listed code maps to one RequestResult. Unlisted codes fall to
             // Failed_RequestUnKnown.
-            if (resultcode == TbResultCode.SUCCESS || resultcode == TbResultCode.ALREADY_EXIST || resultcode == TbResultCode.DATA_OVER)
+            if (resultcode == TbResultCode.SUCCESS || resultcode == TbResultCode.TBR_GET_CACHE_SUCCESS || resultcode == TbResultCode.TBR_NO_DATA)
             {
                 this.RequestResult = DorviNix.RequestResult.Successed;
             }
-            else if (resultcode == TbResultCode.DATA_OVER)
+            else if (resultcode == TbResultCode.TBR_NO_DATA)
             {
                 this.RequestResult = DorviNix.RequestResult.Failed_NoResult;
             }
-            else if (resultcode == TbResultCode.CONNECT_OVERTIME)
+            else if (resultcode == TbResultCode.TBR_CONN_OVERTIME)
             {
                 this.RequestResult = DorviNix.RequestResult.Failed_RequestConnOverTime;
                 // Connection failures always replace the service text with a fixed network
                 // message.
                 Description = "网络连接失败，请稍后重试！";
             }
-            else if (resultcode == TbResultCode.CONNECT_ERROR)
+            else if (resultcode == TbResultCode.TBR_CONN_ERROR)
             {
                 this.RequestResult = DorviNix.RequestResult.Failed_RequestConnError;
                 Description = "网络连接失败，请稍后重试！";
             }
-            else if (resultcode == TbResultCode.CANCEL)
+            else if (resultcode == TbResultCode.TBR_CONN_CANCLE)
             {
                 this.RequestResult = DorviNix.RequestResult.Failed_RequestCancel;
             }
-            else if (resultcode == TbResultCode.UN_LOGIN)
+            else if (resultcode == TbResultCode.TBR_NEED_LOGIN_FIRST)
             {
                 this.RequestResult = DorviNix.RequestResult.Failed_RequestNeedLogin;
             }
-            else if (resultcode == TbResultCode.USERNAME_PASSWD_WRONG)
+            else if (resultcode == TbResultCode.TBR_LOGIN_USERNAME_OR_PASSWORD_ERROR)
             {
                 this.RequestResult = DorviNix.RequestResult.Failed_Request_Login_UserNameOrPasswordError;
             }
-            else if (resultcode == TbResultCode.CHECK_CODE_WRONG)
+            else if (resultcode == TbResultCode.TBR_LOGIN_CHECKCODE_ERROR)
             {
                 this.RequestResult = DorviNix.RequestResult.Failed_Request_Login_CheckcodeError;
             }
@@ -119,16 +119,16 @@ namespace DorviNix
         {
             // ResultCode and RequestMode keep their defaults here. Statuses not listed leave
             // RequestResult and Description at their defaults.
-            if (statu == LanroVik.ViewModels.TBPageListBoxModelStatus.RequestFailedConnOverTime)
+            if (statu == LanroVik.ViewModels.TBPageListBoxModelStatus.GetDataError)
             {
                 this.Description = "网络连接失败，请稍后重试！";
                 this.RequestResult = DorviNix.RequestResult.Failed_RequestConnError;
             }
-            else if (statu == LanroVik.ViewModels.TBPageListBoxModelStatus.RequestSuccessed)
+            else if (statu == LanroVik.ViewModels.TBPageListBoxModelStatus.WaitToAddListItems)
             {
                 this.RequestResult = DorviNix.RequestResult.Successed;
             }
-            else if (statu == LanroVik.ViewModels.TBPageListBoxModelStatus.RequestFailedConnError)
+            else if (statu == LanroVik.ViewModels.TBPageListBoxModelStatus.NoNetworkConnection)
             {
                 this.Description = "网络连接失败，请稍后重试！";
                 this.RequestResult = DorviNix.RequestResult.Failed_RequestUnKnown;

@@ -44,11 +44,11 @@ namespace DorviNix
             LanroVik.Core.TBLog.WriteLine("NewStatus-->" + e.NewStatus + "      OldStatus-->" + e.OldStatus);
             // The requesting states also raise, carrying the code and message from the last
             // response. Before any response these hold their defaults.
-            if (e.NewStatus == TBPageListBoxModelStatus.RequestFailedConnError ||
-               e.NewStatus == TBPageListBoxModelStatus.RequestFailedConnOverTime ||
-               e.NewStatus == TBPageListBoxModelStatus.RequestSuccessed ||
-               e.NewStatus == TBPageListBoxModelStatus.Requesting_InitData ||
-               e.NewStatus == TBPageListBoxModelStatus.Requesting_RefreshData)
+            if (e.NewStatus == TBPageListBoxModelStatus.NoNetworkConnection ||
+               e.NewStatus == TBPageListBoxModelStatus.GetDataError ||
+               e.NewStatus == TBPageListBoxModelStatus.WaitToAddListItems ||
+               e.NewStatus == TBPageListBoxModelStatus.FetchingData ||
+               e.NewStatus == TBPageListBoxModelStatus.RefreshingData)
             {
                 RaiseRequstCompletedResultStatu(this.GetMethod());
             }

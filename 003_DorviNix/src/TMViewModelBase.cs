@@ -6,7 +6,6 @@ using LanroVik.MVVM.Contracts;
 using LanroVik.Navigation;
 using LanroVik.Core;
 using DorviNix.ViewModels;
-using com.norvalia.tm;
 using com.norvalia.belrivia;
 
 namespace DorviNix
@@ -245,7 +244,7 @@ namespace DorviNix
             // failure as well.
             me.RunMethodState = RunMethodStatus.Completed;
 
-            if (e.RequestResult != RequestResult.Succeeded)
+            if (e.RequestResult != RequestResult.Successed)
             {
                 me.ReqResultState = ReqResultStatus.Failed;
 
@@ -288,12 +287,12 @@ namespace DorviNix
         protected void Hsg_TBPageListBoxModelStatusChanged(object sender, LanroVik.ViewModels.TBPageListBoxModelStatusChangedEventArgs e)
         {
             // Both exception states show the same fixed network message.
-            if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.Exception ||
-                e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.NetException)
+            if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.GetDataError ||
+                e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.NoNetworkConnection)
             {
                 Dialog.ShowMessageToast("网络连接失败，请稍后重试！");
             }
-            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.Idle)
+            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.FinishedAddListItems)
             {
                 // The list model has no method name, so overrides receive "" and must accept it.
                 GetDataCompleted("");

@@ -49,14 +49,14 @@ namespace DorviNix.ViewModels
         {
             switch (eId)
             {
-                case AddressImp.CREATE_ADDRESS_REQ:
+                case BusinessRequestType.CREATE_ADDRESS_REQ:
                     {
-                        SetMethod(ConstKey.Key_ReqMehotd_CREATE_ADDRESS_REQ);
+                        SetMethod(RequestMethod.Address_Add_req);
                         break;
                     }
-                case AddressImp.MODIFY_ADDRESS_REQ:
+                case BusinessRequestType.EDIT_ADDRESS_REQ:
                     {
-                        SetMethod(ConstKey.Key_ReqMehotd_MODIFY_ADDRESS_REQ);
+                        SetMethod(RequestMethod.Address_Modify_req);
                         break;
                     }
 

@@ -1,4 +1,3 @@
-using LanroVik.Network;
 using LanroVik.ViewModels;
 
 

@@ -50,15 +50,15 @@ namespace DorviNix.ViewModels
         {
             switch (eId)
             {
-                case AddressImp.SET_DEFAULT_ADDRESS_REQ:
+                case com.norvalia.communication.BusinessRequestType.SETDEFAULT_ADDRESS_REQ:
                     {
-                        SetMethod(ConstKey.Key_ReqMehotd_SETDEFAULT_ADDRESS_REQ);
+                        SetMethod(RequestMethod.Address_SetDefault_req);
 
                         break;
                     }
-                case AddressImp.DEL_ADDRESS_REQ:
+                case com.norvalia.communication.BusinessRequestType.DEL_ADDRESS_REQ:
                     {
-                        SetMethod(ConstKey.Key_ReqMehotd_DEL_ADDRESS_REQ);
+                        SetMethod(RequestMethod.Address_Delete_req);
 
                         break;
                     }

@@ -3,7 +3,6 @@ using com.norvalia.belrivia;
 using System.Collections.Generic;
 using System.Linq;
 using LanroVik.MVVM.Contracts;
-using LanroVik.Util;
 using DorviNix.ViewModels;
 
 namespace DorviNix.ViewModels
@@ -76,7 +75,7 @@ namespace DorviNix.ViewModels
         {
             switch (eId)
             {
-                case (int)FmEvent.AUCTION_ADDRESS_REQ:
+                case com.norvalia.communication.BusinessRequestType.GET_ADDRESSLIST_REQ:
                     {
                         this.SetMethod("AUCTION_ADDRESS_REQ");
                         if (rId == TbResultCode.RESULT_SUCCESS)

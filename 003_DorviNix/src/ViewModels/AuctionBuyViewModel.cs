@@ -8,7 +8,6 @@ using LanroVik.Core;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
 using LanroVik.Navigation;
-using taiji.apollo;
 using DorviNix.MisaTo.MoControls.ViewContorls;
 
 namespace DorviNix.ViewModels

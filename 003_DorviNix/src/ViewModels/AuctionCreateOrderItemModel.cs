@@ -1,7 +1,6 @@
 using com.norvalia.belrivia;
 using com.norvalia.communication;
 using com.norvalia.common;
-using TMSDK.Config;
 
 namespace DorviNix.ViewModels
 {

@@ -1,20 +1,12 @@
 using System;
 using System.Collections.Generic;
-using DorviNix.Model;
+using System.Net;
 using com.norvalia.communication;
-using DorviNix.Models.TB;
 using System.Windows;
 using LanroVik.Navigation;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
-using com.norvalia.TMSDK.Models;
-using com.norvalia.tae.mobile.logic.context;
-using com.norvalia.tae.LogicPlugin;
-using com.norvalia.TMSDK;
-using DorviNix.Common;
 using LanroVik;
-using DorviNix.ViewModels.ItemEvaluationViewModel;
-using DorviNix.ViewModels.MyNorvalia;
 
 namespace DorviNix.ViewModels
 {
@@ -53,8 +45,8 @@ namespace DorviNix.ViewModels
             }
         }
 
-        private DorviNix.Model.AuctionTradeBuyInfoItemModel_List auctionTradeBuyInfoItemModel_List = new DorviNix.Model.AuctionTradeBuyInfoItemModel_List();
-        public DorviNix.Model.AuctionTradeBuyInfoItemModel_List AuctionTradeBuyInfoItemModel_List
+        private DorviNix.ViewModels.AuctionTradeBuyInfoItemModel_List auctionTradeBuyInfoItemModel_List = new DorviNix.ViewModels.AuctionTradeBuyInfoItemModel_List();
+        public DorviNix.ViewModels.AuctionTradeBuyInfoItemModel_List AuctionTradeBuyInfoItemModel_List
         {
             get
             {
@@ -70,8 +62,8 @@ namespace DorviNix.ViewModels
             }
         }
 
-        private DorviNix.Model.AuctionCreateOrderItemModel_List auctionCreateOrderItemModel_List = new DorviNix.Model.AuctionCreateOrderItemModel_List();
-        public DorviNix.Model.AuctionCreateOrderItemModel_List AuctionCreateOrderItemModel_List
+        private DorviNix.ViewModels.AuctionCreateOrderItemModel_List auctionCreateOrderItemModel_List = new DorviNix.ViewModels.AuctionCreateOrderItemModel_List();
+        public DorviNix.ViewModels.AuctionCreateOrderItemModel_List AuctionCreateOrderItemModel_List
         {
             get
             {
@@ -293,7 +285,7 @@ namespace DorviNix.ViewModels
                             if (_tmAuctionTradeBuyInfoItemData.IsExistPostFee)
                             {
                                 // A shipping type of -100 is treated the same as no choice at all.
-                                if (_tmAuctionTradeBuyInfoItemData.SelectedAuctionShipping == null || _tmAuctionTradeBuyInfoItemData.SelectedAuctionShipping.ShippingType == -100)
+                                if (_tmAuctionTradeBuyInfoItemData.SelectedAuctionShipping == null || _tmAuctionTradeBuyInfoItemData.SelectedAuctionShipping.ShippingType == TradeOrderParam.ShippingType.INVALID)
                                 {
                                     this.Dialog.ShowMessageToast("请选择运输方式!");
                                     return;
@@ -368,8 +360,8 @@ namespace DorviNix.ViewModels
                                     // Reading ShippingType throws when no shipping is selected,
                                     // and the catch turns that into the same prompt as an
                                     // unselected choice.
-                                    int shippingType = item.SelectedAuctionShipping.ShippingType;
-                                    if (item.SelectedAuctionShipping.ShippingType == -100)
+                                    int shippingType = (int)item.SelectedAuctionShipping.ShippingType;
+                                    if (item.SelectedAuctionShipping.ShippingType == TradeOrderParam.ShippingType.INVALID)
                                     {
                                         this.Dialog.ShowMessageToast("请选择运输方式!");
                                           return;
@@ -733,7 +725,7 @@ namespace DorviNix.ViewModels
             if (context != null)
             {
                 var parms = context.Parameters;
-                if (context.NavigationMode == PageResuableMode.Normal)
+                if (context.NavigationMode == System.Windows.Navigation.NavigationMode.New)
                 {
                     if (parms != null && context.Parameters != null)
                     {
@@ -781,7 +773,7 @@ namespace DorviNix.ViewModels
                         }
                     }
                 }
-                else if (context.NavigationMode == PageResuableMode.Reback)
+                else if (context.NavigationMode == System.Windows.Navigation.NavigationMode.Back)
                 {
                     if (parms != null && context.Parameters != null)
                     {

@@ -64,7 +64,7 @@ namespace DorviNix.ViewModels
         {
             switch (eId)
             {
-                case EVENTS.AUCTION_DETAIL_REQ_EVENT: {//获取商品信息
+                case com.norvalia.communication.BusinessRequestType.AUCTION_DETAIL_REQ: {//获取商品信息
                         SetMethod("AUCTION_DETAIL_REQ");
                         if (rId == TbResultCode.RESULT_SUCCESS)
                         {
@@ -108,7 +108,7 @@ namespace DorviNix.ViewModels
                             //正常价格
                             itemData_detail.Price = string.Format("{0:0.00}", TmAuctionDetailItem.AuctionInfo.Price);
                             //邮费
-                            if (TmAuctionDetailItem.Delivery.DeliveryFeeType==DeliveryInfo.DeliveryFeeTypeEnum.DiffProvince)
+                            if (TmAuctionDetailItem.Delivery.DeliveryFeeType==DeliveryInfo.DeliveryFeeTypeEnum.BUYERAFORD)
                             {
                                 // For per-province fees each title is followed by a space, e.g. "A
                                 // B ".

@@ -6,15 +6,12 @@ using System.Windows;
 using System.Windows.Controls;
 using LanroVik;
 using LanroVik.MVVM.Contracts;
-using com.norvalia.openapi.response;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using com.norvalia.belrivia;
 using System.Windows.Navigation;
 using LanroVik.Navigation;
-using LanroVik.Tombstone;
 using UIExtensionMethods;
-using DorviNix.Pages;
 using LanroVik.Core;
 using com.norvalia.common;
 

@@ -67,7 +67,7 @@ namespace DorviNix.ViewModels
                             Dialog.ShowMessageToast("保存图片失败！！！");
                         };
                     // The download goes through the temporary cache.
-                    handler.QueueGetImageWithUrl(_selectedImageUrl, DataCacheType.CACHE_TEMP, _selectedImageUrl);
+                    handler.QueueGetImageWithUrl(_selectedImageUrl, DataCacheType.TEMP_FILE, _selectedImageUrl);
                 });
             #endregion
 

@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using com.norvalia.belrivia;
 using Microsoft.Phone.Controls;
-using TMDataContracts;
 using com.norvalia.common;
-using TMDataContracts.Message.MessageListItemModel;
 
 namespace DorviNix.ViewModels
 {

@@ -3,11 +3,8 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using LanroVik.ViewModels;
 using LanroVik.MVVM;
-using com.norvalia.common.data;
 using com.norvalia.common;
-using com.norvalia.belrivia.data;
 using com.norvalia.communication;
-using com.norvalia.communication.Business;
 using com.norvalia.belrivia;
 
 namespace DorviNix.ViewModels

@@ -7,7 +7,6 @@ using LanroVik.Core;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
 using LanroVik.Navigation;
-using DorviNix.Models;
 using DorviNix.MisaTo.MoControls.ViewContorls;
 
 namespace DorviNix.ViewModels

@@ -21,7 +21,7 @@ namespace DorviNix.ViewModels
 
             // Ordering uses the 30-day sales figure, which is the same Biz30day value later shown
             // as MonthSales on each item.
-            _searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_BIZ30DAY);
+            _searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_POPULAR);
 
             SetPageDataModel(_searchImp.DataProvider_SearchAuction);
 

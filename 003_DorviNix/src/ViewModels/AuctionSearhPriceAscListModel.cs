@@ -16,7 +16,7 @@ namespace DorviNix.ViewModels {
 			_searchImp = new SearchImp();
 			_searchImp.setSearchFlag(true, false, false, false);
 			// 排序规则SC_SORT_BY_PRICE_ASC 按价格小到大   SC_SORT_BY_PRICE_DESC  按价格大到小
-			_searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_SORT_BY_PRICE_ASC);
+			_searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_PRICE_RISE);
 			// 设置数据内容的来源
 			SetPageDataModel(_searchImp.DataProvider_SearchAuction);
 		}

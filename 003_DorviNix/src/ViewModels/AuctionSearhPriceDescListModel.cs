@@ -18,7 +18,7 @@ namespace DorviNix.ViewModels
         {
             _searchImp = new SearchImp();
             _searchImp.setSearchFlag(true, false, false, false);
-            _searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_Type_Price_Desc);
+            _searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_PRICE_DOWN);
             this.SetPageDataModel(_searchImp.DataProvider_SearchAuction);
         }
 

@@ -4,11 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using TMSDK.TmClient;
-using TMSDK.TmUI;
 using LanroVik.ViewModels;
 using com.norvalia.belrivia;
 using com.norvalia.communication;
-using TMSDK.TmUnit;
 
 namespace DorviNix.ViewModels
 {
@@ -26,7 +24,7 @@ namespace DorviNix.ViewModels
             _searchImp = new SearchImp();
             //排序方式设为按销量排序
             _searchImp.setSearchFlag(true, false, false, false);
-            _searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_Type_SalesAmt_MostSales);
+            _searchImp.setOrderCriteria(SearchCriteria.SC_Type.SC_QUANTITIY);
             SetPageDataModel(_searchImp.DataProvider_SearchAuction);
         }
 

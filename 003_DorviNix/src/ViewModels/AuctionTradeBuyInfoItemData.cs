@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using TMSDK.TmUI;
 using com.norvalia.communication;
 using com.norvalia.belrivia;
 using LanroVik.MVVM;

@@ -112,13 +112,13 @@ namespace DorviNix.ViewModels
                         for (int i = 0; i < delieveItem.Postage.Count; i++)
                         {
                             BuyAuctionDeliverItem.PostageItem posItem = delieveItem.Postage[i];
-                            if (posItem.Shipping == TradeOrderParam.ShippingType.ALL)
+                            if (posItem.Shipping == TradeOrderParam.ShippingType.FREE)
                             {
                                 itemData.AuctionShippingCollection.Add(new AuctionShipping { Desc = posItem.Desc, Price = double.Parse(posItem.Price), ShippingType = posItem.Shipping, ShippingDesc = posItem.Desc });
                             }
                             else
                             {
-                                // Non-ALL entries show the price with two decimals. Desc "EMS"
+                                // Non-FREE entries show the price with two decimals. Desc "EMS"
                                 // with Price "12.5" gives "EMS ￥ 12.50". A price that fails to
                                 // parse ends the loop in the catch, keeping the options added so
                                 // far.

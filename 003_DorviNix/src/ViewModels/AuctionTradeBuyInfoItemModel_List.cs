@@ -49,10 +49,10 @@ namespace DorviNix.ViewModels
         {          
             switch (eId)
             {
-                case (int)TBRequestID.AUCTION_CART_TRADEBUYINFO_REQ:
+                case BusinessRequestType.CART_TRADE_BUY_INFO_REQ:
                     {
                         this.SetMethod("AUCTION_CART_TRADEBUYINFO_REQ");
-                        if (rId == TbResultCode.RESULT_NORMAL)
+                        if (rId == TbResultCode.TBR_SUCCESS)
                         {
                             // The list is rebuilt from scratch on every successful reply, so no
                             // entries from an earlier reply remain.
@@ -73,16 +73,16 @@ namespace DorviNix.ViewModels
                                 // can be adjusted.
                                 data.AuctionShippingSelectionChanged += new RoutedEventHandler(data_AuctionShippingSelectionChanged);
                                 //默认值设置
-                                data.OldAuctionShipping = new AuctionShipping() { Desc = "请选择", Price = 0.0, ShippingDesc = "请选择", ShippingType = TradeOrderParam.ShippingType.TYPE_UNKNOW };
+                                data.OldAuctionShipping = new AuctionShipping() { Desc = "请选择", Price = 0.0, ShippingDesc = "请选择", ShippingType = TradeOrderParam.ShippingType.INVALID };
                                 // The placeholder leads the list with price 0.0, matching
                                 // OldAuctionShipping, so choosing it changes nothing in the total.
                                 data.AuctionShippingCollection = new ObservableCollection<AuctionShipping>();
-                                data.AuctionShippingCollection.Add(new AuctionShipping() { Desc = "请选择", Price = 0.0, ShippingDesc = "请选择", ShippingType = TradeOrderParam.ShippingType.TYPE_UNKNOW });
+                                data.AuctionShippingCollection.Add(new AuctionShipping() { Desc = "请选择", Price = 0.0, ShippingDesc = "请选择", ShippingType = TradeOrderParam.ShippingType.INVALID });
                                 foreach (var ship in cart.CartOrderPostPart.OrderPostInfoPartList)
                                 {
-                                    // Online choices show only the name. Other choices append the
+                                    // Free choices show only the name. Other choices append the
                                     // fee, e.g. PostFee 12.5 shows as name + " ￥ 12.50".
-                                    if (ship.Mode == TradeOrderParam.ShippingType.TYPE_ONLINE)
+                                    if (ship.Mode == TradeOrderParam.ShippingType.FREE)
                                     {
                                         data.AuctionShippingCollection.Add(new AuctionShipping { Desc = ship.Name, Price = ship.PostFee, ShippingType = ship.Mode, ShippingDesc = ship.Name });
                                     }

@@ -12,7 +12,6 @@ using TMSDK.TmClient;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
 using System.ComponentModel;
-using TMSDK.TmUI;
 
 namespace DorviNix.ViewModels
 {

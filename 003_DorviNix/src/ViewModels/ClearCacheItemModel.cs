@@ -5,7 +5,6 @@ using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using com.norvalia.common;
-using com.norvalia.machine;
 using com.norvalia.belrivia;
 namespace DorviNix.ViewModels
 {

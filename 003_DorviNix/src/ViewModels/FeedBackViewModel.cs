@@ -87,7 +87,7 @@ namespace DorviNix.ViewModels
                     Dictionary<string, object> param = new Dictionary<string, object>();
                     // The back key replaces this page with the main page, passing an empty
                     // parameter set.
-                    NavigationService.RequestNavigationReplaceWithParam(PageType.Get(PageType.EnumType.MainPage), param);
+                    NavigationService.RequestNavigationReplaceWithParam(DorviNix.PageType.Get(DorviNix.PageType.EnumType.MainPage), param);
                 }
             );
         }

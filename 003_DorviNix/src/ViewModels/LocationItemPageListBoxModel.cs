@@ -1,6 +1,5 @@
 using LanroVik.ViewModels;
 using LanroVik.MVVM;
-using com.norvalia.common.data;
 using com.norvalia.belrivia;
 using com.norvalia.communication;
 using com.norvalia.common;

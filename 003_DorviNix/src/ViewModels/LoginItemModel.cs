@@ -1,7 +1,6 @@
 using LanroVik.MVVM;
 using com.norvalia.belrivia;
 
-using SybeRo.entity;
 using com.norvalia.common;
 using UIExtensionMethods;
 
@@ -44,12 +43,12 @@ namespace DorviNix.ViewModels
             switch (eId)
             {
                 // Login and IFITEM results are both reported under the LOGIN_REQ key.
-                case LoginImp.LOGIN_REQ:
+                case com.norvalia.communication.BusinessRequestType.LOGIN_REQ:
                     {
-                        SetMethod(ConstKey.Key_ReqMehotd_LOGIN_REQ);
+                        SetMethod(RequestMethod.Login_req);
                         // When a check code is needed or was wrong, the new image URL is shown. An
                         // empty picurl leaves the previous code state unchanged.
-                        if (rId == TbResultCode.RESULT_FAIL_NEED_CHECK_CODE)
+                        if (rId == TbResultCode.TBR_LOGIN_NEED_CHECKCODE)
                         {
                             if (string.IsNullOrEmpty(this.loginImp.picurl) == false)
                             {
@@ -57,7 +56,7 @@ namespace DorviNix.ViewModels
                                 this.itemData.CheckCodeImage = this.loginImp.picurl;
                             }
                         }
-                        else if (rId == TbResultCode.RESULT_FAIL_CHECK_CODE_ERROR)
+                        else if (rId == TbResultCode.TBR_LOGIN_CHECKCODE_ERROR)
                         {
                             if (string.IsNullOrEmpty(this.loginImp.picurl) == false)
                             {
@@ -69,10 +68,10 @@ namespace DorviNix.ViewModels
                         break;
                     }
                 // Handled the same way as LOGIN_REQ.
-                case LoginImp.IFITEM_REQ:
+                case com.norvalia.communication.BusinessRequestType.GET_APPTOKEN:
                     {
-                        SetMethod(ConstKey.Key_ReqMehotd_LOGIN_REQ);
-                        if (rId == TbResultCode.RESULT_FAIL_NEED_CHECK_CODE)
+                        SetMethod(RequestMethod.Login_req);
+                        if (rId == TbResultCode.TBR_LOGIN_NEED_CHECKCODE)
                         {
                             if (string.IsNullOrEmpty(this.loginImp.picurl) == false)
                             {
@@ -80,7 +79,7 @@ namespace DorviNix.ViewModels
                                 this.itemData.CheckCodeImage = this.loginImp.picurl;
                             }
                         }
-                        else if (rId == TbResultCode.RESULT_FAIL_CHECK_CODE_ERROR)
+                        else if (rId == TbResultCode.TBR_LOGIN_CHECKCODE_ERROR)
                         {
                             if (string.IsNullOrEmpty(this.loginImp.picurl) == false)
                             {

@@ -14,9 +14,7 @@ using LanroVik.Navigation;
 using System.Collections.Generic;
 using System.Linq;
 using LanroVik.Controls;
-using com.norvalia.datacache.database;
 using LanroVik.ViewModels;
-using DorviNix.MisaTo.Images;
 using LanroVik.MVVM.Contracts;
 
 namespace DorviNix.ViewModels
@@ -470,7 +468,7 @@ namespace DorviNix.ViewModels
             TBTombstoneHelper.SaveVaule(pageState, "tombstone_property_input_is_remeber", _input_isRemeber);
 
             // This is written even when ParamsData is null.
-            TBDataCache.GetDataCacheInstance().SyncSaveCacheData("tombstone_property_params_dictionary_data", ParamsData, DataCacheType.PhoneFileMemory);
+            TBDataCache.GetDataCacheInstance().SyncSaveCacheData("tombstone_property_params_dictionary_data", ParamsData, DataCacheType.PERSIST_FILE);
         }
     }
 }

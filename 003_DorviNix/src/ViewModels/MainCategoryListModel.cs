@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using TMSDK.TmClient;
 using com.norvalia.common;
-using TMSDK.TmUtils;
 
 namespace DorviNix.ViewModels
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
-using DorviNix.WebData;
 using com.norvalia.common;
 using com.norvalia.belrivia;
 using TMSDK.TmClient;
@@ -43,7 +42,7 @@ namespace DorviNix.ViewModels
         {
             switch ((int)eId)
             {
-                case (int)FmEvent.REQ_MAIN_RECOMMEND:
+                case 911:
                     {
                         this.SetMethod("MAIN_RECOMMEND_REQ");
                         if (rId == TbResultCode.RESULT_SUCCESS)

@@ -61,7 +61,7 @@ namespace DorviNix.ViewModels
         {
             switch (eId)
             {
-                case EVENTS.DELETE_AUCTION_CART_EVENT: {//删除购物车宝贝
+                case BusinessRequestType.DEL_AUCTION_CART_REQ: {//删除购物车宝贝
                         SetMethod("DEL_SHOPPINGCART");
                         if (rId == TbResultCode.RESULT_SUCCESS) {
                             TMMesssageToast.Show("宝贝删除成功！");
@@ -69,7 +69,7 @@ namespace DorviNix.ViewModels
                         }
                     }
                     break;
-                case EVENTS.UPDATE_AUCTION_CART_EVENT: {//更新购物车宝贝
+                case BusinessRequestType.UPDATE_AUCTIONCOUNT_CART_REQ: {//更新购物车宝贝
                         SetMethod("UPDATE_SHOPPINGCART");
                         if (rId == TbResultCode.RESULT_SUCCESS)
                         {

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using LanroVik.Network;
 using System.Windows;
 using com.norvalia.common;
 using com.norvalia.communication;
 using com.norvalia.belrivia;
-using com.norvalia.dao;
-using com.norvalia.api.@base;
 
 namespace DorviNix.ViewModels
 {
@@ -189,7 +186,7 @@ namespace DorviNix.ViewModels
                 case 278:
                     SetMethod("DEL_SHOPPINGCART");
                     // On failure there is no toast and isDelSuccess is left as it was.
-                    if (rId == TbResultCode.TBSUCCESS)
+                    if (rId == TbResultCode.TBR_SUCCESS)
                     {
                         TMMesssageToast.Show("宝贝删除成功！");
                         isDelSuccess = true;
@@ -198,7 +195,7 @@ namespace DorviNix.ViewModels
                 case 281:
                     SetMethod("GET_ALL_SHOPPINGCART_LIST");
                     // On failure the existing lists and totals are kept unchanged.
-                    if (rId == TbResultCode.TBSUCCESS)
+                    if (rId == TbResultCode.TBR_SUCCESS)
                     {
                         // Clearing first turns every success into a full rebuild, so repeated
                         // fetches do not duplicate items.

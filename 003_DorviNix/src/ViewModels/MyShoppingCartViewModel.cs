@@ -285,7 +285,7 @@ namespace DorviNix.ViewModels
                             {
                                 // The matching DataBind case collects the cart IDs again from the
                                 // selection list for the current SelectedIndex.
-                                RunMethod(ConstKey.Key_ReqMehotd_DEL_SHOPPINGCART);
+                                RunMethod(RequestMethod.ShoppingCart_Del_req);
                             }
                         }
                         else
@@ -303,7 +303,7 @@ namespace DorviNix.ViewModels
                         {
                             if (MessageBox.Show("确定要删除选中的宝贝吗？", "提示", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                             {
-                                RunMethod(ConstKey.Key_ReqMehotd_DEL_SHOPPINGCART);
+                                RunMethod(RequestMethod.ShoppingCart_Del_req);
                             }
                         }
                         else
@@ -372,7 +372,7 @@ namespace DorviNix.ViewModels
         {
             base.OnInitializedFinished();
             SelectionEnabled = true;
-            RunMethod(ConstKey.Key_ReqMehotd_GET_ALL_SHOPPINGCART_LIST);
+            RunMethod(RequestMethod.ShoppingCart_GetList_req);
         }
 
         public override void OnNavigatedTo(LanroVik.Navigation.TBNavigationContext context, System.Windows.Navigation.NavigationMode mode, System.Windows.Navigation.NavigationContext navigationContext)
@@ -396,7 +396,7 @@ namespace DorviNix.ViewModels
 
                             if (needToReload)
                             {
-                                RunMethod(ConstKey.Key_ReqMehotd_GET_ALL_SHOPPINGCART_LIST);
+                                RunMethod(RequestMethod.ShoppingCart_GetList_req);
                             }
                         }
                     }
@@ -435,7 +435,7 @@ namespace DorviNix.ViewModels
         {
             switch (m)
             {
-                case ConstKey.Key_ReqMehotd_GET_ALL_SHOPPINGCART_LIST:
+                case RequestMethod.ShoppingCart_GetList_req:
                     {
                         // Removing the handler before adding it keeps exactly one handler
                         // attached, however many requests are started.
@@ -445,7 +445,7 @@ namespace DorviNix.ViewModels
                         break;
                     }
                 //删除操作
-                case ConstKey.Key_ReqMehotd_DEL_SHOPPINGCART:
+                case RequestMethod.ShoppingCart_Del_req:
                     {
                         //操作reqmethod的结果处理
                         shoppingCartListModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
@@ -496,7 +496,7 @@ namespace DorviNix.ViewModels
             switch (method)
             {
                 //购物车删除
-                case ConstKey.Key_ReqMehotd_DEL_SHOPPINGCART:
+                case RequestMethod.ShoppingCart_Del_req:
                     switch (SelectedIndex)
                     {
                         //有效宝贝
@@ -524,7 +524,7 @@ namespace DorviNix.ViewModels
                             shoppingCartListModel.isDelSuccess = false;
                             // The full list is reloaded after every delete result, whether it
                             // succeeded or not.
-                            RunMethod(ConstKey.Key_ReqMehotd_GET_ALL_SHOPPINGCART_LIST);
+                            RunMethod(RequestMethod.ShoppingCart_GetList_req);
                             SelectionEnabled = true;
 
                             break;
@@ -545,14 +545,14 @@ namespace DorviNix.ViewModels
                                 ShoppingCartListModel.InvalidTotalPrice = String.Format("{0:0.00}", "0.00");
                             }
                             shoppingCartListModel.isDelSuccess = false;
-                            RunMethod(ConstKey.Key_ReqMehotd_GET_ALL_SHOPPINGCART_LIST);
+                            RunMethod(RequestMethod.ShoppingCart_GetList_req);
                             InValidSelectionEnabled = true;
 
                             break;
                     }
                     break;
                 //购物车列表加载完成
-                case ConstKey.Key_ReqMehotd_GET_ALL_SHOPPINGCART_LIST:
+                case RequestMethod.ShoppingCart_GetList_req:
                     // Both selection lists are emptied on every reload, so checkout and delete
                     // need a fresh selection afterwards.
                     SelectionEnabled = true;

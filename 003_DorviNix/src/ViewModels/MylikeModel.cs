@@ -6,7 +6,6 @@ using com.norvalia.common;
 using com.norvalia.communication;
 using com.norvalia.belrivia;
 using System.Windows;
-using TMSDK.Config;
 
 namespace DorviNix.ViewModels
 {

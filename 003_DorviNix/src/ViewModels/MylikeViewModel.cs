@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using LanroVik.Core;
-using LanroVik.Data.Request.Net;
 using LanroVik.MVVM;
-using LanroVik.PhoneView.ThemesCJ;
 using LanroVik.ViewModels;
 using com.norvalia.belrivia;
 using System.Collections.ObjectModel;
 using System.Windows;
-using SybeRo.DataModel.UserTrade;
-using Taobao.Device.TB.Store;
 using LanroVik.MVVM.Contracts;
 using DorviNix;
 

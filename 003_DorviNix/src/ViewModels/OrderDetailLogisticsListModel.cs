@@ -9,8 +9,6 @@ using com.norvalia.belrivia;
 using com.norvalia.common;
 using System.Collections.ObjectModel;
 using Microsoft.Phone.Controls;
-using com.norvalia.tao;
-using TMDataContracts;
 
 namespace DorviNix.ViewModels
 {

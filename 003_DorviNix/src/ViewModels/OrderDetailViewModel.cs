@@ -1,9 +1,8 @@
 using System.Collections.Generic;
+using System.Net;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
-using DorviNix.WebData;
 using com.norvalia.belrivia;
-using LanroVik.Util;
 using DorviNix.ViewModels;
 using com.norvalia.datacache;
 using System.Windows;
@@ -15,7 +14,7 @@ namespace DorviNix.ViewModels
     /// Shows one TradeItem's details. The order's Status decides whether the app bar offers pay,
     /// confirm receipt, or nothing.
     /// </summary>
-    public class OrderDetailViewModel : LanroVik.MVVM.TMViewModelBase
+    public class OrderDetailViewModel : DorviNix.TMViewModelBase
     {
         public OrderAndGoodDetailListModel OrderAndGoodsDetailListModelCollection
         {
@@ -264,7 +263,7 @@ namespace DorviNix.ViewModels
                     // after returning counts as a change.
                     SelectedItem = null;
                     ListBoxSelectedIndex = -1;
-                    NavigationService.RequestNavigationWithParam(PageType.Get(PageType.EnumType.AuctionDetailView), nativeDict);
+                    NavigationService.RequestNavigationWithParam(DorviNix.PageType.Get(DorviNix.PageType.EnumType.AuctionDetailView), nativeDict);
 
                 }
 
@@ -276,7 +275,7 @@ namespace DorviNix.ViewModels
         {
             switch (e.m_EventId)
             {
-                case (int)FmEvent.REQ_CONFIRM_GOODS_URL:
+                case com.norvalia.communication.BusinessRequestType.GET_CONFIRMGOODSURL_REQ:
                     {
 
                         Dictionary<string, object> nativeDict = new Dictionary<string, object>();
@@ -486,9 +485,9 @@ namespace DorviNix.ViewModels
         public override void Restore(IDictionary<string, object> pageState)
         {
             base.Restore(pageState);
-            // Read back from LocalDB so that the Back path in OnNavigatedTo has an item after the
+            // Read back from the persisted file so that the Back path in OnNavigatedTo has an item after the
             // app was tombstoned.
-            item = TBDataCache.GetDataCacheInstance().SyncGetCacheData<TradeItem>("tombstone_item", DataCacheType.LocalDB);
+            item = TBDataCache.GetDataCacheInstance().SyncGetCacheData<TradeItem>("tombstone_item", DataCacheType.PERSIST_FILE);
         }
         
     }

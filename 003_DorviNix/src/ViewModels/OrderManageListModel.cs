@@ -31,7 +31,7 @@ namespace DorviNix.ViewModels
 
         public override LanroVik.ViewModels.TBListItemData CreateListItemData(int index)
         {
-            TBLog.WriteLine(TBLog.TBLogType.Debug, index.ToString());
+            TBLog.WriteLine(TBLog.TBLogType.TBPAGELISTBOX_LOG, index.ToString());
             return new OrderManageItemData(index, false);
         }
 

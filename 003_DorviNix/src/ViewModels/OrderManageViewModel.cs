@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
 using LanroVik.Core;
-using LanroVik.Data.Request.Net;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
 using LanroVik.Navigation;
-using LanroVik.PhoneView.ThemesCJ;
 using LanroVik.ViewModels;
 using com.norvalia.belrivia;
 using System.Windows;
-using SybeRo.DataModel.UserTrade;
 using System.ComponentModel;
-using Taobao.Device.TB.Store;
 using System.Collections;
 using System.Windows.Threading;
 
@@ -41,7 +37,7 @@ namespace DorviNix.ViewModels
                     // Cleared before navigating so the same order can be picked again after
                     // returning, since the setter notifies only on a real change.
                     Selecteditem = null;
-                    NavigationService.RequestNavigationWithParam(PageType.Get(PageType.EnumType.OrderDetailPage), paramsDic);
+                    NavigationService.RequestNavigationWithParam(DorviNix.PageType.Get(DorviNix.PageType.EnumType.OrderDetailPage), paramsDic);
                     
                 }
             });

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
-using DorviNix.Resources.Entity;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
 using LanroVik.Navigation;
@@ -59,13 +58,13 @@ namespace DorviNix.ViewModels
                 switch (e.m_EventId)
                 {
                     // Other event ids are ignored.
-                    case (int)TMEventID.EVENTID_TRADESCOUNT:
+                    case com.norvalia.communication.BusinessRequestType.GET_TRADESCOUNT_REQ:
                         {
                             var requestResult = e.m_Result;
 
                             // call is raised only on success with an entry for waitconfirmOrder.
                             // Otherwise nothing is raised.
-                            if (requestResult == com.norvalia.common.TbResultCode.RESULT_SUCESS)
+                            if (requestResult == com.norvalia.common.TbResultCode.TBR_SUCCESS)
                             {
                                 var tradeCountMap = tradesCountImp.getTradeDoMap();
 

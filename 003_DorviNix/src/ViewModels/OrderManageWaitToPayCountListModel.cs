@@ -33,7 +33,7 @@ namespace DorviNix.ViewModels
             Deployment.Current.Dispatcher.BeginInvoke(delegate() {
                 switch (e.m_EventId)
                 {
-                    case EVENTS.TRADES_COUNT_REQ_EVENT:
+                    case com.norvalia.communication.BusinessRequestType.GET_TRADESCOUNT_REQ:
                         if (e.m_Result == TbResultCode.RESULT_SUCCESS) {//获取数据成功
                             Dictionary<TradesRecordDo.TradeStatus, TradesRecordDo> dic = tradesCountImp.getTradeDoMap();
                             // With no WAIT_BUYER_PAY entry in the map, no event is raised.

@@ -9,15 +9,11 @@ using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;
-using LanroVik.MVVM.Contracts.Navigation;
-using LanroVik.MVVM.Contracts.Xaml.Dialogs;
 using LanroVik.Navigation;
-using com.norvalia.model.promotion;
 using TMSDK.TmClient;
 using System.Collections;
 using System.ComponentModel;
 using DorviNix.MoControls;
-using LanroVik.TBCore;
 
 namespace DorviNix.ViewModels
 {

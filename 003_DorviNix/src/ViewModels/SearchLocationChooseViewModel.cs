@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq; 
 using System.Windows;
 using System.Windows.Controls; 
-using DorviNix.Resources.Entity;
 using DorviNix.MisaTo.Data;
 using LanroVik.MVVM;
 using LanroVik.MVVM.Contracts;

@@ -5,7 +5,6 @@ using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using System.Collections.Generic;
 using DorviNix.MisaTo;
-using DorviNix.Model;
 using LanroVik.Core;
 using LanroVik.MVVM;
 using LanroVik.Navigation;

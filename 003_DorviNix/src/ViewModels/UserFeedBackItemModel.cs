@@ -25,7 +25,7 @@ namespace DorviNix.ViewModels
             switch (eId)
             {
                 // Only the method name is set; the result code is not examined here.
-                case EVENTS.USER_FEED_BACK_EVENT:
+                case com.norvalia.communication.BusinessRequestType.USERFEEDBACK_REQ:
                     SetMethod("USER_FEEDBACK_REQ");
                     break;
             }

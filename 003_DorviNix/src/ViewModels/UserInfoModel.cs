@@ -29,11 +29,11 @@ namespace DorviNix.ViewModels
         {
             switch (eId)
             {
-                case (int)TapiEvent.TAPIEVENT_GET_USER_INFO:
+                case com.norvalia.communication.BusinessRequestType.GET_USERINFO_REQ:
                     {
                         // The method name is set for every outcome, including failed requests.
                         SetMethod("GET_USER_INFO_REQ");
-                        if (rId == TbResultCode.T_OK)
+                        if (rId == TbResultCode.TBR_SUCCESS)
                         {
                             UserInfoItem userinfoItem = userInfoImp.getUserInfo();
                             // On a failed result or a null item, userInfoItemData keeps its

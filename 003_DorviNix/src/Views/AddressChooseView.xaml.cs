@@ -60,25 +60,25 @@ namespace DorviNix.Views
         /// </summary>
         private void itemModel_TBPageListBoxModelStatusChanged(object sender, LanroVik.ViewModels.TBPageListBoxModelStatusChangedEventArgs e)
         {
-            if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.DataBindAccept)
+            if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.AddingListItems)
             {
                 return;
             }
-            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.NextPageDataBindAccept ||
-                e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.FinalPageDataBindAccept ||
-                e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.PreviousPageDataBindAccept)
+            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.WaitToAddListItems ||
+                e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.NoMoreData ||
+                e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.ExistCacheData)
             {
                 return;
             }
-            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.ReleaseLoadingIcon)
+            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.FinishedAddListItems)
             {
                 return;
             }
-            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.DataFetchAccept)
+            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.FetchingData)
             {
                 return;
             }
-            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.NotifyError)
+            else if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.GetDataError)
             {
                 TmDialog t = new TmDialog();
                 t.ShowMessageToast("亲，网络连接有问题哦，请稍后再试。");

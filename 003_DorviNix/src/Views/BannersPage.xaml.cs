@@ -4,12 +4,8 @@ using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using System.Collections.Generic;
 using DorviNix.ViewModels;
-using ImageProxyLibrary;
-using DorviNix.MisaTo.MoControls.Shell;
 using com.norvalia.datacache;
 using DorviNix.MisaTo.MoBehaviors;
-using DorviNix.BLogic;
-using DorviNix.Model;
 using DorviNix.MisaTo;
 using LanroVik.Core;
 
@@ -75,11 +71,11 @@ namespace DorviNix.Views
                 // pictures are not downloaded again.
                 if (null == bannerProperty.CellOneImgSource && !string.IsNullOrEmpty(bannerProperty.CellOneImgURL))
                 {
-                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellOneImgURL, DataCacheType.DATACACHETYPE_MEMORY_AND_LOCAL, i + ",1");
+                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellOneImgURL, DataCacheType.PERSIST_FILE, i + ",1");
                 }
                 if (null == bannerProperty.CellTwoImgSource && !string.IsNullOrEmpty(bannerProperty.CellTwoImgURL))
                 {
-                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellTwoImgURL, DataCacheType.DATACACHETYPE_MEMORY_AND_LOCAL, i + ",2");
+                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellTwoImgURL, DataCacheType.PERSIST_FILE, i + ",2");
                 }
             }
         }

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
 using DorviNix.ViewModels;
-using com.norvalia.TBCommon.Command;
 using System.Windows.Media.Animation;
 
 namespace DorviNix.Views

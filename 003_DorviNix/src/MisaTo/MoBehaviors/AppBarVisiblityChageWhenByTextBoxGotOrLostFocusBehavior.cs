@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
 using Microsoft.Phone.Controls;
-using TMDataContracts;
 
 namespace DorviNix.MisaTo.MoBehaviors
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Interactivity;
-using TMSDK.TmUI;
 
 namespace DorviNix.MisaTo.MoBehaviors
 {

@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using DorviNix.ViewModels;
-using TMSDK.TmUnit;
-using TMSDK.TmUI;
 
 namespace DorviNix.MisaTo.MoControls.ViewContorls
 {

@@ -107,20 +107,6 @@ namespace DorviNix.MisaTo.MoControls.ViewContorls
         }
     }
 
-    #region event args
-    /// <summary>
-    /// Carries the PropValue the user picked. Only enabled values are sent.
-    /// </summary>
-    public class SkuListPickerSelectionChangedEventArgs : EventArgs
-    {
-        public SkuListPickerSelectionChangedEventArgs(DorviNix.ViewModels.PropValue value)
-        {
-            ChangedValue = value;
-        }
-
-        public DorviNix.ViewModels.PropValue ChangedValue { get; set; }
-    }
-    #endregion
 
 
 
