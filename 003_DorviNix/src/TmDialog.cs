@@ -55,7 +55,7 @@ namespace DorviNix
     /// </summary>
     public static class TMMesssageToast
     {
-        private static LanroVik.Controls.TBToast _tbToast;
+        private static LanroVik.Controls.TBToast _tbToast = new LanroVik.Controls.TBToast();
 
         public static void Show(string message)
         {

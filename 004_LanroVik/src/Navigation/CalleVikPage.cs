@@ -275,6 +275,8 @@ namespace LanroVik.Navigation
                 {
                     NavigationService.GoBack(null);
                 });
+                // The page is loaded and the view model wired: it may now run its requests.
+                vm.OnInitializedFinished();
             });
             Loaded += loaded;
         }

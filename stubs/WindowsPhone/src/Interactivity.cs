@@ -147,6 +147,26 @@ namespace System.Windows.Interactivity
         protected new T AssociatedObject { get { return (T)base.AssociatedObject; } }
     }
 
+    /// <summary>
+    /// Runs a command when its trigger fires: with CommandParameter when one is set, else with the
+    /// trigger's argument (the event's args), the way the app's views hand selections to commands.
+    /// </summary>
+    public sealed class InvokeCommandAction : TriggerAction<DependencyObject>
+    {
+        public static readonly DependencyProperty CommandProperty = DependencyProperty.Register("Command", typeof(System.Windows.Input.ICommand), typeof(InvokeCommandAction), null);
+        public static readonly DependencyProperty CommandParameterProperty = DependencyProperty.Register("CommandParameter", typeof(object), typeof(InvokeCommandAction), null);
+
+        public System.Windows.Input.ICommand Command { get { return (System.Windows.Input.ICommand)GetValue(CommandProperty); } set { SetValue(CommandProperty, value); } }
+        public object CommandParameter { get { return GetValue(CommandParameterProperty); } set { SetValue(CommandParameterProperty, value); } }
+
+        protected override void Invoke(object parameter)
+        {
+            var command = Command;
+            object argument = CommandParameter ?? parameter;
+            if (command != null && command.CanExecute(argument)) command.Execute(argument);
+        }
+    }
+
     public abstract class TargetedTriggerAction : TriggerAction
     {
         public static readonly DependencyProperty TargetObjectProperty = DependencyProperty.Register("TargetObject", typeof(object), typeof(TargetedTriggerAction), null);
