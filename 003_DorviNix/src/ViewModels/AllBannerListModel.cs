@@ -18,12 +18,12 @@ namespace DorviNix.ViewModels
         public string bgColor;
         private TmAllBannerImp tmAllBannerImp;
 
-        public ObservableCollection<BannerItemData> BannerListModelCollection { get; set; }
+        public ObservableCollection<BannerProperty> BannerListModelCollection { get; set; }
 
         public AllBannerListModel()
         {
             tmAllBannerImp = new TmAllBannerImp();
-            BannerListModelCollection = new ObservableCollection<BannerItemData>();
+            BannerListModelCollection = new ObservableCollection<BannerProperty>();
             this.SetImpPro(tmAllBannerImp);
         }
 
@@ -55,7 +55,7 @@ namespace DorviNix.ViewModels
                             int i = 0;
                             foreach (Banners banner in temp.banners)
                             {
-                                BannerItemData one = new BannerItemData();
+                                BannerProperty one = new BannerProperty();
                                 // Every banner must have at least one cell, or this index throws.
                                 // bgColor ends up holding the last banner's colour.
                                 one.MainBgColor = "#"+banner.cells[0].bgColor;

@@ -30,11 +30,11 @@ namespace DorviNix.MisaTo.MoBehaviors
                     // than "One" or "Two" leaves the id empty.
                     if (AssociatedObject.Tag.ToString() == "One")
                     {
-                        auctionid = ((s as TBImage).DataContext as BannerItemData).CellOneID;
+                        auctionid = ((s as TBImage).DataContext as BannerProperty).CellOneID;
                     }
                     else if (AssociatedObject.Tag.ToString() == "Two")
                     {
-                        auctionid = ((s as TBImage).DataContext as BannerItemData).CellTwoID;
+                        auctionid = ((s as TBImage).DataContext as BannerProperty).CellTwoID;
                     }
 
                     // A null or empty id ends the tap without navigating.
