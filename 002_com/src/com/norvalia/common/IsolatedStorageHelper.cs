@@ -450,8 +450,8 @@ namespace com.norvalia.common
                 using (IsolatedStorageFile storage = IsolatedStorageFile.GetUserStoreForApplication())
                 {
                     // For example, "data/cache/file.txt" clears the contents of "data/cache", and
-                    // "data/cache/" clears "data".
-                    string dir = System.IO.Path.GetDirectoryName(directory.Trim('/'));
+                    // "data/cache/" clears "data"; "TBImages\" clears "TBImages" ('\' is the phone's separator).
+                    string dir = System.IO.Path.GetDirectoryName(directory.Trim('/').Replace('\\', '/'));
                     // Trimming slashes at the beginning and at the end of the pattern is required
                     // to make Silverlight accept the pattern for our directories.
 
