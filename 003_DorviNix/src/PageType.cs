@@ -51,6 +51,11 @@ namespace DorviNix
 			return otherType != null && _type.Equals(otherType._type);
 		}
 
+		public override bool Equals(object obj)
+		{
+			return Equals(obj as IPageType);
+		}
+
 		public override int GetHashCode()
 		{
 			return _type.GetHashCode();
