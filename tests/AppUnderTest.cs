@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Reflection;
 using DorviNix.ApiServer;
 using DorviNix.PhoneHost;
+using DorviNix.ViewModels;
+using LanroVik.Navigation;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -20,13 +23,28 @@ namespace DorviNix.Tests
 
         public StringWriter Output { get; private set; }
 
+        public string StorageDir { get; private set; }
+
         public static AppUnderTest Start()
+        {
+            return Start(Path.Combine(Path.GetTempPath(), "dorvinix-" + Guid.NewGuid().ToString("N")));
+        }
+
+        /// <summary>
+        /// Starts the app on the given isolated storage folder; the folder of an ended app is a
+        /// restart of that app. As in a new process, the page map and the search history that the
+        /// app fills once per process start empty.
+        /// </summary>
+        public static AppUnderTest Start(string storageDir)
         {
             AppUnderTest app = new AppUnderTest();
             app.Server = ShopServer.Start(0);
+            app.StorageDir = storageDir;
             Environment.SetEnvironmentVariable("DORVINIX_API_BASE", app.Server.BaseUrl);
-            Environment.SetEnvironmentVariable("DORVINIX_STORAGE_DIR", Path.Combine(Path.GetTempPath(), "dorvinix-" + Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("DORVINIX_STORAGE_DIR", storageDir);
             System.IO.IsolatedStorage.IsolatedStorageSettings.Reset();
+            typeof(PageMapping).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(AuctionSearchHistoryModel).GetField("searchHistoryList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             app.Output = new StringWriter();
             app.Phone = Phone.Start(app.Output);
             return app;

@@ -13,12 +13,15 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
+using LanroVik.ViewModels;
 
 namespace DorviNix.PhoneHost
 {
     public class Phone
     {
         private readonly TextWriter output;
+
+        private readonly Dictionary<Popup, string> shownPopups = new Dictionary<Popup, string>();
 
         public App App { get; private set; }
 
@@ -43,13 +46,14 @@ namespace DorviNix.PhoneHost
             Phone phone = new Phone(output);
             Deployment.Current.Dispatcher.AttachToCurrentThread();
             PhoneDialogs.Shown += (s, e) => output.WriteLine("[dialog] " + e);
+            foreach (Popup left in Popup.OpenPopups)
+            {
+                phone.shownPopups[left] = PhoneInput.TextOf(left.Child);
+            }
             Popup.AnyOpened += (s, e) =>
             {
-                string shown = PhoneInput.TextOf(((Popup)s).Child);
-                if (shown.Length > 0)
-                {
-                    output.WriteLine("[toast] " + shown);
-                }
+                phone.shownPopups.Remove((Popup)s);
+                phone.ShowPopup((Popup)s);
             };
             Dispatcher.WorkFailed += (s, e) => output.WriteLine("[error] " + e.ExceptionObject);
             phone.App = new App();
@@ -111,7 +115,10 @@ namespace DorviNix.PhoneHost
                     PhoneInput.Type((Control)Find(words[1]), words.Length > 2 ? words[2] : "");
                     break;
                 case "select":
-                    PhoneInput.Select((Selector)Find(words[1]), int.Parse(words[2]));
+                    PhoneInput.Select(SelectorIn(Find(words[1])), int.Parse(words[2]));
+                    break;
+                case "scroll":
+                    ScrollToEnd((ItemsControl)Find(words[1]));
                     break;
                 case "back":
                     if (!Frame.PressBackKey())
@@ -139,7 +146,48 @@ namespace DorviNix.PhoneHost
                     break;
             }
             Settle();
+            foreach (Popup popup in Popup.OpenPopups)
+            {
+                ShowPopup(popup);
+            }
             return !Closed;
+        }
+
+        /// <summary>
+        /// Prints what a popup shows when it opens, and again when its text changes while it stays
+        /// open (a toast shown anew with another message).
+        /// </summary>
+        private void ShowPopup(Popup popup)
+        {
+            string shown = PhoneInput.TextOf(popup.Child);
+            string was;
+            if (shown.Length > 0 && !(shownPopups.TryGetValue(popup, out was) && was == shown))
+            {
+                output.WriteLine("[toast] " + shown);
+            }
+            shownPopups[popup] = shown;
+        }
+
+        /// <summary>
+        /// The list itself, or the list a control shows as its content (a grouped list's rows).
+        /// </summary>
+        private static Selector SelectorIn(object element)
+        {
+            UserControl control = element as UserControl;
+            return (Selector)(control != null ? control.Content : element);
+        }
+
+        /// <summary>
+        /// The user scrolls a paging list to its end: as the list's scrolled-to-bottom does, its
+        /// model is told to fetch more (the stand-in has no scroll viewer to report the end).
+        /// </summary>
+        private static void ScrollToEnd(ItemsControl list)
+        {
+            TBPageListBoxModel model = list.ItemsSource as TBPageListBoxModel;
+            if (model != null)
+            {
+                model.TryGoToStatus(TBPageListBoxModelStatus.WaitToFetchMore);
+            }
         }
 
         private void Close()

@@ -1,6 +1,7 @@
 // The host example: the phone's part. It starts the app on its start page, then reads one action
-// per line from standard input (tap NAME, type NAME TEXT, select NAME INDEX, back, answer ok|cancel,
-// show, deactivate, activate preserved|tombstoned, quit) and prints what the app shows.
+// per line from standard input (tap NAME, type NAME TEXT, select NAME INDEX, scroll NAME, back,
+// answer ok|cancel, show, deactivate, activate preserved|tombstoned, quit) and prints what the app
+// shows.
 using System;
 
 namespace DorviNix.PhoneHost

@@ -347,8 +347,20 @@ namespace XamlStep
         /// <summary>Attributes, then property elements and content, of an element held in variable v.</summary>
         private void ProcessElementBody(XElement el, ITypeSymbol type, string v, Scope scope, string scopeVar)
         {
+            int mark = scope.Deferred.Count;
             foreach (XAttribute a in el.Attributes())
                 ProcessAttribute(el, a, type, v, scope, scopeVar);
+            // The phone's parser sets attributes before child elements, so an element's own
+            // {Binding}s exist when its behaviors attach (a behavior may read them in OnAttached).
+            if (el.Elements().Any(c => c.Name.LocalName == "Interaction.Behaviors"))
+            {
+                for (int i = mark; i < scope.Deferred.Count; )
+                {
+                    if (!scope.Deferred[i].StartsWith(Runtime + ".SetBinding(", StringComparison.Ordinal)) { i++; continue; }
+                    scope.Body.Add(scope.Deferred[i]);
+                    scope.Deferred.RemoveAt(i);
+                }
+            }
 
             var content = new List<XNode>();
             foreach (XNode node in el.Nodes())

@@ -62,7 +62,7 @@ namespace DorviNix.ViewModels
                 {
                     if (!string.IsNullOrEmpty(fileterItemData.LowPrice))
                         int.Parse(fileterItemData.LowPrice);
-                    if (!string.IsNullOrEmpty(fileterItemData.LowPrice))
+                    if (!string.IsNullOrEmpty(fileterItemData.HighPrice))
                         int.Parse(fileterItemData.HighPrice);
                 }
                 catch (Exception e)
@@ -70,10 +70,10 @@ namespace DorviNix.ViewModels
                 }
                 finally
                 {
-                    int high = string.IsNullOrEmpty(fileterItemData.LowPrice) ? -1 : int.Parse(fileterItemData.LowPrice);
+                    int high = string.IsNullOrEmpty(fileterItemData.HighPrice) ? -1 : int.Parse(fileterItemData.HighPrice);
 
-                    int low = 9999999;
-                    _searchImp.setPriceFilter(high, low);
+                    int low = string.IsNullOrEmpty(fileterItemData.LowPrice) ? -1 : int.Parse(fileterItemData.LowPrice);
+                    _searchImp.setPriceFilter(low, high);
                 }
             }
             return this;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -11,7 +12,7 @@ namespace LanroVik.Controls
     /// shown flattened, a header row per group followed by its item rows. Tapping a header opens
     /// the group view, a list of the groups in a popup. Picking a group there raises
     /// GroupViewClosing; unless a handler cancels it, the view closes and the list scrolls to the
-    /// group.
+    /// group. Picking a row raises SelectionChanged with the rows' LongListSelectorItems.
     /// </summary>
     public class TBPerformanceLongListSelector : UserControl
     {
@@ -24,6 +25,7 @@ namespace LanroVik.Controls
 
         public event EventHandler<GroupViewOpenedEventArgs> GroupViewOpened;
         public event EventHandler<GroupViewClosingEventArgs> GroupViewClosing;
+        public event SelectionChangedEventHandler SelectionChanged;
 
         public IEnumerable ItemsSource
         {
@@ -34,6 +36,25 @@ namespace LanroVik.Controls
         public TBPerformanceLongListSelector()
         {
             Content = listBox;
+            listBox.SelectionChanged += listBox_SelectionChanged;
+        }
+
+        void listBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (SelectionChanged != null)
+            {
+                SelectionChanged(this, new SelectionChangedEventArgs(Tuples(e.RemovedItems), Tuples(e.AddedItems)));
+            }
+        }
+
+        private static IList Tuples(IList rows)
+        {
+            List<LongListSelectorItem> tuples = new List<LongListSelectorItem>();
+            foreach (TemplatedListBoxItem row in rows)
+            {
+                tuples.Add(row.Tuple);
+            }
+            return tuples;
         }
 
         private static void OnItemsSourcePropertyChanged(DependencyObject theTarget, DependencyPropertyChangedEventArgs theDependencyPropertyChangedEventArgs)
