@@ -575,12 +575,12 @@ namespace DorviNix.ApiServer
         }
 
         // ---- the pages with no envelope ----
-        /// <summary>wap_item_detail_attribute.htm: the description, cut in pages of 120 characters.</summary>
+        /// <summary>wap_item_detail_attribute.htm: the description, cut in pages of 40 characters.</summary>
         public JObject DescriptionPage(Req r)
         {
             Good g = Find(r.Q("item_num_id"));
             string text = g.Seed.desc ?? "";
-            const int per = 120;
+            const int per = 40;
             int pages = Math.Max(1, (text.Length + per - 1) / per), dp = Math.Min(Math.Max(1, r.Int("dp", 1)), pages);
             string part = text.Length == 0 ? "" : text.Substring((dp - 1) * per, Math.Min(per, text.Length - (dp - 1) * per));
             string stext = string.Join("；", (g.Seed.props ?? new Dictionary<string, string>()).Select(p => p.Key + "：" + p.Value));
