@@ -51,6 +51,10 @@ namespace DorviNix
 			return otherType != null && _type.Equals(otherType._type);
 		}
 
+		public override bool Equals(object obj) { return Equals(obj as IPageType); }
+
+		public override int GetHashCode() { return _type.GetHashCode(); }
+
 		public static PageType Get(string type)
 		{
 			// The name match ignores case. An unknown name throws ArgumentException, and a numeric

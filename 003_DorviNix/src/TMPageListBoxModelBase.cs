@@ -46,6 +46,7 @@ namespace DorviNix
             // response. Before any response these hold their defaults.
             if (e.NewStatus == TBPageListBoxModelStatus.NoNetworkConnection ||
                e.NewStatus == TBPageListBoxModelStatus.GetDataError ||
+               e.NewStatus == TBPageListBoxModelStatus.NoData ||
                e.NewStatus == TBPageListBoxModelStatus.WaitToAddListItems ||
                e.NewStatus == TBPageListBoxModelStatus.FetchingData ||
                e.NewStatus == TBPageListBoxModelStatus.RefreshingData)

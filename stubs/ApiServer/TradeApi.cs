@@ -550,7 +550,7 @@ namespace DorviNix.ApiServer
 
         private static JObject DivisionJson(Division d)
         {
-            return J.O("divisionName", d.name, "divisionCode", d.code, "isLeaf", J.B(d.children == null || d.children.Count == 0), "divisionChildList", new JArray());
+            return J.O("divisionName", d.name, "divisionCode", d.code, "isLeaf", d.children == null || d.children.Count == 0 ? "1" : "0", "divisionChildList", new JArray());
         }
 
         private JObject DivisionChildren(Req r)

@@ -198,6 +198,7 @@ namespace DorviNix.ViewModels
                         {
                             LocationItemListItemData data = ps["locationItem"] as LocationItemListItemData;
                             AddressItemData.Id = data.CategoryID;
+                            AddressItemData.DevisionCode = data.CategoryID;
                             AddressItemData.Province = ps["location"].ToString();
                             // Switches the location text to black once a real location has been
                             // picked.
