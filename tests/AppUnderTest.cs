@@ -35,6 +35,11 @@ namespace DorviNix.Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("DORVINIX_API_BASE", null);
+            // The app's toasts and progress bar go with it, so the next app's first toast opens (and prints).
+            foreach (System.Windows.Controls.Primitives.Popup popup in System.Windows.Controls.Primitives.Popup.OpenPopups)
+            {
+                popup.IsOpen = false;
+            }
             Server.Dispose();
         }
     }

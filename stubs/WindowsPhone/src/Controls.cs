@@ -1,5 +1,6 @@
 // Stand-in for the Windows Phone runtime, not the real thing: the controls the code and its XAML use.
-// Plain: children, content, items, text, selection, clicks; no templates, layout or drawing.
+// Plain: children, content, items, text, selection, clicks; no control templates, layout or drawing
+// (an item container shows its data through the ItemTemplate when code looks into it).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -345,12 +346,27 @@ namespace System.Windows.Controls
         public object Content { get { return GetValue(ContentProperty); } set { SetValue(ContentProperty, value); } }
         public DataTemplate ContentTemplate { get { return (DataTemplate)GetValue(ContentTemplateProperty); } set { SetValue(ContentTemplateProperty, value); } }
 
-        internal override IEnumerable<UIElement> LogicalChildren { get { var u = Content as UIElement; if (u != null) yield return u; } }
+        private FrameworkElement templateRoot;
+
+        internal override IEnumerable<UIElement> LogicalChildren { get { var u = Content as UIElement ?? TemplateRoot(); if (u != null) yield return u; } }
+
+        /// <summary>Content that is no element shows through ContentTemplate: its root is made on the first look, with the content as DataContext.</summary>
+        private FrameworkElement TemplateRoot()
+        {
+            if (templateRoot == null && Content != null && ContentTemplate != null)
+            {
+                templateRoot = ContentTemplate.LoadContent() as FrameworkElement;
+                if (templateRoot != null) { templateRoot.DataContext = Content; FrameworkElement.Adopt(this, templateRoot); }
+            }
+            return templateRoot;
+        }
 
         protected virtual void OnContentChanged(object oldContent, object newContent) { }
 
         private static void OnContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            FrameworkElement.Orphan(d, ((ContentControl)d).templateRoot);
+            ((ContentControl)d).templateRoot = null;
             FrameworkElement.Orphan(d, e.OldValue);
             FrameworkElement.Adopt(d, e.NewValue);
             ((ContentControl)d).OnContentChanged(e.OldValue, e.NewValue);

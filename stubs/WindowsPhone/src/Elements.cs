@@ -200,7 +200,7 @@ namespace System.Windows
     {
     }
 
-    /// <summary>Kept, never expanded: there is no rendering here.</summary>
+    /// <summary>Kept; expanded only by a content control whose content is no element (ContentControl), when code looks into it.</summary>
     public class DataTemplate : FrameworkTemplate
     {
         public DataTemplate() { }

@@ -42,7 +42,9 @@ namespace com.norvalia.datacache
 
         private MemoryStream _LoadImgStreamFromFile(string filePath)
         {
-            return IsolatedStorageHelper.LoadFile(filePath);
+            MemoryStream stream = IsolatedStorageHelper.LoadFile(filePath);
+            if (stream != null) stream.Position = 0;
+            return stream;
         }
 
         /// <summary>
