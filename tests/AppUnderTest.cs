@@ -32,8 +32,8 @@ namespace DorviNix.Tests
 
         /// <summary>
         /// Starts the app on the given isolated storage folder; the folder of an ended app is a
-        /// restart of that app. As in a new process, the page map and the search history that the
-        /// app fills once per process start empty.
+        /// restart of that app. As in a new process, the page map, the search history and the
+        /// pages' tombstone flags that the app fills once per process start empty.
         /// </summary>
         public static AppUnderTest Start(string storageDir)
         {
@@ -45,9 +45,16 @@ namespace DorviNix.Tests
             System.IO.IsolatedStorage.IsolatedStorageSettings.Reset();
             typeof(PageMapping).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(AuctionSearchHistoryModel).GetField("searchHistoryList", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            EmptyTombstoneFlags();
             app.Output = new StringWriter();
             app.Phone = Phone.Start(app.Output);
             return app;
+        }
+
+        /// <summary>The library's tombstone flag of each page, empty as a new process starts.</summary>
+        public static void EmptyTombstoneFlags()
+        {
+            typeof(TBTombstoneHelper).GetField("tombstonePageStack", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new System.Collections.Generic.Dictionary<string, bool>());
         }
 
         public void Dispose()

@@ -136,7 +136,7 @@ namespace DorviNix.PhoneHost
                     PhoneApplicationService.Current.Deactivate();
                     break;
                 case "activate":
-                    PhoneApplicationService.Current.Activate(words.Length < 2 || words[1] != "tombstoned");
+                    Activate(words.Length < 2 || words[1] != "tombstoned");
                     break;
                 case "quit":
                     Close();
@@ -188,6 +188,22 @@ namespace DorviNix.PhoneHost
             {
                 model.TryGoToStatus(TBPageListBoxModelStatus.WaitToFetchMore);
             }
+        }
+
+        /// <summary>
+        /// The user returns to the app. Tombstoned, the phone had ended its process and starts it anew:
+        /// a new App (with its own PhoneApplicationService and frame) that reads isolated storage again
+        /// from its files; the phone kept PhoneApplicationService.State and the journal, each page with
+        /// its State. Static fields of the app's classes keep their values in this process.
+        /// </summary>
+        private void Activate(bool preserved)
+        {
+            if (!preserved)
+            {
+                System.IO.IsolatedStorage.IsolatedStorageSettings.Reset();
+                App = new App();
+            }
+            PhoneApplicationService.Current.Activate(preserved, Frame);
         }
 
         private void Close()

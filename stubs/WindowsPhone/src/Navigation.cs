@@ -465,27 +465,31 @@ namespace Microsoft.Phone.Controls
             page.CallOnNavigatedFrom(new NavigationEventArgs(null, external, NavigationMode.New, false));
         }
 
-        internal void ReturnFromActivation(bool preserved)
+        internal void ReturnFromActivation(bool preserved, PhoneApplicationFrame left)
         {
-            var page = Content as Page;
-            if (page == null || CurrentSource == null) return;
+            var page = left.Content as Page;
+            Uri source = left.CurrentSource;
+            if (page == null || source == null) return;
             if (!preserved)
             {
-                // the process was gone: every page is made anew from its Uri, keeping its State
-                foreach (JournalEntry entry in journal) entry.Page = null;
+                // the process was gone: this frame takes the journal of the frame that was left, and every page
+                // is made anew from its Uri, keeping its State
+                List<JournalEntry> kept = left.journal.Select(entry => new JournalEntry(entry.Source, null, entry.State)).ToList();
+                journal.Clear();
+                journal.AddRange(kept);
                 var old = page as PhoneApplicationPage;
                 IDictionary<string, object> state = old == null ? null : old.State;
                 Content = null;
                 RaiseUnloadedTree();
-                Type type = PageRegistry.Resolve(CurrentSource);
+                Type type = PageRegistry.Resolve(source);
                 page = (Page)Activator.CreateInstance(type);
                 var pp = page as PhoneApplicationPage;
                 if (pp != null) pp.SetState(state);
-                Show(page, CurrentSource, NavigationMode.Back);
+                Show(page, source, NavigationMode.Back);
                 return;
             }
-            page.NavigationContext = new NavigationContext(CurrentSource);
-            var args = new NavigationEventArgs(page, CurrentSource, NavigationMode.Back, false);
+            page.NavigationContext = new NavigationContext(source);
+            var args = new NavigationEventArgs(page, source, NavigationMode.Back, false);
             page.CallOnNavigatedTo(args);
         }
 

@@ -109,10 +109,13 @@ namespace Microsoft.Phone.Shell
     public class PhoneApplicationService : IApplicationService
     {
         private static PhoneApplicationService current;
-        private readonly Dictionary<string, object> state = new Dictionary<string, object>();
+        private static PhoneApplicationFrame left;
+        private readonly Dictionary<string, object> state;
 
         public PhoneApplicationService()
         {
+            // a new instance of the app (after tombstoning) finds the State the phone kept
+            state = current == null ? new Dictionary<string, object>() : current.state;
             current = this;
             UserIdleDetectionMode = IdleDetectionMode.Enabled;
             ApplicationIdleDetectionMode = IdleDetectionMode.Enabled;
@@ -147,20 +150,24 @@ namespace Microsoft.Phone.Shell
         /// <summary>Host: the user leaves the app (Start key, a task). The page hears OnNavigatedFrom first.</summary>
         public void Deactivate()
         {
-            PhoneApplicationFrame frame = Frame;
-            if (frame != null) frame.LeaveForDeactivation();
+            left = Frame;
+            if (left != null) left.LeaveForDeactivation();
             var h = Deactivated;
             if (h != null) h(this, new DeactivatedEventArgs());
             System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings.Save();
         }
 
-        /// <summary>Host: the user returns. Tombstoned (preserved = false) means every page is made anew from the journal.</summary>
-        public void Activate(bool preserved)
+        /// <summary>
+        /// Host: the user returns. Tombstoned (preserved = false) means the process was gone: the host has made a new
+        /// App, whose frame (the root visual unless given) takes the journal of the frame that was left, every page
+        /// made anew from its Uri with its State.
+        /// </summary>
+        public void Activate(bool preserved, PhoneApplicationFrame frame = null)
         {
             var h = Activated;
             if (h != null) h(this, new ActivatedEventArgs(preserved));
-            PhoneApplicationFrame frame = Frame;
-            if (frame != null) frame.ReturnFromActivation(preserved);
+            if (frame == null) frame = Frame;
+            if (frame != null && left != null) frame.ReturnFromActivation(preserved, left);
         }
 
         /// <summary>Host: the app closes (Back on the first page). Settings are saved after Closing.</summary>
