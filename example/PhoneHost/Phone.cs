@@ -65,7 +65,7 @@ namespace DorviNix.PhoneHost
 
         /// <summary>
         /// Runs the dispatcher until the app has nothing left to do: no queued work, and nothing
-        /// arriving from the network for a moment.
+        /// arriving from the network for a moment; then prints what an open popup shows anew.
         /// </summary>
         public void Settle()
         {
@@ -76,6 +76,10 @@ namespace DorviNix.PhoneHost
                 dispatcher.RunUntilIdle();
             }
             while (DateTime.UtcNow < end && dispatcher.WaitForWork(TimeSpan.FromMilliseconds(400)));
+            foreach (Popup popup in Popup.OpenPopups)
+            {
+                ShowPopup(popup);
+            }
         }
 
         /// <summary>
@@ -146,10 +150,6 @@ namespace DorviNix.PhoneHost
                     break;
             }
             Settle();
-            foreach (Popup popup in Popup.OpenPopups)
-            {
-                ShowPopup(popup);
-            }
             return !Closed;
         }
 

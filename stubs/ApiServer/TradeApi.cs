@@ -368,6 +368,7 @@ namespace DorviNix.ApiServer
             decimal discount = o.Lines.Sum(l => (UnitOriginal(l.Good, l.Sku) - l.Unit) * l.Qty);
             bool finished = o.Status == "TRADE_FINISHED";
             Func<DateTime?, string> t = d => d.HasValue ? Store.Time(d.Value) : "";
+            // The client takes "sid" as the order's id (detail, logistics), and reads the lines while it takes "pic_path", so that comes last.
             return J.O("tid", o.Tid, "status", o.Status, "status_text", Store.StatusText(o.Status), "type", o.Cod ? "cod" : "guarantee_trade",
                 "title", o.Lines[0].Good.Title, "num", o.Qty.ToString(), "num_iid", o.Lines[0].Good.Id, "price", Store.Money(o.Lines[0].Unit),
                 "payment", Store.Money(o.Total), "total_fee", Store.Money(o.Goods), "post_fee", Store.Money(o.PostFee), "discount_fee", Store.Money(discount),
@@ -376,7 +377,7 @@ namespace DorviNix.ApiServer
                 "created", Store.Time(o.Created), "modified", Store.Time(o.Modified), "pay_time", t(o.PayTime), "consign_time", t(o.ConsignTime), "end_time", t(o.EndTime),
                 "buyer_nick", o.User.Nick, "seller_nick", o.Seller.nick, "seller_mobile", o.Seller.mobile, "seller_phone", o.Seller.phone,
                 "seller_rate", "false", "buyer_rate", J.B(o.Lines.All(l => l.Rated)), "can_rate", J.B(finished && !o.Lines.All(l => l.Rated)),
-                "shipping_type", o.Shipping, "sid", o.Seller.shopId, "pic_path", CatalogApi.Pic(o.Lines[0].Good, 0),
+                "shipping_type", o.Shipping, "sid", o.Tid,
                 "receiver_name", o.Receiver.Name, "receiver_state", path.Count > 0 ? path[0].name : "", "receiver_city", path.Count > 1 ? path[1].name : "",
                 "receiver_district", path.Count > 2 ? path[2].name : "", "receiver_address", o.Receiver.Detail, "receiver_zip", o.Receiver.Post,
                 "receiver_mobile", o.Receiver.Mobile, "receiver_phone", "", "buyer_memo", o.Memo, PayField + "_no", o.PayNo,
@@ -384,7 +385,8 @@ namespace DorviNix.ApiServer
                     "num", l.Qty.ToString(), "total_fee", Store.Money(l.Unit * l.Qty), "payment", Store.Money(l.Unit * l.Qty),
                     "discount_fee", Store.Money((UnitOriginal(l.Good, l.Sku) - l.Unit) * l.Qty), "adjust_fee", "0.00", "pic_path", CatalogApi.Pic(l.Good, 0),
                     "refund_status", "NO_REFUND", "buyer_rate", J.B(l.Rated), "seller_rate", "false", "seller_type", o.Seller.mall ? "B" : "C",
-                    "status", o.Status, "sku_id", l.Sku == null ? "" : l.Sku.Id, "sku_properties_name", l.Sku == null ? "" : l.Sku.Text))));
+                    "status", o.Status, "sku_id", l.Sku == null ? "" : l.Sku.Id, "sku_properties_name", l.Sku == null ? "" : l.Sku.Text))),
+                "pic_path", CatalogApi.Pic(o.Lines[0].Good, 0));
         }
 
         private JObject ConfirmGoodsUrl(Req r)
@@ -496,8 +498,8 @@ namespace DorviNix.ApiServer
         {
             User u = NeedUser(r);
             Order o = OrderOf(u, r.P("orderId"));
-            if (!o.ConsignTime.HasValue) throw new ApiFail("FAIL_BIZ_NO_LOGISTICS", "该订单还没有物流信息（" + Store.StatusText(o.Status) + "）");
-            return J.O("logisTypeName", o.Cod ? "货到付款" : "快递", "logisType", o.Cod ? 0 : 1, "name", o.Company, "orderCode", o.Tid, "mailNo", o.MailNo,
+            // An order not shipped yet has no company, waybill or events.
+            return J.O("logisTypeName", o.Cod ? "货到付款" : "快递", "logisType", o.Cod ? 0 : 1, "name", o.Company ?? "", "orderCode", o.Tid, "mailNo", o.MailNo ?? "",
                 "orderStatus", Store.StatusText(o.Status), "detail", J.A(o.Events, e => J.O("statusTime", Store.Iso(e.Time), "statusDesc", e.Desc)), "payOrderId", o.Tid);
         }
 

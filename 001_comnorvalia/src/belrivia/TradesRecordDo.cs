@@ -1,4 +1,5 @@
 using System;
+using com.norvalia.common;
 using com.norvalia.communication;
 using com.norvalia.datacache;
 
@@ -7,7 +8,7 @@ namespace com.norvalia.belrivia
     /// <summary>
     /// 交易记录：某一交易状态的交易数，以及按该状态分页取交易列表的数据源
     /// </summary>
-    public class TradesRecordDo
+    public class TradesRecordDo : BaseBusiness
     {
         /// <summary>
         /// 交易状态。名称即发给服务器的 status；同义名排在后面，ToString 取前面的名称
@@ -60,9 +61,19 @@ namespace com.norvalia.belrivia
                 {
                     m_DataProvider_TradesItem = new TBRemoteDataProvider(new GetTradesDetailConnHelper());
                     m_DataProvider_TradesItem.setParam(m_TradesParam);
+                    m_DataProvider_TradesItem.registerObserver(this);
                 }
                 return m_DataProvider_TradesItem;
             }
+        }
+
+        /// <summary>
+        /// 分页数据返回：如其它 Imp，把结果交给数据源 HandleTBEvent 的订阅者（列表）
+        /// </summary>
+        public override void AsyncDataCallback(int reqType, TbResultCode resultInt, string desc, object context)
+        {
+            this.HandleTBEvent += DataProvider_TradesItem.handleTBEvent;
+            base.AsyncDataCallback(reqType, resultInt, desc, context);
         }
 
         public void SetStatus(TradeStatus status)
