@@ -108,7 +108,7 @@ namespace DorviNix.ApiServer
                 {
                     decimal f = Store.PostFee(list, ShippingName(mode));
                     string name = mode == -4 ? "快递" : mode == -7 ? "EMS" : "平邮";
-                    a.Add(J.O("shipping", mode, "mode", mode, "name", name, "price", Store.Money(f), "postFee", Store.Cents(f), "desc", name + " " + Store.Money(f) + "元"));
+                    a.Add(J.O("shipping", mode, "mode", mode, "name", name, "price", Store.Money(f), "postFee", Store.Cents(f), "desc", name));
                 }
             }
             if (list.All(g => g.Seed.cod)) a.Add(J.O("shipping", -11, "mode", -11, "name", "货到付款", "price", "0.00", "postFee", 0, "desc", "货到付款"));
@@ -287,7 +287,8 @@ namespace DorviNix.ApiServer
             List<Address> addresses = u == null ? new List<Address>()
                 : string.IsNullOrEmpty(address) || address == "all" ? u.Addresses.OrderByDescending(a => a.IsDefault).ToList() : new List<Address> { AddressFor(u, address) };
             JArray postage = Postage(new[] { g });
-            JArray deliver = addresses.Count == 0 ? new JArray(J.O("address", new JObject(), "postage", postage))
+            // Without an address the postage comes with an address that has no id (none chosen).
+            JArray deliver = addresses.Count == 0 ? new JArray(J.O("address", J.O("deliverId", null), "postage", postage))
                 : J.A(addresses, a => J.O("address", AddressJson(a), "postage", postage));
             decimal post = Store.PostFee(new[] { g }, "express");
             JArray prom = new JArray();

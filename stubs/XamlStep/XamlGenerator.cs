@@ -332,7 +332,8 @@ namespace XamlStep
                 return null;
             }
             scope.Body.Add("var " + v + " = new " + Display(type) + "();");
-            string elementScope = IsFrameworkElement(type) ? v : scopeVar;
+            // In a template, {StaticResource} resolves against the page that holds the template.
+            string elementScope = IsFrameworkElement(type) && !scope.InTemplate ? v : scopeVar;
             ProcessElementBody(el, type, v, scope, elementScope);
             return v;
         }
