@@ -1,6 +1,8 @@
 // The SDK's example, for this project only: the calls a caller makes through the SDK's business
 // classes, each started on its class and waited for on the dispatcher until the class raises its
-// result event; then what the class holds.
+// result event; then what the class holds. The classes without an event are waited for on what they
+// keep (url-config) or answer at once (data-cache, which saves what the call before it held); the
+// remote page view is loaded in an open popup, as a page is when shown.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -8,11 +10,15 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
+using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 using Microsoft.Phone.Shell;
 using com.norvalia.belrivia;
 using com.norvalia.common;
 using com.norvalia.communication;
+using com.norvalia.datacache;
+using LanroVik.Navigation;
+using SybeRo.com.norvalia.belrivia;
 
 namespace DorviNix.SdkCalls
 {
@@ -32,6 +38,9 @@ namespace DorviNix.SdkCalls
     {
         /// <summary>Goods made by the calls stay, so a later call (description-more) goes on with the same one.</summary>
         private static readonly Dictionary<string, Item> goods = new Dictionary<string, Item>();
+
+        /// <summary>What the last call held; data-cache saves it.</summary>
+        private static object lastHeld;
 
         /// <summary>Name → (arguments, the call).</summary>
         public static readonly Dictionary<string, KeyValuePair<string, Func<string[], SdkResult>>> Table = new Dictionary<string, KeyValuePair<string, Func<string[], SdkResult>>>
@@ -64,6 +73,20 @@ namespace DorviNix.SdkCalls
             ["detail-images"] = C("ITEM", a => { var b = new AuctionDetailImageImp(); b.SetItemId(long.Parse(a[0])); return Await(b, () => b.FetchData(), b.GetUrlList); }),
             ["categories"] = C("CATEGORY", a => { var r = new ApiRequest(new CategoryConnHelper()); r.setMtopApiParams("catId", a[0]); return Send(r); }),
             ["sku"] = C("ITEM", a => { var r = new ApiRequest(new AuctionSKUConnHelper()); r.setParam("item_num_id", a[0]); return Send(r); }),
+            ["comment"] = C("ORDER GOOD|NEUTRAL|BAD TEXT", a => { var b = new TradeItem { Tid = a[0] }; return Await(b, () => Sent(b.AddAuctionComment(new AddCommentParam { result = Enum.Parse<AddCommentParam.CommentResult>(a[1], true), Content = a[2] })), () => null); }),
+            ["comment-mall"] = C("ORDER ITEM SCORE TEXT", a => { var b = new TradeItem { Tid = a[0] }; var p = new AddCommentForMallParam { serviceQualityScore = a[2], saleConsignmentScore = a[2], logisticsServiceScore = a[2] }; p.arr.Add(new AddCommentForMallParam.orderChild { key = a[1], orderMerchandiseScore = a[2], feedback = a[3] }); return Await(b, () => Sent(b.AddAuctionCommentForMall(p)), () => null); }),
+            ["remind"] = C("ORDER STATUS", a => { var b = new TradeItem { Tid = a[0], Status = a[1] }; return Await(b, () => Sent(b.RemindSeller()), () => null); }),
+            ["recharge-categories"] = C("", a => { var b = new RechargeBusiness(); return Await(b, () => { b.SendRequest_GetChargeCategoryList(); return null; }, () => b.m_category); }),
+            ["recharge-item"] = C("ACCOUNT FACE CATEGORY", a => { var b = new RechargeBusiness(); return Await(b, () => { b.SendRequest_GetMobileEcardInfo(a[0], a[1], a[2]); return null; }, () => b.m_mobileEcardInfo); }),
+            ["recharge-order"] = C("ACCOUNT ITEM", a => { var b = new RechargeBusiness(); return Await(b, () => { b.SendRequest_CreateOrder(LoginImp.GetSID(), a[0], a[1]); return null; }, () => b.m_orderInfo); }),
+            ["update"] = C("", a => { var b = new UpdateDoImp(); return Await(b, () => b.FetchData(), b.GetUpdateDoInfo); }),
+            ["config"] = C("", a => { var b = new NetworkChecker(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => b.FetchData(), () => null); }),
+            ["url-config"] = C("KEY", a => { UrlConfigManager.FetchUrlConfig(); Pump(() => IsolatedStorageHelper.GetKeyValue<string>(a[0]) != null); return new SdkResult { Event = new TBEventArgs(0), Held = UrlConfigManager.GetUrlByKey(a[0]) }; }),
+            ["count"] = C("0|1", a => { var b = new DoStatisticsCount(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { b.doCount(int.Parse(a[0])); return null; }, () => null); }),
+            ["remote-page"] = C("NAME", a => { var b = new RemotePageDownloader(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { b.DownloadRemotePage(a[0]); return null; }, b.GetRemotePageXamlString); }),
+            ["remote-page-view"] = C("NAME", a => { var b = new RemotePageDownloader(); var page = new TBRemotePage { RemotePageName = a[0] }; page.Resources.Add(TBRemotePage.RemotePageDownloaderResourceKey, b); var shown = new Popup { Child = page }; return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { shown.IsOpen = true; return null; }, () => { shown.IsOpen = false; return page.Content; }); }),
+            ["image"] = C("URL", a => { var b = new ImageProxy(); SdkResult r = Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => b.FetchImage(a[0], null), () => null); r.Held = r.Event == null ? null : r.Event.m_Data; return r; }),
+            ["data-cache"] = C("KEY", a => { TbResultCode saved = TBDataCache.GetDataCacheInstance().SyncSaveCacheData(a[0], lastHeld, DataCacheType.PERSIST_FILE); return new SdkResult { Event = new TBEventArgs(0) { m_Result = saved }, Held = new TBDataCache().SyncGetCacheData<object>(a[0], DataCacheType.PERSIST_FILE) }; }),
         };
 
         private static KeyValuePair<string, Func<string[], SdkResult>> C(string args, Func<string[], SdkResult> call)
@@ -96,22 +119,36 @@ namespace DorviNix.SdkCalls
         /// <summary>Makes the named call with its arguments.</summary>
         public static SdkResult Run(string name, params string[] args)
         {
-            return Table[name].Value(args);
+            SdkResult r = Table[name].Value(args);
+            lastHeld = r.Held;
+            return r;
         }
 
         private static SdkResult Await(BaseBusiness business, Func<object> start, Func<object> held)
         {
+            return Await(h => business.HandleTBEvent += h, h => business.HandleTBEvent -= h, start, held);
+        }
+
+        /// <summary>For the classes with their own result event (services, the statistics count).</summary>
+        private static SdkResult Await(Action<EventHandler<TBEventArgs>> subscribe, Action<EventHandler<TBEventArgs>> unsubscribe, Func<object> start, Func<object> held)
+        {
             SdkResult result = new SdkResult();
             EventHandler<TBEventArgs> done = (s, e) => { if (result.Event == null) result.Event = e; };
-            business.HandleTBEvent += done;
+            subscribe(done);
             result.Returned = start();
             if (result.Returned == null || TbResultCode.TBR_ASYNC_SUCCESS.Equals(result.Returned))
             {
                 Pump(() => result.Event != null);
             }
-            business.HandleTBEvent -= done;
+            unsubscribe(done);
             result.Held = held();
             return result;
+        }
+
+        /// <summary>A call that answers tbReturnOk has sent its request; any other answer is returned as it is.</summary>
+        private static object Sent(TbResultCode code)
+        {
+            return code == TbResultCode.tbReturnOk ? null : (object)code;
         }
 
         /// <summary>For the helpers no business class holds: the request's own answer, as an event.</summary>

@@ -454,6 +454,7 @@ namespace DorviNix.ApiServer
             try { arr = JArray.Parse(r.P("arr") ?? "[]"); }
             catch (Exception) { throw new ApiFail("FAIL_BIZ_PARAM_FORMAT", "评价内容格式不正确"); }
             double merch = 0;
+            int scored = 0;
             for (int i = 0; i < arr.Count; i++)
             {
                 JToken c = arr[i];
@@ -467,10 +468,11 @@ namespace DorviNix.ApiServer
                 catch (FormatException) { text = (string)c["feedback"]; }
                 Rate(o, l, score >= 4 ? 1 : score >= 3 ? 0 : -1, text, (string)c["rateAnnoy"] == "1");
                 merch += score;
+                scored++;
             }
             Seller s = o.Seller;
             int n = s.dsrCount;
-            if (arr.Count > 0) s.merchScore = Math.Round((s.merchScore * n + merch / arr.Count) / (n + 1), 1);
+            if (scored > 0) s.merchScore = Math.Round((s.merchScore * n + merch / scored) / (n + 1), 1);
             s.serviceScore = Math.Round((s.serviceScore * n + service) / (n + 1), 1);
             s.consignScore = Math.Round((s.consignScore * n + (consign + logistics) / 2) / (n + 1), 1);
             s.dsrCount = n + 1;

@@ -1,6 +1,8 @@
 // Stand-in for Polenter.Serialization (SharpSerializer), which no package registry serves: the
 // members the SDK calls, handed on to .NET's System.Text.Json. The stream holds the object's type
-// name on the first line and its JSON after it; members marked ExcludeFromSerialization are left out.
+// name on the first line and its JSON after it (read back up to the JSON's end, as SharpSerializer reads
+// only its own structure from a file written over a longer one); members marked ExcludeFromSerialization
+// are left out.
 using System;
 using System.IO;
 using System.Text;
@@ -50,7 +52,8 @@ namespace Polenter.Serialization
         {
             var reader = new StreamReader(stream, Encoding.UTF8, false, 4096, true);
             Type type = Type.GetType(reader.ReadLine(), true);
-            return JsonSerializer.Deserialize(reader.ReadToEnd(), type, Options);
+            var json = new Utf8JsonReader(Encoding.UTF8.GetBytes(reader.ReadToEnd()));
+            return JsonSerializer.Deserialize(ref json, type, Options);
         }
     }
 }

@@ -45,6 +45,8 @@ namespace com.norvalia.common
         public void startThread()
         {
             bpThread = new Thread(new ThreadStart(run));
+            // The count ends with the app, as the phone's threads do.
+            bpThread.IsBackground = true;
             bpThread.Start();
         }
 

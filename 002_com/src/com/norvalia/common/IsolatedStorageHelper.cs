@@ -254,7 +254,7 @@ namespace com.norvalia.common
 
         private static string getFilename(string shortFilename)
         {
-            string filename = System.IO.Path.Combine(path, shortFilename);
+            string filename = path + "\\" + shortFilename;
             return filename;
         }
 
