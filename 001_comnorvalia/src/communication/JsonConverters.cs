@@ -185,18 +185,20 @@ namespace com.norvalia.communication
     }
 
     /// <summary>
-    /// 表单元素列表：按每项的 type 建相应的元素类
+    /// 多态列表：按每项的 type 字段（枚举 TKind 的名字）建 ClassOf 给出的类
     /// </summary>
-    public class ElementListConverter : JsonConverter
+    public abstract class TypedListConverter<TItem, TKind> : JsonConverter where TKind : struct
     {
+        protected abstract Type ClassOf(TKind kind);
+
         public override bool CanConvert(Type objectType)
         {
-            return objectType == typeof(List<BaseElementType>);
+            return objectType == typeof(List<TItem>);
         }
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
-            List<BaseElementType> list = new List<BaseElementType>();
+            List<TItem> list = new List<TItem>();
             JArray array = JToken.Load(reader) as JArray;
             if (array == null)
             {
@@ -204,14 +206,33 @@ namespace com.norvalia.communication
             }
             foreach (JToken item in array)
             {
-                TradeBuyElementType type;
-                Enum.TryParse<TradeBuyElementType>(Tools.ToString(item.SelectToken("type")), true, out type);
-                list.Add((BaseElementType)item.ToObject(ElementClass(type), serializer));
+                TKind kind;
+                Enum.TryParse<TKind>(Tools.ToString(item.SelectToken("type")), true, out kind);
+                list.Add((TItem)item.ToObject(ClassOf(kind), serializer));
             }
             return list;
         }
 
-        private static Type ElementClass(TradeBuyElementType type)
+        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+        {
+            JArray array = new JArray();
+            if (value != null)
+            {
+                foreach (TItem item in (List<TItem>)value)
+                {
+                    array.Add(JObject.FromObject(item, serializer));
+                }
+            }
+            array.WriteTo(writer);
+        }
+    }
+
+    /// <summary>
+    /// 表单元素列表：按每项的 type 建相应的元素类
+    /// </summary>
+    public class ElementListConverter : TypedListConverter<BaseElementType, TradeBuyElementType>
+    {
+        protected override Type ClassOf(TradeBuyElementType type)
         {
             switch (type)
             {
@@ -229,49 +250,14 @@ namespace com.norvalia.communication
                 default: return typeof(BaseElementType);
             }
         }
-
-        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-        {
-            JArray array = new JArray();
-            if (value != null)
-            {
-                foreach (BaseElementType item in (List<BaseElementType>)value)
-                {
-                    array.Add(JObject.FromObject(item, serializer));
-                }
-            }
-            array.WriteTo(writer);
-        }
     }
 
     /// <summary>
     /// 校验规则列表：按每项的 type 建相应的校验类
     /// </summary>
-    public class ValidatorListConverter : JsonConverter
+    public class ValidatorListConverter : TypedListConverter<BaseValidator, ValidatorType>
     {
-        public override bool CanConvert(Type objectType)
-        {
-            return objectType == typeof(List<BaseValidator>);
-        }
-
-        public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
-        {
-            List<BaseValidator> list = new List<BaseValidator>();
-            JArray array = JToken.Load(reader) as JArray;
-            if (array == null)
-            {
-                return list;
-            }
-            foreach (JToken item in array)
-            {
-                ValidatorType type;
-                Enum.TryParse<ValidatorType>(Tools.ToString(item.SelectToken("type")), true, out type);
-                list.Add((BaseValidator)item.ToObject(ValidatorClass(type), serializer));
-            }
-            return list;
-        }
-
-        private static Type ValidatorClass(ValidatorType type)
+        protected override Type ClassOf(ValidatorType type)
         {
             switch (type)
             {
@@ -284,19 +270,6 @@ namespace com.norvalia.communication
                 case ValidatorType.DATEVALID: return typeof(DateValidator);
                 default: return typeof(BaseValidator);
             }
-        }
-
-        public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
-        {
-            JArray array = new JArray();
-            if (value != null)
-            {
-                foreach (BaseValidator item in (List<BaseValidator>)value)
-                {
-                    array.Add(JObject.FromObject(item, serializer));
-                }
-            }
-            array.WriteTo(writer);
         }
     }
 
