@@ -362,7 +362,8 @@ namespace DorviNix.ApiServer
                 "props", J.A(g.Seed.props ?? new Dictionary<string, string>(), p => J.O("propId", S.PropId(p.Key), "propName", p.Key,
                     "values", new JArray(J.O("id", S.ValueId(p.Key, p.Value), "name", p.Value, "valueAlias", p.Value, "imgUrl", "")))),
                 "jhsItemInfo", null,
-                "sku", sku);
+                // A good without SKUs has no sku part: the client reads its absence as "no properties to pick".
+                "sku", g.Skus.Count > 0 ? sku : null);
         }
 
         private JObject Pictures(Req r)

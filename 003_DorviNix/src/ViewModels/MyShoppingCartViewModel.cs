@@ -285,7 +285,7 @@ namespace DorviNix.ViewModels
                             {
                                 // The matching DataBind case collects the cart IDs again from the
                                 // selection list for the current SelectedIndex.
-                                RunMethod(RequestMethod.ShoppingCart_Del_req);
+                                RunMethod(RequestMethod.ShoppingCart_Del_req, false, false, true);
                             }
                         }
                         else
@@ -303,7 +303,7 @@ namespace DorviNix.ViewModels
                         {
                             if (MessageBox.Show("确定要删除选中的宝贝吗？", "提示", MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                             {
-                                RunMethod(RequestMethod.ShoppingCart_Del_req);
+                                RunMethod(RequestMethod.ShoppingCart_Del_req, false, false, true);
                             }
                         }
                         else
@@ -372,7 +372,8 @@ namespace DorviNix.ViewModels
         {
             base.OnInitializedFinished();
             SelectionEnabled = true;
-            RunMethod(RequestMethod.ShoppingCart_GetList_req);
+            // Allowed to repeat: the list is fetched again after an edit or a delete.
+            RunMethod(RequestMethod.ShoppingCart_GetList_req, false, false, true);
         }
 
         public override void OnNavigatedTo(LanroVik.Navigation.TBNavigationContext context, System.Windows.Navigation.NavigationMode mode, System.Windows.Navigation.NavigationContext navigationContext)

@@ -8,7 +8,7 @@ namespace DorviNix.Views
     {
         public AuctionCreateOrderView()
         {
-            // Builds tbTextButton_sku and iconbutton_login from the XAML.
+            // Builds the order page's elements from the XAML.
             this.InitializeComponent();
         }
     }

@@ -9,7 +9,7 @@ namespace DorviNix.Views
         public MyShoppingCartEditView()
         {
 
-            // Builds btn_Minus from XAML and wires its Click handler.
+            // Builds the edit page's elements from XAML and wires btn_Minus's Click handler.
             this.InitializeComponent();
         }
 

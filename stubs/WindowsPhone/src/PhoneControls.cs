@@ -174,6 +174,16 @@ namespace Microsoft.Phone.Controls
 
         protected override DependencyObject GetContainerForItemOverride() { return new MultiselectItem(); }
 
+        /// <summary>As the toolkit's list: ticked items that leave the list are unticked (SelectionChanged).</summary>
+        protected override void OnItemsChanged(System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
+        {
+            var removed = selected.Where(o => !Items.Contains(o)).ToList();
+            if (removed.Count == 0) return;
+            foreach (object o in removed) selected.Remove(o);
+            var h = SelectionChanged;
+            if (h != null) h(this, new SelectionChangedEventArgs(removed, new List<object>()) { OriginalSource = this });
+        }
+
         private static void OnIsSelectionEnabledChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var l = (MultiselectList)d;
