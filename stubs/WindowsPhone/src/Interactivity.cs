@@ -178,19 +178,7 @@ namespace System.Windows.Interactivity
         public object TargetObject { get { return GetValue(TargetObjectProperty); } set { SetValue(TargetObjectProperty, value); } }
         public string TargetName { get { return (string)GetValue(TargetNameProperty); } set { SetValue(TargetNameProperty, value); } }
 
-        protected object Target
-        {
-            get
-            {
-                if (TargetObject != null) return TargetObject;
-                if (!string.IsNullOrEmpty(TargetName))
-                {
-                    var fe = AssociatedObject as FrameworkElement;
-                    return fe == null ? null : fe.FindName(TargetName);
-                }
-                return AssociatedObject;
-            }
-        }
+        protected object Target { get { return Interaction.Resolve(TargetObject, TargetName, AssociatedObject); } }
 
         protected virtual void OnTargetChanged(object oldTarget, object newTarget) { }
     }
@@ -279,19 +267,7 @@ namespace System.Windows.Interactivity
 
         protected abstract string GetEventName();
 
-        protected object Source
-        {
-            get
-            {
-                if (SourceObject != null) return SourceObject;
-                if (!string.IsNullOrEmpty(SourceName))
-                {
-                    var fe = AssociatedObject as FrameworkElement;
-                    return fe == null ? null : fe.FindName(SourceName);
-                }
-                return AssociatedObject;
-            }
-        }
+        protected object Source { get { return Interaction.Resolve(SourceObject, SourceName, AssociatedObject); } }
 
         protected virtual void OnEvent(EventArgs eventArgs)
         {
@@ -368,6 +344,15 @@ namespace System.Windows.Interactivity
 
     public static class Interaction
     {
+        /// <summary>The object a trigger or action works on: the one given, else the element named, else the one it is attached to.</summary>
+        internal static object Resolve(object given, string name, DependencyObject associated)
+        {
+            if (given != null) return given;
+            if (string.IsNullOrEmpty(name)) return associated;
+            var fe = associated as FrameworkElement;
+            return fe == null ? null : fe.FindName(name);
+        }
+
         private static readonly DependencyProperty BehaviorsProperty = DependencyProperty.RegisterAttached("ShadowBehaviors", typeof(BehaviorCollection), typeof(Interaction), null);
         private static readonly DependencyProperty TriggersProperty = DependencyProperty.RegisterAttached("ShadowTriggers", typeof(TriggerCollection), typeof(Interaction), null);
 
