@@ -3,15 +3,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using System.Windows.Media;
 using com.norvalia.belrivia;
 using com.norvalia.datacache;
 using DorviNix.ApiServer;
-using DorviNix.MisaTo.MoControls.ViewContorls;
 using DorviNix.ViewModels;
 using DorviNix.Views;
 using Microsoft.Phone.Controls;
-using UIExtensionMethods;
 using Xunit;
 
 namespace DorviNix.Tests
@@ -36,10 +33,7 @@ namespace DorviNix.Tests
         {
             app.Phone.Do("select panorama_main 1");
             app.Phone.Do("select listbox_banner 0");
-            ListBox rows = (ListBox)app.Phone.Find("BannersListBox");
-            FrameworkElement row = (FrameworkElement)VisualTreeHelper.GetChild(rows.ItemContainerGenerator.ContainerFromIndex(2), 0);
-            PhoneInput.Tap(row.GetVisualDescendents<LanroVik.Controls.TBImage>(false).First());
-            app.Phone.Settle();
+            app.Phone.Do("tap BannersListBox/2/tbimage_one");
             app.Phone.Do("tap button_buynow");
             Assert.IsType<AuctionBuyView>(app.Phone.Page);
         }
@@ -47,12 +41,8 @@ namespace DorviNix.Tests
         /// <summary>Taps the picker of the property's row and picks a value in the list it pops up.</summary>
         private static void Pick(AppUnderTest app, int property, int value)
         {
-            ListBox rows = (ListBox)app.Phone.Find("listbox_props");
-            FrameworkElement row = (FrameworkElement)VisualTreeHelper.GetChild(rows.ItemContainerGenerator.ContainerFromIndex(property), 0);
-            PhoneInput.Tap(row.GetVisualDescendents<SkuListPickerControl>(false).First().FindName("tbTextButton_sku"));
-            ListPickerPageControl list = Popup.OpenPopups.Select(p => p.Child).OfType<ListPickerPageControl>().Single();
-            PhoneInput.Select((ListBox)list.FindName("listbox_choosesku"), value);
-            app.Phone.Settle();
+            app.Phone.Do("tap listbox_props/" + property + "/tbTextButton_sku");
+            app.Phone.Do("select listbox_choosesku " + value);
         }
 
         /// <summary>Continues to the order page, logging in on the way as the user does.</summary>

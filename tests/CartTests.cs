@@ -4,14 +4,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using System.Windows.Media;
 using com.norvalia.belrivia;
 using com.norvalia.datacache;
 using DorviNix.ApiServer;
 using DorviNix.ViewModels;
 using DorviNix.Views;
 using Microsoft.Phone.Controls;
-using UIExtensionMethods;
 using Xunit;
 
 namespace DorviNix.Tests
@@ -64,20 +62,16 @@ namespace DorviNix.Tests
             return List(app, name).Items.Cast<MyShoppingCartItem>().Select(i => i.HiddenItemID + " " + i.Price + " " + i.Quantity).ToList();
         }
 
-        /// <summary>The user ticks a row's check box.</summary>
+        /// <summary>The user ticks (or unticks) a row's check box.</summary>
         private static void Tick(AppUnderTest app, int index, string name = "ValidShoppingCartList")
         {
-            MultiselectList list = List(app, name);
-            list.SetItemSelected(list.Items[index], true);
-            app.Phone.Settle();
+            app.Phone.Do("select " + name + " " + index);
         }
 
         /// <summary>The user taps a row (not its check box): its edit page opens.</summary>
         private static void OpenRow(AppUnderTest app, int index)
         {
-            MultiselectList list = List(app, "ValidShoppingCartList");
-            PhoneInput.Tap(VisualTreeHelper.GetChild(list.ItemContainerGenerator.ContainerFromIndex(index), 0));
-            app.Phone.Settle();
+            app.Phone.Do("tap ValidShoppingCartList/" + index);
             Assert.IsType<MyShoppingCartEditView>(app.Phone.Page);
         }
 
@@ -105,6 +99,7 @@ namespace DorviNix.Tests
                 Tick(app, 0);
                 Tick(app, 1);
                 Assert.Equal("357.00", ((Run)app.Phone.Find("tbl_TotalPrice")).Text);
+                Assert.Contains("    1 (ticked): 北辰 蓝牙耳机 无线运动 降噪 | 199", app.Phone.Show());
 
                 OpenRow(app, 0);
                 app.Phone.Do("tap btn_Plus");
@@ -129,8 +124,7 @@ namespace DorviNix.Tests
                 app.Phone.Do("tap button_listsubmit");
                 Assert.True(Shown(app, "请选择运输方式!"));
                 Assert.Equal(orders, store.Orders.Count);
-                FrameworkElement shop = (FrameworkElement)VisualTreeHelper.GetChild(shops.ItemContainerGenerator.ContainerFromIndex(0), 0);
-                PhoneInput.Select(shop.GetVisualDescendents<ListBox>(false).Last(), 1);
+                app.Phone.Do("select listbox_shops/0/listbox_shipping 1");
                 app.Phone.Do("tap button_listsubmit");
 
                 Order order = store.Orders.Last();
@@ -138,7 +132,7 @@ namespace DorviNix.Tests
                     new object[] { store.Orders.Count, order.User.Nick, order.Status, order.Lines.Single().Good.Id, order.Qty, order.Receiver.Id });
                 Assert.Empty(cart);
                 Assert.IsType<WAPView>(app.Phone.Page);
-                Assert.Contains(order.PayNo, ((WebBrowser)app.Phone.Find("Phone7WebBrowser")).Source.ToString());
+                Assert.Matches("Phone7WebBrowser \\(WebBrowser\\) source=\\S*" + order.PayNo, app.Phone.Show());
             }
         }
 

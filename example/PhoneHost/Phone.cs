@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Media;
 using System.Windows.Threading;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
@@ -83,19 +84,36 @@ namespace DorviNix.PhoneHost
         }
 
         /// <summary>
-        /// A named element of the current page, or an application-bar button or menu item by its text.
+        /// A named element of the current page or of an open popup, or an application-bar button or
+        /// menu item by its text. LIST/INDEX is that row of a list as it shows (its template's root),
+        /// and LIST/INDEX/NAME a named element inside the row.
         /// </summary>
-        public object Find(string name)
+        public object Find(string path)
         {
-            object found = Page.FindName(name);
-            if (found == null && Page.ApplicationBar != null)
+            string[] parts = path.Split('/');
+            object found = Page.FindName(parts[0]) ?? Popup.OpenPopups.Select(p => p.Child).OfType<FrameworkElement>().Select(c => c.FindName(parts[0])).FirstOrDefault(f => f != null);
+            if (found == null && parts.Length == 1 && Page.ApplicationBar != null)
             {
                 found = Page.ApplicationBar.Buttons.Cast<object>().Concat(Page.ApplicationBar.MenuItems.Cast<object>())
-                    .OfType<IApplicationBarMenuItem>().FirstOrDefault(b => b.Text == name);
+                    .OfType<IApplicationBarMenuItem>().FirstOrDefault(b => b.Text == path);
+            }
+            for (int i = 1; found != null && i < parts.Length; i += 2)
+            {
+                ItemsControl list = ListIn(found);
+                int index = int.Parse(parts[i]);
+                if (index < 0 || index >= list.Items.Count)
+                {
+                    throw new ArgumentException(parts[i - 1] + " has no row " + index);
+                }
+                found = Row(list, index);
+                if (i + 1 < parts.Length)
+                {
+                    found = Named((DependencyObject)found, parts[i + 1]);
+                }
             }
             if (found == null)
             {
-                throw new ArgumentException("no element or app-bar button named " + name + " on " + Page.GetType().Name);
+                throw new ArgumentException("no element or app-bar button named " + path + " on " + Page.GetType().Name);
             }
             return found;
         }
@@ -119,7 +137,10 @@ namespace DorviNix.PhoneHost
                     PhoneInput.Type((Control)Find(words[1]), words.Length > 2 ? words[2] : "");
                     break;
                 case "select":
-                    PhoneInput.Select(SelectorIn(Find(words[1])), int.Parse(words[2]));
+                    Select(ListIn(Find(words[1])), int.Parse(words[2]));
+                    break;
+                case "pull":
+                    PhoneInput.DragPastEnd(ListIn(Find(words[1])), words.Length < 3 || words[2] != "bottom");
                     break;
                 case "scroll":
                     ScrollToEnd((ItemsControl)Find(words[1]));
@@ -171,10 +192,53 @@ namespace DorviNix.PhoneHost
         /// <summary>
         /// The list itself, or the list a control shows as its content (a grouped list's rows).
         /// </summary>
-        private static Selector SelectorIn(object element)
+        private static ItemsControl ListIn(object element)
         {
             UserControl control = element as UserControl;
-            return (Selector)(control != null ? control.Content : element);
+            return (ItemsControl)(control != null ? control.Content : element);
+        }
+
+        /// <summary>
+        /// The row at index as it shows: the root of its template, or its container.
+        /// </summary>
+        private static FrameworkElement Row(ItemsControl list, int index)
+        {
+            DependencyObject container = list.ItemContainerGenerator.ContainerFromIndex(index);
+            return (FrameworkElement)(VisualTreeHelper.GetChildrenCount(container) > 0 ? VisualTreeHelper.GetChild(container, 0) : container);
+        }
+
+        /// <summary>
+        /// The element of that name at or below root.
+        /// </summary>
+        private static FrameworkElement Named(DependencyObject root, string name)
+        {
+            FrameworkElement element = root as FrameworkElement;
+            if (element != null && element.Name == name)
+            {
+                return element;
+            }
+            return Children(root).Select(c => Named(c, name)).FirstOrDefault(f => f != null);
+        }
+
+        private static IEnumerable<DependencyObject> Children(DependencyObject element)
+        {
+            return Enumerable.Range(0, VisualTreeHelper.GetChildrenCount(element)).Select(i => VisualTreeHelper.GetChild(element, i));
+        }
+
+        /// <summary>
+        /// Picks the item at index; in a list with check boxes, a tap on the item's check box ticks or
+        /// unticks it.
+        /// </summary>
+        private static void Select(ItemsControl list, int index)
+        {
+            MultiselectList ticked = list as MultiselectList;
+            if (ticked != null)
+            {
+                object item = ticked.Items[index];
+                ticked.SetItemSelected(item, !ticked.SelectedItems.Contains(item));
+                return;
+            }
+            PhoneInput.Select((Selector)list, index);
         }
 
         /// <summary>
@@ -213,36 +277,19 @@ namespace DorviNix.PhoneHost
         }
 
         /// <summary>
-        /// The page's class, its named elements (text, visibility, items) and its view model's
+        /// The page's class and its named elements (those inside user controls and open popups too)
+        /// with their text, visibility and items, each list's rows as they show, and the view model's
         /// public properties.
         /// </summary>
         public string Show()
         {
             StringWriter text = new StringWriter();
             text.WriteLine("page " + Page.GetType().FullName);
-            foreach (FieldInfo field in Page.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            ShowNamed(text, Page, "  ");
+            foreach (Popup popup in Popup.OpenPopups.Where(p => p.Child != null))
             {
-                UIElement element = field.GetValue(Page) as UIElement;
-                if (element == null)
-                {
-                    continue;
-                }
-                string line = "  " + field.Name + " (" + element.GetType().Name + ")";
-                if (element.Visibility != Visibility.Visible)
-                {
-                    line += " collapsed";
-                }
-                ItemsControl items = element as ItemsControl;
-                if (items != null)
-                {
-                    line += " items=" + items.Items.Count;
-                }
-                string shown = PhoneInput.TextOf(element);
-                if (shown.Length > 0)
-                {
-                    line += ": " + shown;
-                }
-                text.WriteLine(line);
+                text.WriteLine("  popup (" + popup.Child.GetType().Name + ")");
+                ShowNamed(text, popup.Child, "    ");
             }
             if (ViewModel != null)
             {
@@ -256,6 +303,74 @@ namespace DorviNix.PhoneHost
                 }
             }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// The named elements below element, in the tree's order; under a list that shows items, one
+        /// line a row (its index, whether it is selected or ticked, its text) and the row's own named
+        /// elements.
+        /// </summary>
+        private static void ShowNamed(TextWriter text, DependencyObject element, string indent)
+        {
+            foreach (FrameworkElement child in Children(element).OfType<FrameworkElement>())
+            {
+                if (child.Name.Length > 0)
+                {
+                    text.WriteLine(indent + Describe(child));
+                }
+                ItemsControl list = child as ItemsControl;
+                if (list == null || list.ItemsSource == null)
+                {
+                    ShowNamed(text, child, indent);
+                    continue;
+                }
+                for (int i = 0; i < list.Items.Count; i++)
+                {
+                    FrameworkElement row = Row(list, i);
+                    text.WriteLine(indent + "  " + i + Chosen(list, i) + ": " + PhoneInput.TextOf(row));
+                    ShowNamed(text, row, indent + "    ");
+                }
+            }
+        }
+
+        private static string Chosen(ItemsControl list, int index)
+        {
+            MultiselectList ticked = list as MultiselectList;
+            if (ticked != null)
+            {
+                return ticked.SelectedItems.Contains(list.Items[index]) ? " (ticked)" : "";
+            }
+            Selector selector = list as Selector;
+            return selector != null && selector.SelectedIndex == index ? " (selected)" : "";
+        }
+
+        /// <summary>
+        /// An element's name and class, whether it is collapsed, its item count, a browser's address
+        /// and the text it shows.
+        /// </summary>
+        private static string Describe(FrameworkElement element)
+        {
+            string line = element.Name + " (" + element.GetType().Name + ")";
+            if (element.Visibility != Visibility.Visible)
+            {
+                line += " collapsed";
+            }
+            ItemsControl items = element as ItemsControl;
+            if (items != null)
+            {
+                line += " items=" + items.Items.Count;
+            }
+            WebBrowser browser = element as WebBrowser;
+            if (browser != null)
+            {
+                line += " source=" + browser.Source;
+            }
+            string shown = PhoneInput.TextOf(element);
+            if (shown.Length > 0)
+            {
+                line += ": " + shown;
+            }
+            return line;
         }
 
         private static string Describe(PropertyInfo property, object owner)

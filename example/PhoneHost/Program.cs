@@ -1,7 +1,8 @@
 // The host example: the phone's part. It starts the app on its start page, then reads one action
-// per line from standard input (tap NAME, type NAME TEXT, select NAME INDEX, scroll NAME, back,
-// answer ok|cancel, show, deactivate, activate preserved|tombstoned, quit) and prints what the app
-// shows.
+// per line from standard input (tap NAME, type NAME TEXT, select NAME INDEX, scroll NAME,
+// pull NAME top|bottom, back, answer ok|cancel, show, deactivate, activate preserved|tombstoned,
+// quit; NAME may be LIST/INDEX or LIST/INDEX/NAME, a list's row or an element inside it) and prints
+// what the app shows.
 using System;
 
 namespace DorviNix.PhoneHost

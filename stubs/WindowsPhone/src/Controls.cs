@@ -261,10 +261,38 @@ namespace System.Windows.Controls
 
         public event DependencyPropertyChangedEventHandler IsEnabledChanged;
 
-        /// <summary>No templates here: nothing is applied.</summary>
-        public bool ApplyTemplate() { return false; }
+        private Dictionary<string, DependencyObject> templateParts;
 
-        protected DependencyObject GetTemplateChild(string childName) { return null; }
+        /// <summary>
+        /// No control templates here: a control whose class declares [TemplatePart]s gets, once, each
+        /// part as a plain element of its type (a list's ScrollViewer holds an ItemsPresenter), then
+        /// OnApplyTemplate. Other controls apply nothing.
+        /// </summary>
+        public bool ApplyTemplate()
+        {
+            if (templateParts != null) return false;
+            var declared = GetType().GetCustomAttributes(typeof(TemplatePartAttribute), true).Cast<TemplatePartAttribute>().ToList();
+            if (declared.Count == 0) return false;
+            templateParts = new Dictionary<string, DependencyObject>();
+            foreach (TemplatePartAttribute part in declared.Where(p => !templateParts.ContainsKey(p.Name)))
+            {
+                var made = (DependencyObject)Activator.CreateInstance(part.Type);
+                var viewer = made as ScrollViewer;
+                if (viewer != null && this is ItemsControl) viewer.Content = new ItemsPresenter();
+                templateParts[part.Name] = made;
+            }
+            OnApplyTemplate();
+            return true;
+        }
+
+        protected DependencyObject GetTemplateChild(string childName)
+        {
+            DependencyObject part;
+            return templateParts != null && templateParts.TryGetValue(childName, out part) ? part : null;
+        }
+
+        /// <summary>Host hook: the ScrollViewer part of the applied template, or null.</summary>
+        internal ScrollViewer TemplateScrollViewer { get { return templateParts == null ? null : templateParts.Values.OfType<ScrollViewer>().FirstOrDefault(); } }
 
         /// <summary>Gives the control the focus (the previously focused control loses it).</summary>
         public bool Focus()
@@ -318,6 +346,11 @@ namespace System.Windows.Controls
     {
     }
 
+    /// <summary>Where a list's template shows its items.</summary>
+    public sealed class ItemsPresenter : FrameworkElement
+    {
+    }
+
     /// <summary>Which control has the focus (one at a time).</summary>
     public static class FocusManager
     {
@@ -348,15 +381,19 @@ namespace System.Windows.Controls
 
         private FrameworkElement templateRoot;
 
-        internal override IEnumerable<UIElement> LogicalChildren { get { var u = Content as UIElement ?? TemplateRoot(); if (u != null) yield return u; } }
+        internal override IEnumerable<UIElement> LogicalChildren { get { var u = Shown(this, Content, ContentTemplate, ref templateRoot); if (u != null) yield return u; } }
 
-        /// <summary>Content that is no element shows through ContentTemplate: its root is made on the first look, with the content as DataContext.</summary>
-        private FrameworkElement TemplateRoot()
+        /// <summary>
+        /// What shows the content: the content itself when it is an element, else the root of the
+        /// template, made on the first look with the content as DataContext.
+        /// </summary>
+        internal static UIElement Shown(FrameworkElement owner, object content, DataTemplate template, ref FrameworkElement templateRoot)
         {
-            if (templateRoot == null && Content != null && ContentTemplate != null)
+            if (content is UIElement) return (UIElement)content;
+            if (templateRoot == null && content != null && template != null)
             {
-                templateRoot = ContentTemplate.LoadContent() as FrameworkElement;
-                if (templateRoot != null) { templateRoot.DataContext = Content; FrameworkElement.Adopt(this, templateRoot); }
+                templateRoot = template.LoadContent() as FrameworkElement;
+                if (templateRoot != null) { templateRoot.DataContext = content; FrameworkElement.Adopt(owner, templateRoot); }
             }
             return templateRoot;
         }
@@ -376,9 +413,21 @@ namespace System.Windows.Controls
     [System.Windows.Markup.ContentProperty("Content")]
     public class ContentPresenter : FrameworkElement
     {
-        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(ContentPresenter), null);
+        public static readonly DependencyProperty ContentProperty = DependencyProperty.Register("Content", typeof(object), typeof(ContentPresenter), new PropertyMetadata(OnContentChanged));
         public object Content { get { return GetValue(ContentProperty); } set { SetValue(ContentProperty, value); } }
         public DataTemplate ContentTemplate { get; set; }
+
+        private FrameworkElement templateRoot;
+
+        internal override IEnumerable<UIElement> LogicalChildren { get { var u = ContentControl.Shown(this, Content, ContentTemplate, ref templateRoot); if (u != null) yield return u; } }
+
+        private static void OnContentChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            FrameworkElement.Orphan(d, ((ContentPresenter)d).templateRoot);
+            ((ContentPresenter)d).templateRoot = null;
+            FrameworkElement.Orphan(d, e.OldValue);
+            FrameworkElement.Adopt(d, e.NewValue);
+        }
     }
 
     [System.Windows.Markup.ContentProperty("Content")]
@@ -783,14 +832,23 @@ namespace System.Windows.Controls
 
         protected virtual void PrepareContainerForItemOverride(DependencyObject element, object item)
         {
+            DataTemplate template = ItemTemplate ?? DisplayMemberTemplate();
             var cc = element as ContentControl;
             if (cc != null && !ReferenceEquals(cc, item))
             {
                 cc.Content = item;
-                if (ItemTemplate != null) cc.ContentTemplate = ItemTemplate;
+                if (template != null) cc.ContentTemplate = template;
             }
             var cp = element as ContentPresenter;
-            if (cp != null) { cp.Content = item; cp.ContentTemplate = ItemTemplate; }
+            if (cp != null) { cp.ContentTemplate = template; cp.Content = item; }
+        }
+
+        /// <summary>DisplayMemberPath without an ItemTemplate: the item shows that member in a TextBlock.</summary>
+        private DataTemplate DisplayMemberTemplate()
+        {
+            string path = DisplayMemberPath;
+            if (string.IsNullOrEmpty(path)) return null;
+            return new DataTemplate { Factory = () => { var t = new TextBlock(); t.SetBinding(TextBlock.TextProperty, new Data.Binding(path)); return t; } };
         }
 
         protected virtual void ClearContainerForItemOverride(DependencyObject element, object item) { }

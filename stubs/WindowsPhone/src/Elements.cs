@@ -439,6 +439,8 @@ namespace System.Windows
         {
             if (loaded) return;
             loaded = true;
+            var control = this as Control;
+            if (control != null) control.ApplyTemplate();
             var h = Loaded;
             if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
             foreach (UIElement child in LogicalChildren.ToArray())
@@ -521,7 +523,7 @@ namespace System.Windows
             return GetBindingExpressionCore(dp);
         }
 
-        /// <summary>Never called by the stand-in: there are no templates here.</summary>
+        /// <summary>Called by the stand-in only for a control that declares template parts (Control.ApplyTemplate).</summary>
         public virtual void OnApplyTemplate() { }
 
         protected virtual Size MeasureOverride(Size availableSize) { return new Size(0, 0); }

@@ -9,7 +9,9 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Documents;
 using System.Windows.Input;
+using System.Windows.Media;
 using Microsoft.Phone.Shell;
+using Gestures = Microsoft.Phone.Controls;
 
 namespace System.Windows
 {
@@ -69,6 +71,30 @@ namespace System.Windows
         /// <summary>Picks the item at index in a list, pivot or panorama (-1 clears the selection).</summary>
         public static void Select(Selector selector, int index) { selector.SelectedIndex = index; }
 
+        /// <summary>
+        /// A drag on a list past its top (or bottom) end, then the release: the list's ScrollViewer
+        /// pushes its content along with the drag (the content's CompositeTransform, as the phone's
+        /// compression does), the drag goes to the ScrollViewer's gesture listener, and the content
+        /// springs back.
+        /// </summary>
+        public static void DragPastEnd(Control list, bool top)
+        {
+            list.ApplyTemplate();
+            ScrollViewer viewer = list.TemplateScrollViewer;
+            if (viewer == null) throw new ArgumentException(list.GetType().Name + " has no ScrollViewer to drag");
+            var content = (UIElement)viewer.Content;
+            var transform = content.RenderTransform as CompositeTransform;
+            if (transform == null) content.RenderTransform = transform = new CompositeTransform();
+            viewer.ScrollToVerticalOffset(top ? 0 : viewer.ScrollableHeight);
+            double change = top ? 200 : -200 - viewer.ScrollableHeight;
+            Gestures.GestureListener listener = Gestures.GestureService.GetGestureListener(viewer);
+            listener.RaiseDragStarted(new Gestures.DragStartedGestureEventArgs(Orientation.Vertical));
+            transform.TranslateY = change;
+            listener.RaiseDragDelta(new Gestures.DragDeltaGestureEventArgs(Orientation.Vertical, 0, change));
+            listener.RaiseDragCompleted(new Gestures.DragCompletedGestureEventArgs(Orientation.Vertical, 0, change));
+            transform.TranslateY = 0;
+        }
+
         public static void MouseEnter(UIElement el, Point p) { el.RaiseMouseEnter(new MouseEventArgs(p) { OriginalSource = el }); }
         public static void MouseMove(UIElement el, Point p) { el.RaiseMouseMove(new MouseEventArgs(p) { OriginalSource = el }); }
         public static void MouseLeave(UIElement el, Point p) { el.RaiseMouseLeave(new MouseEventArgs(p) { OriginalSource = el }); }
@@ -98,7 +124,9 @@ namespace System.Windows
                 if (title != null && !(d is Page)) Collect(d.GetValue(title), parts, depth + 1);
             }
             var cc = o as ContentControl;
-            if (cc != null && !(cc.Content is UIElement)) { Collect(cc.Content == null ? null : cc.Content.ToString(), parts, depth + 1); }
+            if (cc != null && cc.ContentTemplate == null && !(cc.Content is UIElement)) { Collect(cc.Content == null ? null : cc.Content.ToString(), parts, depth + 1); }
+            var cp = o as ContentPresenter;
+            if (cp != null && cp.ContentTemplate == null && !(cp.Content is UIElement)) { Collect(cp.Content == null ? null : cp.Content.ToString(), parts, depth + 1); }
             var fe = o as FrameworkElement;
             if (fe != null)
                 foreach (UIElement child in fe.LogicalChildren) Collect(child, parts, depth + 1);
