@@ -64,6 +64,7 @@ namespace DorviNix.Tests
                 app.Phone.Do("back");
                 app.Phone.Do("back");
                 Assert.Equal(app.Server.Store.Seed.themes[2].key, ((MainPageViewModel)app.Phone.ViewModel).Scroll_to_mainRecommendItemData.Json);
+                Assert.Contains("listbox_recommend (ListBox) items=3 scrolled to 2", app.Phone.Show());
             }
         }
     }

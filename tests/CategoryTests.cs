@@ -25,7 +25,7 @@ namespace DorviNix.Tests
                 phone.Do("select SubCategoryListBox 0");
                 Assert.IsType<AuctionSearchView>(phone.Page);
                 AuctionSearchViewModel vm = (AuctionSearchViewModel)phone.ViewModel;
-                Assert.Equal("继续在 手机 分类下搜索", vm.SearchHint);
+                Assert.Contains("textbox_search (MoHintTextBox): 继续在 手机 分类下搜索", phone.Show());
                 var model = vm.AuctionSearhPopularityListModelCollection;
                 Assert.Equal(app.Server.Store.GoodList.Where(g => g.Sub.id == digital.subs[0].id).Select(g => g.Id).OrderBy(id => id),
                     Enumerable.Range(0, model.ListItemCount).Select(i => ((AuctionSearchItemData)model[i]).AuctionId).OrderBy(id => id));

@@ -345,8 +345,8 @@ namespace DorviNix.PhoneHost
         }
 
         /// <summary>
-        /// An element's name and class, whether it is collapsed, its item count, a browser's address
-        /// and the text it shows.
+        /// An element's name and class, whether it is collapsed, its item count and the row it is
+        /// scrolled to, a browser's address and the text it shows.
         /// </summary>
         private static string Describe(FrameworkElement element)
         {
@@ -359,6 +359,11 @@ namespace DorviNix.PhoneHost
             if (items != null)
             {
                 line += " items=" + items.Items.Count;
+            }
+            ListBox scrolled = element as ListBox;
+            if (scrolled != null && scrolled.ScrolledIntoView != null && scrolled.Items.Contains(scrolled.ScrolledIntoView))
+            {
+                line += " scrolled to " + scrolled.Items.IndexOf(scrolled.ScrolledIntoView);
             }
             WebBrowser browser = element as WebBrowser;
             if (browser != null)

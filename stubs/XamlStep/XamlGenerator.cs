@@ -449,8 +449,10 @@ namespace XamlStep
             Markup m = Markup.TryParse(value);
             if (m != null && m.Name == "Binding")
             {
-                if (dp == null) { Report(Diagnostics.NotBindable, el, type.Name, name, a); return; }
-                scope.Deferred.Add(Runtime + ".SetBinding(" + v + ", " + Display(dp.ContainingType) + "." + dp.Name + ", " + BindingExpr(m, scopeVar) + ");");
+                // A property whose field is not named after it is found, as the phone's parser finds it, by its registered name.
+                if (dp == null && !DerivesFrom(type, "System.Windows.DependencyObject")) { Report(Diagnostics.NotBindable, el, type.Name, name, a); return; }
+                string target = dp != null ? Display(dp.ContainingType) + "." + dp.Name : Runtime + ".Property(typeof(" + Display(type) + "), " + Literal(name) + ")";
+                scope.Deferred.Add(Runtime + ".SetBinding(" + v + ", " + target + ", " + BindingExpr(m, scopeVar) + ");");
                 return;
             }
             string expr = ValueExpr(el, a, m, value, propType, scopeVar, out bool deferred);

@@ -896,7 +896,10 @@ namespace System.Windows.Controls
 
         public IList SelectedItems { get { return SelectedItemsCore; } }
 
-        public void ScrollIntoView(object item) { }
+        /// <summary>Host hook: the item last scrolled into view, or null.</summary>
+        public object ScrolledIntoView { get; private set; }
+
+        public void ScrollIntoView(object item) { ScrolledIntoView = item; }
         public void SelectAll() { foreach (object o in Items) if (!SelectedItemsCore.Contains(o)) SelectedItemsCore.Add(o); }
 
         protected override DependencyObject GetContainerForItemOverride() { return new ListBoxItem(); }

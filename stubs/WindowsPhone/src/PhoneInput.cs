@@ -114,7 +114,14 @@ namespace System.Windows
             var tb = o as TextBlock;
             if (tb != null) { parts.Add(tb.Text); return; }
             var box = o as TextBox;
-            if (box != null) { parts.Add(box.Text); return; }
+            if (box != null)
+            {
+                parts.Add(box.Text);
+                // A hint a box's template shows while it is empty (its states hide it on focus).
+                DependencyProperty hint = DependencyProperty.Find(box.GetType(), "HintContent");
+                if (hint != null && string.IsNullOrEmpty(box.Text) && VisualStateManager.GetLastRequestedState(box) != "HideHintContent") Collect(box.GetValue(hint), parts, depth + 1);
+                return;
+            }
             var d = o as DependencyObject;
             if (d != null)
             {

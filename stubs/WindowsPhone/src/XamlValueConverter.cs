@@ -203,6 +203,14 @@ namespace System.Windows.Markup
             BindingOperations.SetBinding(target, dp, binding);
         }
 
+        /// <summary>A dependency property by the name it was registered under.</summary>
+        public static DependencyProperty Property(Type owner, string name)
+        {
+            DependencyProperty dp = DependencyProperty.Find(owner, name);
+            if (dp == null) throw new XamlParseException("'" + owner.Name + "' has no dependency property '" + name + "'.");
+            return dp;
+        }
+
         public static object Convert(string text, Type type) { return XamlValueConverter.Convert(text, type); }
     }
 }
