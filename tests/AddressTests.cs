@@ -60,7 +60,9 @@ namespace DorviNix.Tests
             {
                 Assert.Empty(Rows(app));
                 Do(app, "tap button_add", "type textbox_consignee 王小明", "type textbox_mobile 13912345678", "type textbox_post 310000",
-                    "tap button_region", "select locationItemListBox 0", "select locationItemListBox 0", "select locationItemListBox 1",
+                    "tap button_region");
+                Assert.Contains("  2: 广东省", app.Phone.Show());
+                Do(app, "select locationItemListBox 0", "select locationItemListBox 0", "select locationItemListBox 1",
                     "type textbox_detail 滨盛路 1 号 2 幢", "tap button_save");
 
                 Assert.IsType<Views.AddressManageView>(app.Phone.Page);
@@ -90,6 +92,7 @@ namespace DorviNix.Tests
             {
                 Do(app, "select listbox_address 1", "tap button_setdefault");
                 Assert.Contains("默认地址设置成功", Toasts());
+                Assert.Contains("  0: 张小花 | 13800000001 | 浙江省杭州市滨江区 | 江南大道 588 号 公司前台 | 默认", app.Phone.Show());
                 Assert.Equal(new[] { "张小花 浙江省杭州市滨江区 Visible", "张小花 浙江省杭州市西湖区 Collapsed" }, Rows(app));
 
                 Do(app, "select listbox_address 1", "tap button_delete");

@@ -75,7 +75,9 @@ namespace DorviNix.Tests
                 Sku sku = store.Goods["30003"].Skus.Single(k => k.Id == "40032");
                 int stock = sku.Stock, orders = store.Orders.Count;
                 OpenBuyPage(app);
-                Pick(app, 0, 0);
+                app.Phone.Do("tap listbox_props/0/tbTextButton_sku");
+                Assert.Contains("  1: 白色", app.Phone.Show());
+                app.Phone.Do("select listbox_choosesku 0");
                 Pick(app, 1, 1);
                 app.Phone.Do("tap button_plus");
                 Assert.Equal("336.00", Text(app, "textblock_price"));

@@ -89,6 +89,7 @@ namespace DorviNix.Tests
                 Assert.Contains("成功添加到我的喜欢。", Shown());
 
                 Open(app, "MyLikeView");
+                Assert.Contains("  0: " + app.Server.Store.Goods["30003"].Title + " | 168.00", app.Phone.Show());
                 List<MylikeItemData> likes = ((ItemsControl)app.Phone.Find("lbMylike")).Items.Cast<MylikeItemData>().ToList();
                 Assert.Equal(20, likes.Count);
                 Assert.Equal(new[] { "30003", "30029" }, likes.Take(2).Select(l => l.Num_iid));

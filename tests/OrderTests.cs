@@ -65,6 +65,7 @@ namespace DorviNix.Tests
                 List<Order> unpaid = Orders(app, "WAIT_BUYER_PAY");
                 Assert.Equal(3, unpaid.Count);
                 Assert.Equal("3", Text(app, "textblock_waittopay_count"));
+                Assert.Contains("  2: 车载充电器 双USB 快充 | 2 | ￥78 | ", app.Phone.Show());
                 Assert.Equal(unpaid.Select(o => o.Tid), Rows<OrderManageItemData>(app, "listbox_waittopay").Where(r => !r.isMoreInfoItem).Select(r => r.OrderNo));
 
                 app.Phone.Do("select listbox_waittopay 0");
@@ -99,6 +100,7 @@ namespace DorviNix.Tests
                 Assert.Equal(shipped.Company, Text(app, "textblock_logistics_company"));
                 Assert.Equal(shipped.MailNo, Text(app, "textblock_logistics_waybill"));
                 Assert.Equal(shipped.Events.Select(e => e.Desc).Reverse(), Rows<OrderDetailLogisticsListItemData>(app, "listbox_logistics").Select(r => r.LogisticsDetail));
+                Assert.Contains("  0: " + shipped.Events.Last().Desc + " | ", app.Phone.Show());
 
                 app.Phone.Do("tap button_confirm");
                 Assert.IsType<WAPView>(app.Phone.Page);
