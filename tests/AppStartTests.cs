@@ -40,6 +40,7 @@ namespace DorviNix.Tests
                 Assert.Equal(seed.themes.Select(t => t.name), vm.MainRecommendListModel.MainRecommendListModelCollection.Select(r => r.Name));
                 Assert.Equal(seed.banners.Where(b => b.key.Length > 0).Select(b => b.image), vm.MainBannerListModel.MainBannerListModelCollection.Select(b => b.PicUrl));
                 Assert.Equal(seed.categories.Select(c => c.title), vm.MainCategoryListModel.MainCategoryListModelCollection.Select(c => c.Title));
+                Assert.Contains("  1: " + seed.categories[1].title + " | " + string.Join(" ", seed.categories[1].subs.Select(s => s.name)), app.Phone.Show());
             }
         }
     }

@@ -21,6 +21,7 @@ namespace DorviNix.Tests
                 Assert.IsType<CategoryPage>(phone.Page);
                 Assert.Equal("手机数码", ((System.Windows.Controls.TextBlock)phone.Find("PageTitle")).Text);
                 Assert.Equal(digital.subs.Select(s => s.name), ((CategoryViewModel)phone.ViewModel).SubCategories.Select(s => s.Name));
+                Assert.Contains("  1: " + digital.subs[1].name, phone.Show());
 
                 phone.Do("select SubCategoryListBox 0");
                 Assert.IsType<AuctionSearchView>(phone.Page);

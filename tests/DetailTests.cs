@@ -73,6 +73,8 @@ namespace DorviNix.Tests
                 app.Phone.Do("select pivot_detail 1");
                 Assert.Equal(app.Server.Store.CommentsOf(g).Select(c => c.Text), Comments(app).Select(c => c.CommentContent));
                 Assert.Equal("x***u", Comments(app)[2].Nick);
+                Comment first = app.Server.Store.CommentsOf(g)[0];
+                Assert.Contains("  0: " + first.Nick + " | " + first.Date.ToString("yyyy.MM.dd") + " | " + first.Text, app.Phone.Show());
             }
         }
 

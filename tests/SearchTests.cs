@@ -25,6 +25,8 @@ namespace DorviNix.Tests
                 Assert.Contains("[toast] 共搜索到17条结果", app.Output.ToString());
                 Assert.Equal(12, vm.AuctionSearhPopularityListModelCollection.ListItemCount);
 
+                Good top = app.Server.Store.GoodOrFail(Rows(vm.AuctionSearhPopularityListModelCollection)[0].AuctionId);
+                Assert.Contains("  0: " + top.Title + " | ￥" + Store.Money(top.Price) + " | ", phone.Show());
                 phone.Do("scroll tbpagelistbox_popularity");
                 Assert.Equal(matching.Select(g => g.Id).OrderBy(id => id), Rows(vm.AuctionSearhPopularityListModelCollection).Select(r => r.AuctionId).OrderBy(id => id));
 
@@ -57,6 +59,7 @@ namespace DorviNix.Tests
                 phone.Do("type textbox_highPrice 400");
                 phone.Do("tap locationButton");
                 Assert.IsType<SearchLocationChooseView>(phone.Page);
+                Assert.Contains("(TBPerformanceLongListSelector): # | 所有地区 |", phone.Show());
                 phone.Do("select longlistselector_city 10");   // after the # group's 5 and the a group's 2: 北京
                 Assert.Equal("北京", ((System.Windows.Controls.TextBlock)phone.Find("locationLabel")).Text);
                 phone.Do("tap button_ok");

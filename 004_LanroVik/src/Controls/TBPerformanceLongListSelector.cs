@@ -12,12 +12,18 @@ namespace LanroVik.Controls
     /// shown flattened, a header row per group followed by its item rows. Tapping a header opens
     /// the group view, a list of the groups in a popup. Picking a group there raises
     /// GroupViewClosing; unless a handler cancels it, the view closes and the list scrolls to the
-    /// group. Picking a row raises SelectionChanged with the rows' LongListSelectorItems.
+    /// group. Picking a row raises SelectionChanged with the rows' LongListSelectorItems. A header
+    /// row shows its group through GroupHeaderTemplate and an item row its item through
+    /// ItemTemplate; setting either makes the rows anew.
     /// </summary>
     public class TBPerformanceLongListSelector : UserControl
     {
         public static readonly DependencyProperty ItemsSourceProperty =
             DependencyProperty.Register("ItemsSource", typeof(IEnumerable), typeof(TBPerformanceLongListSelector), new PropertyMetadata(null, OnItemsSourcePropertyChanged));
+        public static readonly DependencyProperty ItemTemplateProperty =
+            DependencyProperty.Register("ItemTemplate", typeof(DataTemplate), typeof(TBPerformanceLongListSelector), new PropertyMetadata(null, OnItemsSourcePropertyChanged));
+        public static readonly DependencyProperty GroupHeaderTemplateProperty =
+            DependencyProperty.Register("GroupHeaderTemplate", typeof(DataTemplate), typeof(TBPerformanceLongListSelector), new PropertyMetadata(null, OnItemsSourcePropertyChanged));
 
         private ListBox listBox = new ListBox();
         private ListBox groupView;
@@ -31,6 +37,24 @@ namespace LanroVik.Controls
         {
             get { return (IEnumerable)GetValue(ItemsSourceProperty); }
             set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        /// <summary>
+        /// How an item row shows its item.
+        /// </summary>
+        public DataTemplate ItemTemplate
+        {
+            get { return (DataTemplate)GetValue(ItemTemplateProperty); }
+            set { SetValue(ItemTemplateProperty, value); }
+        }
+
+        /// <summary>
+        /// How a header row shows its group.
+        /// </summary>
+        public DataTemplate GroupHeaderTemplate
+        {
+            get { return (DataTemplate)GetValue(GroupHeaderTemplateProperty); }
+            set { SetValue(GroupHeaderTemplateProperty, value); }
         }
 
         public TBPerformanceLongListSelector()
@@ -82,6 +106,7 @@ namespace LanroVik.Controls
         private void AddRow(LongListSelectorItem tuple, object content)
         {
             TemplatedListBoxItem row = new TemplatedListBoxItem { Tuple = tuple, Content = content };
+            row.ContentTemplate = tuple.ItemType == LongListSelectorItemType.GroupHeader ? GroupHeaderTemplate : ItemTemplate;
             if (tuple.ItemType == LongListSelectorItemType.GroupHeader)
             {
                 row.Tap += (sender, e) => OpenGroupView();
