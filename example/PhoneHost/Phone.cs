@@ -285,11 +285,11 @@ namespace DorviNix.PhoneHost
         {
             StringWriter text = new StringWriter();
             text.WriteLine("page " + Page.GetType().FullName);
-            ShowNamed(text, Page, "  ");
+            ShowNamed(text, Page, "  ", false);
             foreach (Popup popup in Popup.OpenPopups.Where(p => p.Child != null))
             {
                 text.WriteLine("  popup (" + popup.Child.GetType().Name + ")");
-                ShowNamed(text, popup.Child, "    ");
+                ShowNamed(text, popup.Child, "    ", false);
             }
             if (ViewModel != null)
             {
@@ -306,29 +306,30 @@ namespace DorviNix.PhoneHost
         }
 
         /// <summary>
-        /// The named elements below element, in the tree's order; under a list that shows items, one
-        /// line a row (its index, whether it is selected or ticked, its text) and the row's own named
-        /// elements.
+        /// The named elements below element, in the tree's order (collapsed with a collapsed
+        /// ancestor); under a list box or a list that shows items, one line a row (its index,
+        /// whether it is selected or ticked, its text) and the row's own named elements.
         /// </summary>
-        private static void ShowNamed(TextWriter text, DependencyObject element, string indent)
+        private static void ShowNamed(TextWriter text, DependencyObject element, string indent, bool hidden)
         {
             foreach (FrameworkElement child in Children(element).OfType<FrameworkElement>())
             {
+                bool collapsed = hidden || child.Visibility != Visibility.Visible;
                 if (child.Name.Length > 0)
                 {
-                    text.WriteLine(indent + Describe(child));
+                    text.WriteLine(indent + Describe(child, collapsed));
                 }
                 ItemsControl list = child as ItemsControl;
-                if (list == null || list.ItemsSource == null)
+                if (list == null || list.ItemsSource == null && !(list is ListBox))
                 {
-                    ShowNamed(text, child, indent);
+                    ShowNamed(text, child, indent, collapsed);
                     continue;
                 }
                 for (int i = 0; i < list.Items.Count; i++)
                 {
                     FrameworkElement row = Row(list, i);
                     text.WriteLine(indent + "  " + i + Chosen(list, i) + ": " + PhoneInput.TextOf(row));
-                    ShowNamed(text, row, indent + "    ");
+                    ShowNamed(text, row, indent + "    ", collapsed);
                 }
             }
         }
@@ -348,10 +349,10 @@ namespace DorviNix.PhoneHost
         /// An element's name and class, whether it is collapsed, its item count and the row it is
         /// scrolled to, a browser's address and the text it shows.
         /// </summary>
-        private static string Describe(FrameworkElement element)
+        private static string Describe(FrameworkElement element, bool collapsed)
         {
             string line = element.Name + " (" + element.GetType().Name + ")";
-            if (element.Visibility != Visibility.Visible)
+            if (collapsed)
             {
                 line += " collapsed";
             }

@@ -99,7 +99,7 @@ namespace System.Windows
         public static void MouseMove(UIElement el, Point p) { el.RaiseMouseMove(new MouseEventArgs(p) { OriginalSource = el }); }
         public static void MouseLeave(UIElement el, Point p) { el.RaiseMouseLeave(new MouseEventArgs(p) { OriginalSource = el }); }
 
-        /// <summary>The text an element shows: its own text, content or message, and its children's, joined by " | ".</summary>
+        /// <summary>The text an element shows: its own text, content or message, and its visible children's, joined by " | ".</summary>
         public static string TextOf(object element)
         {
             var parts = new List<string>();
@@ -109,7 +109,7 @@ namespace System.Windows
 
         private static void Collect(object o, List<string> parts, int depth)
         {
-            if (o == null || depth > 30) return;
+            if (o == null || depth > 30 || depth > 0 && o is UIElement && ((UIElement)o).Visibility != Visibility.Visible) return;
             if (o is string) { parts.Add((string)o); return; }
             var tb = o as TextBlock;
             if (tb != null) { parts.Add(tb.Text); return; }
