@@ -17,7 +17,10 @@ namespace DorviNix.Tests
                 Phone phone = app.Phone;
                 Category digital = app.Server.Store.Seed.categories.Single(c => c.title == "手机数码");
                 phone.Do("select panorama_main 2");
-                phone.Do("select listbox_categorytile 4");   // the fifth tile: 手机数码
+                phone.Do("tap listbox_categorytile/4");   // the fifth tile: 手机数码
+                Assert.IsType<CategoryPage>(phone.Page);
+                phone.Do("back");
+                phone.Do("tap listbox_categorytile/4");
                 Assert.IsType<CategoryPage>(phone.Page);
                 Assert.Equal("手机数码", ((System.Windows.Controls.TextBlock)phone.Find("PageTitle")).Text);
                 Assert.Equal(digital.subs.Select(s => s.name), ((CategoryViewModel)phone.ViewModel).SubCategories.Select(s => s.Name));
@@ -34,15 +37,21 @@ namespace DorviNix.Tests
         }
 
         [Fact]
-        public void ATileTappedWithoutTheCategoriesSaysTheNetworkIsUnavailable()
+        public void ATileTappedWithoutTheCategoriesSaysTheNetworkIsUnavailableAndWorksAfterARefresh()
         {
             using (AppUnderTest app = AppUnderTest.Start())
             {
                 app.Server.Stop();
                 app.Phone.Do("select panorama_main 2");
-                app.Phone.Do("select listbox_categorytile 4");
+                app.Phone.Do("tap listbox_categorytile/4");
                 Assert.IsType<MainPage>(app.Phone.Page);
                 Assert.Contains("[toast] 网络链接不可用，请刷新重试。", app.Output.ToString());
+                using (ShopServer.Start(app.Server.Port))
+                {
+                    app.Phone.Do("tap button_refresh");
+                    app.Phone.Do("tap listbox_categorytile/4");
+                    Assert.IsType<CategoryPage>(app.Phone.Page);
+                }
             }
         }
     }

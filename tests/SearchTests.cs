@@ -34,12 +34,13 @@ namespace DorviNix.Tests
                 List<int> sales = Rows(vm.AuctionSearhVolumeListModelCollection).Select(r => int.Parse(r.MonthSales)).ToList();
                 Assert.Equal(matching.Select(g => g.Sold).OrderByDescending(n => n).Take(12), sales);
 
-                phone.Do("select pivot_search 2");
+                phone.Do("tap button_price");   // the price pivot's header: the tap selects the pivot
                 Assert.Equal(matching.Select(g => g.EffPrice).OrderByDescending(p => p).Take(12), Prices(app, vm.AuctionSearhPriceDescListModelCollection));
-                phone.Do("tap button_price");
+                Assert.Contains("tbpagelistbox_priceasc (TBPageListBox) collapsed", phone.Show());
                 phone.Do("tap button_price");
                 Assert.Equal(PriceOrder.ASC, vm.TMPriceOrder);
                 Assert.Equal(matching.Select(g => g.EffPrice).OrderBy(p => p).Take(12), Prices(app, vm.AuctionSearhPriceAscListModelCollection));
+                Assert.Contains("tbpagelistbox_pricedesc (TBPageListBox) collapsed", phone.Show());
 
                 string first = Rows(vm.AuctionSearhPriceAscListModelCollection).First().AuctionId;
                 phone.Do("select tbpagelistbox_priceasc 0");
@@ -136,6 +137,31 @@ namespace DorviNix.Tests
                 phone.Do("select listbox_searchSuggestion 0");
                 Assert.Equal("蓝牙耳机", vm.InputSearchKey);
                 Assert.Equal(new[] { "30008" }, Rows(vm.AuctionSearhPopularityListModelCollection).Select(r => r.AuctionId));
+            }
+        }
+
+        [Fact]
+        public void AfterASearchTypingFetchesSuggestionsAgainAndAHistoryEntryOrASuggestionSearchesItsKeyword()
+        {
+            using (AppUnderTest app = AppUnderTest.Start())
+            {
+                Phone phone = OpenSearch(app, "蓝牙");
+                phone.Do("type textbox_search 台灯");
+                phone.Do("tap button_search");
+                Assert.Contains("listbox_searchRecordHistory (ListBox) collapsed", phone.Show());
+
+                AuctionSearchViewModel vm = (AuctionSearchViewModel)phone.ViewModel;
+                phone.Do("type textbox_search 茶");
+                Assert.Equal("茶叶", vm.TMAuctionSearchSuggestionModel.AuctionSearchSuggestionCollection.First().KeyWord);
+                int shown = app.Output.ToString().Length;
+                phone.Do("select listbox_searchRecordHistory 1");   // 蓝牙, before 台灯
+                Assert.Equal("[toast] 共搜索到2条结果", app.Output.ToString().Substring(shown).Trim());
+                Assert.Equal(new[] { "30008", "30009" }, Rows(vm.AuctionSearhPopularityListModelCollection).Select(r => r.AuctionId).OrderBy(id => id));
+
+                phone.Do("type textbox_search 茶");
+                phone.Do("select listbox_searchSuggestion 0");
+                Assert.Contains("[toast] 共搜索到1条结果", app.Output.ToString().Substring(shown));
+                Assert.Equal(new[] { "30015" }, Rows(vm.AuctionSearhPopularityListModelCollection).Select(r => r.AuctionId));
             }
         }
 

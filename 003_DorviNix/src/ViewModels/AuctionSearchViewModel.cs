@@ -19,6 +19,7 @@ namespace DorviNix.ViewModels
     public class AuctionSearchViewModel : TMViewModelBase
     {
         private const string state_display_search_pivot = "DisplaySearchPivot";
+        private const string state_display_search_input = "DisplaySearchInput";
 
         private AuctionSearhPopularityListModel auctionSearhPopularityListModelCollection
             = new AuctionSearhPopularityListModel();
@@ -378,6 +379,7 @@ namespace DorviNix.ViewModels
         public IActionCommand<object> DoSearchCommand { get; private set; }
         public IActionCommand<object> DoGoToFilterViewCommand { get; private set; }
         public IActionCommand<object> DoSearchSuggestionCommand { get; private set; }
+        public IActionCommand<object> DoDisplaySearchInputCommand { get; private set; }
         public IActionCommand<object> DoSelectedSearchSuggestionCommand { get; private set; }
         public IActionCommand<object> DoClearSearchRecordHistoryCommand
         {
@@ -421,6 +423,9 @@ namespace DorviNix.ViewModels
                 }
                 );
 
+            // Typing leaves the results: the suggestions and the history show again.
+            this.DoDisplaySearchInputCommand = new ActionCommand<object>(o => TryToGoVisualState(state_display_search_input));
+
             // Suggestions are fetched only while the pivot state is not shown, and only for input
             // with non-blank text.
             this.DoSearchSuggestionCommand = new ActionCommand<object>(
@@ -446,7 +451,7 @@ namespace DorviNix.ViewModels
                         SelectedSearchSuggestionEventArgs suggestionArgs = o as SelectedSearchSuggestionEventArgs;
                         this.InputSearchKey = suggestionArgs.Keyword;
 
-                        DoSearch();
+                        ResetDoSearchData();
                     }
                 }
                 );
@@ -465,7 +470,7 @@ namespace DorviNix.ViewModels
                 {
                     var item = o as SelectedSearchRecordHistoryEventArgs;
                     this.InputSearchKey = item.Keyword;
-                    DoSearch();
+                    ResetDoSearchData();
                 }
             });
 

@@ -910,6 +910,17 @@ namespace System.Windows.Controls
     {
         public static readonly DependencyProperty IsSelectedProperty = DependencyProperty.Register("IsSelected", typeof(bool), typeof(ListBoxItem), null);
         public bool IsSelected { get { return (bool)GetValue(IsSelectedProperty); } set { SetValue(IsSelectedProperty, value); } }
+
+        /// <summary>A tap on the item selects it in its list, unless a button inside the item took the tap.</summary>
+        protected override void OnTap(GestureEventArgs e)
+        {
+            for (var fe = e.OriginalSource as FrameworkElement; fe != null && fe != this; fe = fe.Parent as FrameworkElement)
+                if (fe is ButtonBase) return;
+            var list = Parent as Selector;
+            if (list == null) return;
+            object item = list.ItemContainerGenerator.ItemFromContainer(this);
+            list.SelectedItem = item == DependencyProperty.UnsetValue ? this : item;
+        }
     }
 
     public class ComboBox : Selector

@@ -52,6 +52,19 @@ namespace Microsoft.Phone.Controls
 
     public class Pivot : TemplatedItemsControl<PivotItem>
     {
+        /// <summary>A tap on (or inside) a pivot item's header selects that item.</summary>
+        internal static void SelectByHeader(UIElement tapped)
+        {
+            for (var fe = tapped as FrameworkElement; fe != null; fe = fe.Parent as FrameworkElement)
+            {
+                var item = fe.Parent as PivotItem;
+                if (item == null || !ReferenceEquals(item.Header, fe)) continue;
+                var pivot = item.Parent as Pivot;
+                if (pivot != null) pivot.SelectedItem = item;
+                return;
+            }
+        }
+
         public event EventHandler<PivotItemEventArgs> LoadingPivotItem;
         public event EventHandler<PivotItemEventArgs> LoadedPivotItem;
         public event EventHandler<PivotItemEventArgs> UnloadingPivotItem;
@@ -68,10 +81,19 @@ namespace Microsoft.Phone.Controls
         }
     }
 
+    /// <summary>A header that is an element is part of the tree.</summary>
     public class PivotItem : ContentControl
     {
-        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(object), typeof(PivotItem), null);
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(object), typeof(PivotItem), new PropertyMetadata(OnHeaderChanged));
         public object Header { get { return GetValue(HeaderProperty); } set { SetValue(HeaderProperty, value); } }
+
+        internal override IEnumerable<UIElement> LogicalChildren { get { return (Header is UIElement ? new[] { (UIElement)Header } : new UIElement[0]).Concat(base.LogicalChildren); } }
+
+        private static void OnHeaderChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            FrameworkElement.Orphan(d, e.OldValue);
+            FrameworkElement.Adopt(d, e.NewValue);
+        }
     }
 
     public class PivotItemEventArgs : EventArgs
