@@ -136,9 +136,10 @@ namespace DorviNix.Tests
         [Fact]
         public void DataCacheSavesAnObjectAndRestoresItFromStorage()
         {
-            var cats = (List<RechargeCategoryItem>)Ok("recharge-categories").Held;
-            var restored = (List<RechargeCategoryItem>)Ok("data-cache", "kept").Held;
-            Assert.Equal(cats.Select(c => c.m_categoryName + c.m_faceValues.Count), restored.Select(c => c.m_categoryName + c.m_faceValues.Count));
+            // A list of the SDK's items held as objects reads back as the items.
+            var cats = (List<object>)Ok("categories", "104").Held;
+            var restored = (List<object>)Ok("data-cache", "kept").Held;
+            Assert.Equal(cats.Cast<CategoryItem>().Select(c => c.CateId + c.CateName), restored.Cast<CategoryItem>().Select(c => c.CateId + c.CateName));
 
             // Saved again under the same key, the smaller object is the one restored.
             Ok("update");
