@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using com.norvalia.belrivia;
 using com.norvalia.common;
+using com.norvalia.datacache;
 using DorviNix.ApiServer;
 using DorviNix.SdkCalls;
 using Microsoft.Phone.Shell;
@@ -74,6 +75,11 @@ namespace DorviNix.Tests
             Assert.Equal(Store.Seed.waterfallUrl, PhoneApplicationService.Current.State["auctionWaterfall"]);
             Assert.Equal(Store.GoodList.Where(g => g.StockLeft > 0).Select(g => g.Id).OrderBy(x => x), feed.Select(w => w.NumId).OrderBy(x => x));
             Assert.Equal(new[] { "30003" }, Run<SucaiAuctionItem>("sucai", "连衣裙").Select(s => s.ItemId));
+
+            // The feed was saved: its file holds it, and with the server gone the next fetch is answered from the cache.
+            Assert.Equal(feed.Select(w => w.NumId), new TBDataCache().SyncGetCacheData<List<object>>("WaterFallData", DataCacheType.PERSIST_FILE).Cast<WaterFallItem>().Select(w => w.NumId));
+            server.Dispose();
+            Assert.Equal(feed.Select(w => w.NumId), Run<WaterFallItem>("waterfall").Select(w => w.NumId));
         }
 
         [Fact]

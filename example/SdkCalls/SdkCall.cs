@@ -52,7 +52,7 @@ namespace DorviNix.SdkCalls
             ["ads"] = C("AREA", a => { var b = new AdvertiseImp(); b.SetAreaCode(a[0]); return Await(b, () => b.FetchData(), b.GetSourceList); }),
             ["ads-detail"] = C("PID", a => { var b = new AdsDetailListImp(); b.SetPidType(a[0]); return Await(b, () => b.FetchData(), b.GetSourceList); }),
             ["promotion"] = C("ITEM", a => { var b = new PromotionBusiness(); return Await(b, () => b.FetchData(new PromotionParam { ItemNumId = a[0] }), () => b.PromotionItem == null ? null : b.PromotionItem.promotion); }),
-            ["waterfall"] = C("", a => { var b = new WaterFallImp(); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
+            ["waterfall"] = C("", a => { var b = new WaterFallImp(); return Await(b, () => b.FetchData(), b.GetSourceList); }),
             ["sucai"] = C("TAG", a => { var b = new SucaiAuctionImp(); b.SetTagName(a[0]); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
             ["channels"] = C("", a => { var b = new SelfdomBusiness(); return Await(b, () => b.FetchData_GetChannelList(), b.DataProvider_ChannelList.getData); }),
             ["channel-goods"] = C("CHANNEL", a => { var b = new SelfdomBusiness(); b.SetParams(new GetAuctionByChannelParam { ChannelCode = a[0] }); return Await(b, () => b.RefreshData_GetAuctionByChannel(BusinessConfigRes.PageSize), b.DataProvider_AucListByChannel.getData); }),

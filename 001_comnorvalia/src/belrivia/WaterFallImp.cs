@@ -48,14 +48,24 @@ namespace com.norvalia.belrivia
                 return RefreshData(pageSize, context);
 
             DataCacheProxy proxy = new DataCacheProxy();
-            proxy.HandleTBEvent -= HandleMsg;
-            proxy.HandleTBEvent += HandleMsg;
+            proxy.HandleTBEvent -= CacheHandleMsg;
+            proxy.HandleTBEvent += CacheHandleMsg;
             // RefreshData reuses store_key for its cache context, so it must be set before any
             // refresh.
             store_key = "WaterFallData";
             CacheContext cacheContext = new CacheContext(store_key, pageSize, context, CacheType);
             proxy.AsyncGetCacheData<List<Object>>(store_key, DataCacheType.PERSIST_FILE, cacheContext);
             return TbResultCode.RESULT_WAITTING;
+        }
+
+        /// <summary>
+        /// The cache's answer: the feed found (a success) or not found (RESULT_DATA_NULL).
+        /// </summary>
+        private void CacheHandleMsg(object sender, TBEventArgs e)
+        {
+            Dictionary<string, Object> cached = new Dictionary<string, Object>();
+            cached["resultData"] = e.m_Data;
+            AsyncRequestCallback(e.m_EventId, e.m_Result == TbResultCode.TBR_GET_CACHE_SUCCESS ? TbResultCode.RESULT_SUCCESS : TbResultCode.RESULT_DATA_NULL, e.m_Description, e.m_Context, cached);
         }
 
         /// <summary>
@@ -209,9 +219,9 @@ namespace com.norvalia.belrivia
                         if (auctionResult.ContainsKey("resultData"))
                         {
                             m_WaterFallList = (List<Object>)auctionResult["resultData"];
-                            // A result is saved only for non-single requests whose context is a
-                            // CacheContext with a non-NULL cache type. A FetchMore replay is saved
-                            // again only if its context is one.
+                            // A result is saved only when it is not the cache's own answer and
+                            // its context is a CacheContext with a non-NULL cache type. A
+                            // FetchMore replay is saved again only if its context is one.
                             if (reqType != (int)HttpRequestType.REQUEST_TYPE_WF_SINGLE
                                 && _cacheContext != null
                                 && _cacheContext.CacheType != DataCacheType.INVALID)

@@ -22,11 +22,12 @@ namespace com.norvalia.communication
 
     public class HttpRequestType
     {
-        public const int REQUEST_TYPE_WF_SINGLE = BusinessRequestType.GET_WATERFALL_REQ;
         /// <summary>
-        /// 瀑布流“更多”：不发请求，回放上次结果时用的类型（取BusinessRequestType的空号）
+        /// The waterfall feed read from the cache (not saved again); the feed from the server
+        /// arrives as REQUEST_TYPE_WF_MORE (saved to the cache).
         /// </summary>
-        public const int REQUEST_TYPE_WF_MORE = 231;
+        public const int REQUEST_TYPE_WF_SINGLE = BaseRequestType.FETCH_CACHE_DATA;
+        public const int REQUEST_TYPE_WF_MORE = BusinessRequestType.GET_WATERFALL_REQ;
         public const int REQUEST_TYPE_WF_URL = BusinessRequestType.GET_WATERFALL_URL_REQ;
         public const int REQUEST_TYPE_GET_TRADES_DETAIL_COUNT_NUM = BusinessRequestType.GET_TRADESRECORD_REQ;
         public const int REQUEST_TYPE_AUCTION_DETAIL_INFO = BusinessRequestType.AUCTION_DETAIL_REQ;
