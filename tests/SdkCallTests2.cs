@@ -107,10 +107,17 @@ namespace DorviNix.Tests
         [Fact]
         public void RemotePagesDownloadedAndShownAsThePagesContent()
         {
+            // One downloader: each page's event names its page; an unknown page raises the failure event.
             RemotePage search = Store.Seed.remotePages.Single(p => p.name == "search");
-            Assert.Contains(search.title, (string)Ok("remote-page", "search").Held);
-
             RemotePage story = Store.Seed.remotePages.Single(p => p.name == "story");
+            var first = (KeyValuePair<string, TBRemotePageDownloaderEventArgs>)Ok("remote-page", "search").Held;
+            var second = (KeyValuePair<string, TBRemotePageDownloaderEventArgs>)Ok("remote-page", "story").Held;
+            var unknown = (KeyValuePair<string, TBRemotePageDownloaderEventArgs>)SdkCall.Run("remote-page", "nosuch").Held;
+            Assert.Equal(new[] { "RemotePageDownloadSuccessed:search", "RemotePageDownloadSuccessed:story", "RemotePageDownloadFailed:nosuch" },
+                new[] { first, second, unknown }.Select(e => e.Key + ":" + e.Value.RemotePageUrl));
+            Assert.Contains(search.title, first.Value.RemotePageContent);
+            Assert.Contains(story.title, second.Value.RemotePageContent);
+
             var shown = (TextBlock)Ok("remote-page-view", "story").Held;
             Assert.Equal(story.title + "\n" + story.text.Replace("{goods}", Store.GoodList.Count.ToString()), shown.Text);
 

@@ -39,6 +39,9 @@ namespace DorviNix.SdkCalls
         /// <summary>Goods made by the calls stay, so a later call (description-more) goes on with the same one.</summary>
         private static readonly Dictionary<string, Item> goods = new Dictionary<string, Item>();
 
+        /// <summary>The run's one remote page downloader.</summary>
+        private static RemotePageDownloader pages;
+
         /// <summary>What the last call held; data-cache saves it.</summary>
         private static object lastHeld;
 
@@ -83,7 +86,7 @@ namespace DorviNix.SdkCalls
             ["config"] = C("", a => { var b = new NetworkChecker(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => b.FetchData(), () => null); }),
             ["url-config"] = C("KEY", a => { UrlConfigManager.FetchUrlConfig(); Pump(() => IsolatedStorageHelper.GetKeyValue<string>(a[0]) != null); return new SdkResult { Event = new TBEventArgs(0), Held = UrlConfigManager.GetUrlByKey(a[0]) }; }),
             ["count"] = C("0|1", a => { var b = new DoStatisticsCount(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { b.doCount(int.Parse(a[0])); return null; }, () => null); }),
-            ["remote-page"] = C("NAME", a => { var b = new RemotePageDownloader(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { b.DownloadRemotePage(a[0]); return null; }, b.GetRemotePageXamlString); }),
+            ["remote-page"] = C("NAME", a => RemotePage(a[0])),
             ["remote-page-view"] = C("NAME", a => { var b = new RemotePageDownloader(); var page = new TBRemotePage { RemotePageName = a[0] }; page.Resources.Add(TBRemotePage.RemotePageDownloaderResourceKey, b); var shown = new Popup { Child = page }; return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { shown.IsOpen = true; return null; }, () => { shown.IsOpen = false; return page.Content; }); }),
             ["image"] = C("URL", a => { var b = new ImageProxy(); SdkResult r = Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => b.FetchImage(a[0], null), () => null); r.Held = r.Event == null ? null : r.Event.m_Data; return r; }),
             ["data-cache"] = C("KEY", a => { TbResultCode saved = TBDataCache.GetDataCacheInstance().SyncSaveCacheData(a[0], lastHeld, DataCacheType.PERSIST_FILE); return new SdkResult { Event = new TBEventArgs(0) { m_Result = saved }, Held = new TBDataCache().SyncGetCacheData<object>(a[0], DataCacheType.PERSIST_FILE) }; }),
@@ -114,6 +117,7 @@ namespace DorviNix.SdkCalls
             Deployment.Current.Dispatcher.AttachToCurrentThread();
             new PhoneApplicationService();
             goods.Clear();
+            pages = new RemotePageDownloader();
         }
 
         /// <summary>Makes the named call with its arguments.</summary>
@@ -143,6 +147,19 @@ namespace DorviNix.SdkCalls
             unsubscribe(done);
             result.Held = held();
             return result;
+        }
+
+        /// <summary>Holds the downloader's page event by its name, with the page's name and content.</summary>
+        private static SdkResult RemotePage(string name)
+        {
+            KeyValuePair<string, TBRemotePageDownloaderEventArgs> page = default;
+            EventHandler<TBRemotePageDownloaderEventArgs> ok = (s, e) => page = KeyValuePair.Create("RemotePageDownloadSuccessed", e), failed = (s, e) => page = KeyValuePair.Create("RemotePageDownloadFailed", e);
+            pages.RemotePageDownloadSuccessed += ok;
+            pages.RemotePageDownloadFailed += failed;
+            SdkResult r = Await(h => pages.HandleTBEvent += h, h => pages.HandleTBEvent -= h, () => { pages.DownloadRemotePage(name); return null; }, () => { Pump(() => page.Value != null); return page; });
+            pages.RemotePageDownloadSuccessed -= ok;
+            pages.RemotePageDownloadFailed -= failed;
+            return r;
         }
 
         /// <summary>A call that answers tbReturnOk has sent its request; any other answer is returned as it is.</summary>

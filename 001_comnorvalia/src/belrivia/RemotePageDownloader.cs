@@ -34,7 +34,7 @@ namespace com.norvalia.belrivia
         private string content = null;
 
         /// <summary>
-        /// Dropping the request makes the next download build a new one with a fresh route.
+        /// Drops the last download's request.
         /// </summary>
         public void Release()
         {
@@ -54,17 +54,13 @@ namespace com.norvalia.belrivia
         /// </summary>
         private TbResultCode FetchData(string pageName, object context = null)
         {
-            // The request is built once and reused until Release. Its route comes from the
-            // pageName of the call that built it.
-            if (m_remotePageDownloaderReq == null)
-            {
-                m_remotePageDownloaderReq = new ApiRequest(new RemotePageTmsConnHelper(pageName, (int)RequestType.TMS_GET_PAGE));
-                m_remotePageDownloaderReq.setMtopApiParams("route", PROTOCOL_REMOTEPAGE_ROUTE + pageName);
-            }
+            // Each call builds its request, with the route of its own pageName.
+            m_remotePageDownloaderReq = new ApiRequest(new RemotePageTmsConnHelper(pageName, (int)RequestType.TMS_GET_PAGE));
+            m_remotePageDownloaderReq.setMtopApiParams("route", PROTOCOL_REMOTEPAGE_ROUTE + pageName);
 
             // Registered on every call, but removed again only when a reply succeeds.
             m_remotePageDownloaderReq.registerObserver(this);
-            m_remotePageDownloaderReq.SendApiRequest(null, (int)RequestMethod.GET_ASYNC);
+            m_remotePageDownloaderReq.SendApiRequest(context, (int)RequestMethod.GET_ASYNC);
 
             // The real outcome arrives later in AsyncRequestCallback. This return value is the
             // same on every call.
@@ -139,13 +135,11 @@ namespace com.norvalia.belrivia
         /// <param name="remotePageUrl"></param>
         private void ReiseDownloadFailedEvent(string remotePageUrl)
         {
-            // Failure is reported through RemotePageDownloadSuccessed with null content, so
-            // handlers must read null content as a failed download.
-            if (RemotePageDownloadSuccessed != null)
+            if (RemotePageDownloadFailed != null)
             {
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                     {
-                        RemotePageDownloadSuccessed(this, new TBRemotePageDownloaderEventArgs(remotePageUrl, null));
+                        RemotePageDownloadFailed(this, new TBRemotePageDownloaderEventArgs(remotePageUrl, null));
                     });
             }
         }
