@@ -235,6 +235,8 @@ namespace DorviNix.SdkCalls
         {
             if (o == null) return "(nothing)";
             if (Simple(o.GetType())) return o.ToString();
+            TBImage image = o as TBImage;
+            if (image != null) return "{Name=" + image.GetImgName() + ", Bytes=" + image.GetStream().Length + ", Pixels=" + image.GetImage().PixelWidth + "x" + image.GetImage().PixelHeight + "}";
             if (o is IEnumerable) return depth > 1 ? "[...]" : "[" + string.Join(", ", ((IEnumerable)o).Cast<object>().Select(x => Line(x, depth + 1))) + "]";
             if (depth > 1) return "{...}";
             List<string> parts = new List<string>();

@@ -200,15 +200,15 @@ namespace System.Windows.Media.Imaging
         public int PixelWidth { get; protected set; }
         public int PixelHeight { get; protected set; }
 
-        /// <summary>Reads the image's size from its header (PNG, JPEG, GIF, BMP); other data leaves 1x1.</summary>
+        /// <summary>Reads the image's size from its header (PNG, JPEG, GIF, BMP); other data is rejected, as the phone fails to decode it.</summary>
         public void SetSource(Stream streamSource)
         {
             if (streamSource == null) throw new ArgumentNullException("streamSource");
             var ms = new MemoryStream();
             streamSource.CopyTo(ms);
-            data = ms.ToArray();
             int w, h;
-            if (!ImageHeader.TryGetSize(data, out w, out h)) { w = 1; h = 1; }
+            if (!ImageHeader.TryGetSize(ms.ToArray(), out w, out h)) throw new NotSupportedException("not an image the phone decodes");
+            data = ms.ToArray();
             PixelWidth = w; PixelHeight = h;
             OnSourceSet();
         }
