@@ -141,6 +141,22 @@ namespace DorviNix.Tests
         }
 
         [Fact]
+        public void AutoLoginWithTheStoredTokenGivesANewSessionUntilAnotherLogin()
+        {
+            Ok("login", "buyer1", "test1234", "auto");
+            string sid = LoginImp.GetSID();
+            Ok("autologin");
+            Assert.NotEqual(sid, LoginImp.GetSID());
+            Assert.Equal("buyer1", Store.Sessions[LoginImp.GetSID()].User.Nick);
+
+            // Another login issues a new token; this phone still holds the old one.
+            object token = PersistMgr.getInstance().load("TOKEN");
+            Ok("login", "buyer1", "test1234", "auto");
+            PersistMgr.getInstance().store("TOKEN", token);
+            Assert.Equal("自动登录已失效，请重新登录", SdkCall.Run("autologin").Event.m_Description);
+        }
+
+        [Fact]
         public void DataCacheSavesAnObjectAndRestoresItFromStorage()
         {
             // A list of the SDK's items held as objects reads back as the items.

@@ -1,6 +1,7 @@
 // The SDK's example: makes calls through the SDK's business classes against the server at
 // DORVINIX_API_BASE and prints each result event and what the class then holds. Calls follow one
-// another in one run, e.g. `login buyer1 test1234 follow 30003 followed`.
+// another in one run, e.g. `login buyer1 test1234 follow 30003 followed`; a word in brackets may follow
+// its call's arguments. The isolated storage settings are saved at the end of a run.
 using System;
 using System.Linq;
 
@@ -32,7 +33,8 @@ namespace DorviNix.SdkCalls
                     Console.WriteLine("unknown call: " + name);
                     return 2;
                 }
-                int count = SdkCall.Table[name].Key.Split(' ', StringSplitOptions.RemoveEmptyEntries).Length;
+                string[] words = SdkCall.Table[name].Key.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                int count = words.Count(w => !w.StartsWith("["));
                 if (i + count > args.Length)
                 {
                     Console.WriteLine(name + " needs " + SdkCall.Table[name].Key);
@@ -40,8 +42,13 @@ namespace DorviNix.SdkCalls
                 }
                 string[] callArgs = args.Skip(i).Take(count).ToArray();
                 i += count;
+                if (words.Length > count && i < args.Length && words[count] == "[" + args[i] + "]")
+                {
+                    callArgs = callArgs.Append(args[i++]).ToArray();
+                }
                 SdkCall.Print(Console.Out, name, SdkCall.Run(name, callArgs));
             }
+            System.IO.IsolatedStorage.IsolatedStorageSettings.ApplicationSettings.Save();
             return 0;
         }
     }

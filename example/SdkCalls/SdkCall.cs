@@ -48,7 +48,8 @@ namespace DorviNix.SdkCalls
         /// <summary>Name → (arguments, the call).</summary>
         public static readonly Dictionary<string, KeyValuePair<string, Func<string[], SdkResult>>> Table = new Dictionary<string, KeyValuePair<string, Func<string[], SdkResult>>>
         {
-            ["login"] = C("USER PASSWORD", a => { var b = new LoginImp(); return Await(b, () => { b.Login(a[0], a[1], "", false); return null; }, () => new { Nick = LoginImp.GetNick(), Sid = LoginImp.GetSID() }); }),
+            ["login"] = C("USER PASSWORD [auto]", a => { var b = new LoginImp(); return Await(b, () => { b.Login(a[0], a[1], "", a.Length > 2); return null; }, () => new { Nick = LoginImp.GetNick(), Sid = LoginImp.GetSID() }); }),
+            ["autologin"] = C("", a => { var b = new LoginImp(); return Await(b, () => { b.AutoLogin(); return null; }, () => new { Nick = LoginImp.GetNick(), Sid = LoginImp.GetSID() }); }),
             ["shops"] = C("KEYWORD", a => { var b = new SearchShopImp(); b.SetKeyword(a[0]); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
             ["shop-goods"] = C("SELLER", a => { var b = new SearchShopAuctionImp(); b.SetUid(a[0]); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
             ["hot-words"] = C("", a => { var b = new SearchHotWordsImp(); return Await(b, () => b.fetchData(), b.getHotWordsList); }),
