@@ -107,10 +107,17 @@ namespace DorviNix.Tests
         [Fact]
         public void RemotePagesDownloadedAndShownAsThePagesContent()
         {
+            // One downloader: each page's event names its page; an unknown page raises the failure event.
             RemotePage search = Store.Seed.remotePages.Single(p => p.name == "search");
-            Assert.Contains(search.title, (string)Ok("remote-page", "search").Held);
-
             RemotePage story = Store.Seed.remotePages.Single(p => p.name == "story");
+            var first = (KeyValuePair<string, TBRemotePageDownloaderEventArgs>)Ok("remote-page", "search").Held;
+            var second = (KeyValuePair<string, TBRemotePageDownloaderEventArgs>)Ok("remote-page", "story").Held;
+            var unknown = (KeyValuePair<string, TBRemotePageDownloaderEventArgs>)SdkCall.Run("remote-page", "nosuch").Held;
+            Assert.Equal(new[] { "RemotePageDownloadSuccessed:search", "RemotePageDownloadSuccessed:story", "RemotePageDownloadFailed:nosuch" },
+                new[] { first, second, unknown }.Select(e => e.Key + ":" + e.Value.RemotePageUrl));
+            Assert.Contains(search.title, first.Value.RemotePageContent);
+            Assert.Contains(story.title, second.Value.RemotePageContent);
+
             var shown = (TextBlock)Ok("remote-page-view", "story").Held;
             Assert.Equal(story.title + "\n" + story.text.Replace("{goods}", Store.GoodList.Count.ToString()), shown.Text);
 
@@ -134,11 +141,28 @@ namespace DorviNix.Tests
         }
 
         [Fact]
+        public void AutoLoginWithTheStoredTokenGivesANewSessionUntilAnotherLogin()
+        {
+            Ok("login", "buyer1", "test1234", "auto");
+            string sid = LoginImp.GetSID();
+            Ok("autologin");
+            Assert.NotEqual(sid, LoginImp.GetSID());
+            Assert.Equal("buyer1", Store.Sessions[LoginImp.GetSID()].User.Nick);
+
+            // Another login issues a new token; this phone still holds the old one.
+            object token = PersistMgr.getInstance().load("TOKEN");
+            Ok("login", "buyer1", "test1234", "auto");
+            PersistMgr.getInstance().store("TOKEN", token);
+            Assert.Equal("自动登录已失效，请重新登录", SdkCall.Run("autologin").Event.m_Description);
+        }
+
+        [Fact]
         public void DataCacheSavesAnObjectAndRestoresItFromStorage()
         {
-            var cats = (List<RechargeCategoryItem>)Ok("recharge-categories").Held;
-            var restored = (List<RechargeCategoryItem>)Ok("data-cache", "kept").Held;
-            Assert.Equal(cats.Select(c => c.m_categoryName + c.m_faceValues.Count), restored.Select(c => c.m_categoryName + c.m_faceValues.Count));
+            // A list of the SDK's items held as objects reads back as the items.
+            var cats = (List<object>)Ok("categories", "104").Held;
+            var restored = (List<object>)Ok("data-cache", "kept").Held;
+            Assert.Equal(cats.Cast<CategoryItem>().Select(c => c.CateId + c.CateName), restored.Cast<CategoryItem>().Select(c => c.CateId + c.CateName));
 
             // Saved again under the same key, the smaller object is the one restored.
             Ok("update");

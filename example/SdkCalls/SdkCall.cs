@@ -39,20 +39,24 @@ namespace DorviNix.SdkCalls
         /// <summary>Goods made by the calls stay, so a later call (description-more) goes on with the same one.</summary>
         private static readonly Dictionary<string, Item> goods = new Dictionary<string, Item>();
 
+        /// <summary>The run's one remote page downloader.</summary>
+        private static RemotePageDownloader pages;
+
         /// <summary>What the last call held; data-cache saves it.</summary>
         private static object lastHeld;
 
         /// <summary>Name → (arguments, the call).</summary>
         public static readonly Dictionary<string, KeyValuePair<string, Func<string[], SdkResult>>> Table = new Dictionary<string, KeyValuePair<string, Func<string[], SdkResult>>>
         {
-            ["login"] = C("USER PASSWORD", a => { var b = new LoginImp(); return Await(b, () => { b.Login(a[0], a[1], "", false); return null; }, () => new { Nick = LoginImp.GetNick(), Sid = LoginImp.GetSID() }); }),
+            ["login"] = C("USER PASSWORD [auto]", a => { var b = new LoginImp(); return Await(b, () => { b.Login(a[0], a[1], "", a.Length > 2); return null; }, () => new { Nick = LoginImp.GetNick(), Sid = LoginImp.GetSID() }); }),
+            ["autologin"] = C("", a => { var b = new LoginImp(); return Await(b, () => { b.AutoLogin(); return null; }, () => new { Nick = LoginImp.GetNick(), Sid = LoginImp.GetSID() }); }),
             ["shops"] = C("KEYWORD", a => { var b = new SearchShopImp(); b.SetKeyword(a[0]); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
             ["shop-goods"] = C("SELLER", a => { var b = new SearchShopAuctionImp(); b.SetUid(a[0]); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
             ["hot-words"] = C("", a => { var b = new SearchHotWordsImp(); return Await(b, () => b.fetchData(), b.getHotWordsList); }),
             ["ads"] = C("AREA", a => { var b = new AdvertiseImp(); b.SetAreaCode(a[0]); return Await(b, () => b.FetchData(), b.GetSourceList); }),
             ["ads-detail"] = C("PID", a => { var b = new AdsDetailListImp(); b.SetPidType(a[0]); return Await(b, () => b.FetchData(), b.GetSourceList); }),
             ["promotion"] = C("ITEM", a => { var b = new PromotionBusiness(); return Await(b, () => b.FetchData(new PromotionParam { ItemNumId = a[0] }), () => b.PromotionItem == null ? null : b.PromotionItem.promotion); }),
-            ["waterfall"] = C("", a => { var b = new WaterFallImp(); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
+            ["waterfall"] = C("", a => { var b = new WaterFallImp(); return Await(b, () => b.FetchData(), b.GetSourceList); }),
             ["sucai"] = C("TAG", a => { var b = new SucaiAuctionImp(); b.SetTagName(a[0]); return Await(b, () => b.RefreshData(), b.GetSourceList); }),
             ["channels"] = C("", a => { var b = new SelfdomBusiness(); return Await(b, () => b.FetchData_GetChannelList(), b.DataProvider_ChannelList.getData); }),
             ["channel-goods"] = C("CHANNEL", a => { var b = new SelfdomBusiness(); b.SetParams(new GetAuctionByChannelParam { ChannelCode = a[0] }); return Await(b, () => b.RefreshData_GetAuctionByChannel(BusinessConfigRes.PageSize), b.DataProvider_AucListByChannel.getData); }),
@@ -83,7 +87,7 @@ namespace DorviNix.SdkCalls
             ["config"] = C("", a => { var b = new NetworkChecker(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => b.FetchData(), () => null); }),
             ["url-config"] = C("KEY", a => { UrlConfigManager.FetchUrlConfig(); Pump(() => IsolatedStorageHelper.GetKeyValue<string>(a[0]) != null); return new SdkResult { Event = new TBEventArgs(0), Held = UrlConfigManager.GetUrlByKey(a[0]) }; }),
             ["count"] = C("0|1", a => { var b = new DoStatisticsCount(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { b.doCount(int.Parse(a[0])); return null; }, () => null); }),
-            ["remote-page"] = C("NAME", a => { var b = new RemotePageDownloader(); return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { b.DownloadRemotePage(a[0]); return null; }, b.GetRemotePageXamlString); }),
+            ["remote-page"] = C("NAME", a => RemotePage(a[0])),
             ["remote-page-view"] = C("NAME", a => { var b = new RemotePageDownloader(); var page = new TBRemotePage { RemotePageName = a[0] }; page.Resources.Add(TBRemotePage.RemotePageDownloaderResourceKey, b); var shown = new Popup { Child = page }; return Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => { shown.IsOpen = true; return null; }, () => { shown.IsOpen = false; return page.Content; }); }),
             ["image"] = C("URL", a => { var b = new ImageProxy(); SdkResult r = Await(h => b.HandleTBEvent += h, h => b.HandleTBEvent -= h, () => b.FetchImage(a[0], null), () => null); r.Held = r.Event == null ? null : r.Event.m_Data; return r; }),
             ["data-cache"] = C("KEY", a => { TbResultCode saved = TBDataCache.GetDataCacheInstance().SyncSaveCacheData(a[0], lastHeld, DataCacheType.PERSIST_FILE); return new SdkResult { Event = new TBEventArgs(0) { m_Result = saved }, Held = new TBDataCache().SyncGetCacheData<object>(a[0], DataCacheType.PERSIST_FILE) }; }),
@@ -114,6 +118,7 @@ namespace DorviNix.SdkCalls
             Deployment.Current.Dispatcher.AttachToCurrentThread();
             new PhoneApplicationService();
             goods.Clear();
+            pages = new RemotePageDownloader();
         }
 
         /// <summary>Makes the named call with its arguments.</summary>
@@ -143,6 +148,19 @@ namespace DorviNix.SdkCalls
             unsubscribe(done);
             result.Held = held();
             return result;
+        }
+
+        /// <summary>Holds the downloader's page event by its name, with the page's name and content.</summary>
+        private static SdkResult RemotePage(string name)
+        {
+            KeyValuePair<string, TBRemotePageDownloaderEventArgs> page = default;
+            EventHandler<TBRemotePageDownloaderEventArgs> ok = (s, e) => page = KeyValuePair.Create("RemotePageDownloadSuccessed", e), failed = (s, e) => page = KeyValuePair.Create("RemotePageDownloadFailed", e);
+            pages.RemotePageDownloadSuccessed += ok;
+            pages.RemotePageDownloadFailed += failed;
+            SdkResult r = Await(h => pages.HandleTBEvent += h, h => pages.HandleTBEvent -= h, () => { pages.DownloadRemotePage(name); return null; }, () => { Pump(() => page.Value != null); return page; });
+            pages.RemotePageDownloadSuccessed -= ok;
+            pages.RemotePageDownloadFailed -= failed;
+            return r;
         }
 
         /// <summary>A call that answers tbReturnOk has sent its request; any other answer is returned as it is.</summary>
@@ -218,6 +236,8 @@ namespace DorviNix.SdkCalls
         {
             if (o == null) return "(nothing)";
             if (Simple(o.GetType())) return o.ToString();
+            TBImage image = o as TBImage;
+            if (image != null) return "{Name=" + image.GetImgName() + ", Bytes=" + image.GetStream().Length + ", Pixels=" + image.GetImage().PixelWidth + "x" + image.GetImage().PixelHeight + "}";
             if (o is IEnumerable) return depth > 1 ? "[...]" : "[" + string.Join(", ", ((IEnumerable)o).Cast<object>().Select(x => Line(x, depth + 1))) + "]";
             if (depth > 1) return "{...}";
             List<string> parts = new List<string>();
