@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows.Controls;
 using DorviNix.ViewModels;
 using DorviNix.Views;
@@ -21,6 +22,9 @@ namespace DorviNix.Tests
                 Assert.Equal(new[] { null, "数码狂欢节 · 共4件" }, rows.Take(2).Select(r => r.CellOneText));
                 Assert.Equal(new[] { "30007", "30008", "30009", "30020" }, rows.Skip(2).SelectMany(r => new[] { r.CellOneID, r.CellTwoID }));
                 Assert.StartsWith(app.Server.Store.Seed.goods.First(g => g.id == "30020").title, rows[3].CellTwoText);
+                Assert.DoesNotContain("picture=", app.Phone.Show());
+                app.Phone.Do("scroll BannersListBox");   // the rows came after the page loaded: they show their pictures once the list comes to rest
+                Assert.Equal(rows.Sum(r => (string.IsNullOrEmpty(r.CellOneImgURL) ? 0 : 1) + (string.IsNullOrEmpty(r.CellTwoImgURL) ? 0 : 1)), Regex.Matches(app.Phone.Show(), "picture=1x1").Count);
 
                 app.Phone.Do("tap BannersListBox/3/tbimage_two");
 

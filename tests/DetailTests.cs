@@ -9,10 +9,7 @@ using com.norvalia.common;
 using DorviNix.ApiServer;
 using DorviNix.ViewModels;
 using DorviNix.Views;
-using LanroVik.Controls;
 using Microsoft.Phone.Controls;
-using System.Windows.Media;
-using UIExtensionMethods;
 using Xunit;
 
 namespace DorviNix.Tests
@@ -27,10 +24,7 @@ namespace DorviNix.Tests
                 app.Phone.Do("select panorama_main 1");
                 app.Phone.Do("select listbox_banner 0");
             }
-            ListBox rows = (ListBox)app.Phone.Find("BannersListBox");
-            FrameworkElement row = (FrameworkElement)VisualTreeHelper.GetChild(rows.ItemContainerGenerator.ContainerFromIndex(2), 0);
-            PhoneInput.Tap(row.GetVisualDescendents<TBImage>(false).First());
-            app.Phone.Settle();
+            app.Phone.Do("tap BannersListBox/2/tbimage_one");
         }
 
         /// <summary>Opens a page the way the view models do (TryGoToTargetPage's RequestNavigationWithParam).</summary>
@@ -124,7 +118,7 @@ namespace DorviNix.Tests
                 {
                     OpenFromBanner(app, true);
                     app.Phone.Do("tap button_like");
-                    Assert.Contains("数据正在获取中，请稍后再试~~~", Shown());
+                    Assert.Contains("[toast] 数据正在获取中，请稍后再试~~~", app.Output.ToString());
                     app.Phone.Do("select pivot_detail 1");
                 }
                 Assert.Empty(MylikeModel.LikeItemCollection);

@@ -43,6 +43,15 @@ namespace DorviNix.Tests
             for (int i = 0; i < 50 && !done; i++) app.Phone.Settle();
         }
 
+        /// <summary>Opens buyer1's one shipped order from the list waiting for confirmation, on its logistics pivot.</summary>
+        private static Order OpenShippedOrdersLogistics(AppUnderTest app)
+        {
+            app.Phone.Do("select pivot_orders 2");
+            app.Phone.Do("select listbox_waittoconfirm 0");
+            app.Phone.Do("select p 2");
+            return Orders(app, "WAIT_BUYER_CONFIRM_GOODS").Single();
+        }
+
         private static string Text(AppUnderTest app, string name) { return ((TextBlock)app.Phone.Find(name)).Text; }
 
         private static IEnumerable<T> Rows<T>(AppUnderTest app, string name) { return ((ItemsControl)app.Phone.Find(name)).Items.OfType<T>(); }
@@ -93,10 +102,7 @@ namespace DorviNix.Tests
                 Assert.Equal("未指定运单号", Text(app, "textblock_logistics_waybill2"));
 
                 app.Phone.Do("back");
-                app.Phone.Do("select pivot_orders 2");
-                app.Phone.Do("select listbox_waittoconfirm 0");
-                app.Phone.Do("select p 2");
-                Order shipped = Orders(app, "WAIT_BUYER_CONFIRM_GOODS").Single();
+                Order shipped = OpenShippedOrdersLogistics(app);
                 Assert.Equal(shipped.Company, Text(app, "textblock_logistics_company"));
                 Assert.Equal(shipped.MailNo, Text(app, "textblock_logistics_waybill"));
                 Assert.Equal(shipped.Events.Select(e => e.Desc).Reverse(), Rows<OrderDetailLogisticsListItemData>(app, "listbox_logistics").Select(r => r.LogisticsDetail));
@@ -105,6 +111,25 @@ namespace DorviNix.Tests
                 app.Phone.Do("tap button_confirm");
                 Assert.IsType<WAPView>(app.Phone.Page);
                 Assert.Contains("/trade/confirm_goods.htm?tid=" + shipped.Tid + "&", ((WebBrowser)app.Phone.Find("Phone7WebBrowser")).Source.ToString());
+            }
+        }
+
+        [Fact]
+        public void AnOrderDetailComesBackFromATombstoneWithItsOrderButtonsAndLogistics()
+        {
+            using (AppUnderTest app = OpenMyOrders())
+            {
+                Order shipped = OpenShippedOrdersLogistics(app);
+                app.Phone.Do("deactivate");
+                AppUnderTest.EmptyTombstoneFlags();
+                app.Phone.Do("activate tombstoned");
+
+                Assert.Equal(shipped.Tid, Text(app, "textblock_orderid"));
+                Assert.Equal(new[] { Visibility.Collapsed, Visibility.Visible }, new[] { "button_pay", "button_confirm" }.Select(n => ((Button)app.Phone.Find(n)).Visibility));
+                app.Phone.Do("select p 2");
+                Assert.Equal(shipped.Events.Select(e => e.Desc).Reverse(), Rows<OrderDetailLogisticsListItemData>(app, "listbox_logistics").Select(r => r.LogisticsDetail));
+                app.Phone.Do("back");
+                Assert.IsType<OrderManagePage>(app.Phone.Page);
             }
         }
     }

@@ -4,13 +4,16 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
+using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Microsoft.Phone.Controls;
 using Microsoft.Phone.Shell;
@@ -65,22 +68,52 @@ namespace DorviNix.PhoneHost
         }
 
         /// <summary>
-        /// Runs the dispatcher until the app has nothing left to do: no queued work, and nothing
-        /// arriving from the network for a moment; then prints what an open popup shows anew.
+        /// HTTP exchanges under way (sent, not yet answered), counted from .NET's own HTTP activity
+        /// from the moment the phone first starts an app.
+        /// </summary>
+        private static int exchanges;
+
+        static Phone()
+        {
+            ActivitySource.AddActivityListener(new ActivityListener
+            {
+                ShouldListenTo = source => source.Name == "System.Net.Http",
+                Sample = (ref ActivityCreationOptions<ActivityContext> options) => ActivitySamplingResult.AllData,
+                ActivityStarted = activity => Interlocked.Increment(ref exchanges),
+                ActivityStopped = activity => Interlocked.Decrement(ref exchanges),
+            });
+        }
+
+        /// <summary>
+        /// Runs the dispatcher until the app has nothing left to do: no queued work, no answer awaited
+        /// from the network (as a user waits for a page that loads, for a few seconds at most), and
+        /// for a moment nothing arriving and nothing computed in the background; then prints what an
+        /// open popup shows anew.
         /// </summary>
         public void Settle()
         {
             Dispatcher dispatcher = Deployment.Current.Dispatcher;
-            DateTime end = DateTime.UtcNow.AddSeconds(30);
+            DateTime end = DateTime.UtcNow.AddSeconds(30), patience = DateTime.UtcNow.AddSeconds(5);
             do
             {
                 dispatcher.RunUntilIdle();
             }
-            while (DateTime.UtcNow < end && dispatcher.WaitForWork(TimeSpan.FromMilliseconds(400)));
+            while (DateTime.UtcNow < end && (Busy(dispatcher) || exchanges > 0 && DateTime.UtcNow < patience));
             foreach (Popup popup in Popup.OpenPopups)
             {
                 ShowPopup(popup);
             }
+        }
+
+        /// <summary>
+        /// Whether work arrives within a moment, or the process keeps computing through it (an answer
+        /// being read, a key being made, on another thread).
+        /// </summary>
+        private static bool Busy(Dispatcher dispatcher)
+        {
+            TimeSpan computed = Process.GetCurrentProcess().TotalProcessorTime;
+            return dispatcher.WaitForWork(TimeSpan.FromMilliseconds(400))
+                || Process.GetCurrentProcess().TotalProcessorTime - computed > TimeSpan.FromMilliseconds(100);
         }
 
         /// <summary>
@@ -143,7 +176,7 @@ namespace DorviNix.PhoneHost
                     PhoneInput.DragPastEnd(ListIn(Find(words[1])), words.Length < 3 || words[2] != "bottom");
                     break;
                 case "scroll":
-                    ScrollToEnd((ItemsControl)Find(words[1]));
+                    ScrollToEnd(ListIn(Find(words[1])));
                     break;
                 case "back":
                     if (!Frame.PressBackKey())
@@ -220,6 +253,25 @@ namespace DorviNix.PhoneHost
             return Children(root).Select(c => Named(c, name)).FirstOrDefault(f => f != null);
         }
 
+        /// <summary>
+        /// The picture an image shows once one has arrived: the element itself, or an image inside
+        /// a control (the app's TBImage), not inside a list's rows.
+        /// </summary>
+        private static BitmapSource Picture(DependencyObject element, bool inside = false)
+        {
+            Image image = element as Image;
+            BitmapSource shown = image == null ? null : image.Source as BitmapSource;
+            if (shown != null && shown.PixelWidth > 0)
+            {
+                return shown;
+            }
+            if (element is ItemsControl || !inside && !(element is Control))
+            {
+                return null;
+            }
+            return Children(element).Select(c => Picture(c, true)).FirstOrDefault(p => p != null);
+        }
+
         private static IEnumerable<DependencyObject> Children(DependencyObject element)
         {
             return Enumerable.Range(0, VisualTreeHelper.GetChildrenCount(element)).Select(i => VisualTreeHelper.GetChild(element, i));
@@ -242,11 +294,13 @@ namespace DorviNix.PhoneHost
         }
 
         /// <summary>
-        /// The user scrolls a paging list to its end: as the list's scrolled-to-bottom does, its
-        /// model is told to fetch more (the stand-in has no scroll viewer to report the end).
+        /// The user scrolls a list to its end: its ScrollViewer scrolls and comes to rest, and a
+        /// paging list's model is told to fetch more, as the list's scrolled-to-bottom does (the
+        /// stand-in has no layout to report the end).
         /// </summary>
         private static void ScrollToEnd(ItemsControl list)
         {
+            PhoneInput.ScrollToEnd(list);
             TBPageListBoxModel model = list.ItemsSource as TBPageListBoxModel;
             if (model != null)
             {
@@ -347,7 +401,7 @@ namespace DorviNix.PhoneHost
 
         /// <summary>
         /// An element's name and class, whether it is collapsed, its item count and the row it is
-        /// scrolled to, a browser's address and the text it shows.
+        /// scrolled to, a browser's address, the size of the picture it shows and its text.
         /// </summary>
         private static string Describe(FrameworkElement element, bool collapsed)
         {
@@ -370,6 +424,11 @@ namespace DorviNix.PhoneHost
             if (browser != null)
             {
                 line += " source=" + browser.Source;
+            }
+            BitmapSource picture = Picture(element);
+            if (picture != null)
+            {
+                line += " picture=" + picture.PixelWidth + "x" + picture.PixelHeight;
             }
             string shown = PhoneInput.TextOf(element);
             if (shown.Length > 0)

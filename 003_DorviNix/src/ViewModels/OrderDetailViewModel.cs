@@ -479,7 +479,7 @@ namespace DorviNix.ViewModels
         public override void Save(IDictionary<string, object> pageState)
         {
             base.Save(pageState);
-            TBDataCache.GetDataCacheInstance().SyncSaveCacheData("tombstone_item", item);
+            TBDataCache.GetDataCacheInstance().SyncSaveCacheData("tombstone_item", item, DataCacheType.PERSIST_FILE);
         }
 
         public override void Restore(IDictionary<string, object> pageState)

@@ -278,7 +278,7 @@ namespace System.Windows.Controls
             {
                 var made = (DependencyObject)Activator.CreateInstance(part.Type);
                 var viewer = made as ScrollViewer;
-                if (viewer != null && this is ItemsControl) viewer.Content = new ItemsPresenter();
+                if (viewer != null && this is ItemsControl) viewer.PresentItems((ItemsControl)this);
                 templateParts[part.Name] = made;
             }
             OnApplyTemplate();
@@ -346,9 +346,22 @@ namespace System.Windows.Controls
     {
     }
 
-    /// <summary>Where a list's template shows its items.</summary>
+    /// <summary>Where a list's template shows its items: a container for each (made as it is shown).</summary>
     public sealed class ItemsPresenter : FrameworkElement
     {
+        private readonly ItemsControl owner;
+
+        public ItemsPresenter() { }
+        internal ItemsPresenter(ItemsControl owner) { this.owner = owner; }
+
+        internal override IEnumerable<UIElement> LogicalChildren
+        {
+            get
+            {
+                if (owner == null) return new UIElement[0];
+                return Enumerable.Range(0, owner.Items.Count).Select(i => owner.ItemContainerGenerator.ContainerFromIndex(i)).OfType<UIElement>().ToArray();
+            }
+        }
     }
 
     /// <summary>Which control has the focus (one at a time).</summary>
@@ -591,6 +604,21 @@ namespace System.Windows.Controls
         public double ExtentHeight { get { return ActualHeight + ScrollableHeight; } }
 
         public void ScrollToVerticalOffset(double offset) { SetValue(VerticalOffsetProperty, Math.Max(0, Math.Min(offset, ScrollableHeight))); }
+
+        /// <summary>
+        /// A list's ScrollViewer shows the list's items. The phone keeps the "ScrollStates" group
+        /// (Scrolling, NotScrolling) on the root of the ScrollViewer's template, its first visual
+        /// child: here that is the presenter of the items.
+        /// </summary>
+        internal void PresentItems(ItemsControl list)
+        {
+            var presenter = new ItemsPresenter(list);
+            var states = new VisualStateGroup { Name = "ScrollStates" };
+            states.States.Add(new VisualState { Name = "Scrolling" });
+            states.States.Add(new VisualState { Name = "NotScrolling" });
+            VisualStateManager.GetVisualStateGroups(presenter).Add(states);
+            Content = presenter;
+        }
         public void ScrollToHorizontalOffset(double offset) { SetValue(HorizontalOffsetProperty, Math.Max(0, Math.Min(offset, ScrollableWidth))); }
 
         public static ScrollBarVisibility GetVerticalScrollBarVisibility(DependencyObject element) { return (ScrollBarVisibility)element.GetValue(VerticalScrollBarVisibilityProperty); }
@@ -818,10 +846,12 @@ namespace System.Windows.Controls
         public ItemCollection Items { get { return items; } }
         public ItemContainerGenerator ItemContainerGenerator { get { return generator; } }
 
+        /// <summary>The ScrollViewer of its template, which shows the items; else its own items.</summary>
         internal override IEnumerable<UIElement> LogicalChildren
         {
             get
             {
+                if (TemplateScrollViewer != null) return new UIElement[] { TemplateScrollViewer };
                 if (items.HasSource) return new UIElement[0];
                 return items.OfType<UIElement>().ToArray();
             }
@@ -889,6 +919,7 @@ namespace System.Windows.Controls
         }
     }
 
+    [TemplatePart(Name = "ScrollViewer", Type = typeof(ScrollViewer))]
     public class ListBox : Selector
     {
         public static readonly DependencyProperty SelectionModeProperty = DependencyProperty.Register("SelectionMode", typeof(SelectionMode), typeof(ListBox), null);

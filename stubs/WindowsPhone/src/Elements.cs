@@ -441,13 +441,14 @@ namespace System.Windows
             loaded = true;
             var control = this as Control;
             if (control != null) control.ApplyTemplate();
-            var h = Loaded;
-            if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
+            // As on the phone, an element's children are loaded before it.
             foreach (UIElement child in LogicalChildren.ToArray())
             {
                 var fe = child as FrameworkElement;
                 if (fe != null) fe.RaiseLoadedTree();
             }
+            var h = Loaded;
+            if (h != null) h(this, new RoutedEventArgs { OriginalSource = this });
         }
 
         internal void RaiseUnloadedTree()

@@ -75,6 +75,20 @@ namespace System.Windows
         public static void Select(Selector selector, int index) { selector.SelectedIndex = index; }
 
         /// <summary>
+        /// A user's scroll of a list to its end: its ScrollViewer scrolls there and comes to rest
+        /// (the "ScrollStates" group goes to Scrolling, then NotScrolling).
+        /// </summary>
+        public static void ScrollToEnd(Control list)
+        {
+            list.ApplyTemplate();
+            ScrollViewer viewer = list.TemplateScrollViewer;
+            if (viewer == null) return;
+            VisualStateManager.GoToState(viewer, "Scrolling", true);
+            viewer.ScrollToVerticalOffset(viewer.ScrollableHeight);
+            VisualStateManager.GoToState(viewer, "NotScrolling", true);
+        }
+
+        /// <summary>
         /// A drag on a list past its top (or bottom) end, then the release: the list's ScrollViewer
         /// pushes its content along with the drag (the content's CompositeTransform, as the phone's
         /// compression does), the drag goes to the ScrollViewer's gesture listener, and the content
