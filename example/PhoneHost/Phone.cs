@@ -208,11 +208,16 @@ namespace DorviNix.PhoneHost
         }
 
         /// <summary>
-        /// Prints what a popup shows when it opens, and again when its text changes while it stays
-        /// open (a toast shown anew with another message).
+        /// Prints what a popup with a message (a toast) shows when it opens, and again when its text
+        /// changes while it stays open (a toast shown anew with another message). Other popups, such
+        /// as a picker's list, show with the page.
         /// </summary>
         private void ShowPopup(Popup popup)
         {
+            if (popup.Child == null || popup.Child.GetType().GetProperty("Message") == null)
+            {
+                return;
+            }
             string shown = PhoneInput.TextOf(popup.Child);
             string was;
             if (shown.Length > 0 && !(shownPopups.TryGetValue(popup, out was) && was == shown))
