@@ -79,8 +79,8 @@ namespace DorviNix.PhoneHost
             {
                 ShouldListenTo = source => source.Name == "System.Net.Http",
                 Sample = (ref ActivityCreationOptions<ActivityContext> options) => ActivitySamplingResult.AllData,
-                ActivityStarted = activity => Interlocked.Increment(ref exchanges),
-                ActivityStopped = activity => Interlocked.Decrement(ref exchanges),
+                ActivityStarted = activity => { activity.SetCustomProperty("counted", true); Interlocked.Increment(ref exchanges); },
+                ActivityStopped = activity => { if (activity.GetCustomProperty("counted") != null) Interlocked.Decrement(ref exchanges); },
             });
         }
 
@@ -111,9 +111,16 @@ namespace DorviNix.PhoneHost
         /// </summary>
         private static bool Busy(Dispatcher dispatcher)
         {
-            TimeSpan computed = Process.GetCurrentProcess().TotalProcessorTime;
-            return dispatcher.WaitForWork(TimeSpan.FromMilliseconds(400))
-                || Process.GetCurrentProcess().TotalProcessorTime - computed > TimeSpan.FromMilliseconds(100);
+            TimeSpan computed = Computed();
+            return dispatcher.WaitForWork(TimeSpan.FromMilliseconds(400)) || Computed() - computed > TimeSpan.FromMilliseconds(100);
+        }
+
+        private static TimeSpan Computed()
+        {
+            using (Process self = Process.GetCurrentProcess())
+            {
+                return self.TotalProcessorTime;
+            }
         }
 
         /// <summary>

@@ -291,7 +291,7 @@ namespace System.Windows.Controls
             return templateParts != null && templateParts.TryGetValue(childName, out part) ? part : null;
         }
 
-        /// <summary>Host hook: the ScrollViewer part of the applied template, or null.</summary>
+        /// <summary>The ScrollViewer part of the applied template, or null.</summary>
         internal ScrollViewer TemplateScrollViewer { get { return templateParts == null ? null : templateParts.Values.OfType<ScrollViewer>().FirstOrDefault(); } }
 
         /// <summary>Gives the control the focus (the previously focused control loses it).</summary>
@@ -351,16 +351,11 @@ namespace System.Windows.Controls
     {
         private readonly ItemsControl owner;
 
-        public ItemsPresenter() { }
         internal ItemsPresenter(ItemsControl owner) { this.owner = owner; }
 
         internal override IEnumerable<UIElement> LogicalChildren
         {
-            get
-            {
-                if (owner == null) return new UIElement[0];
-                return Enumerable.Range(0, owner.Items.Count).Select(i => owner.ItemContainerGenerator.ContainerFromIndex(i)).OfType<UIElement>().ToArray();
-            }
+            get { return Enumerable.Range(0, owner.Items.Count).Select(i => owner.ItemContainerGenerator.ContainerFromIndex(i)).OfType<UIElement>().ToArray(); }
         }
     }
 
@@ -604,6 +599,7 @@ namespace System.Windows.Controls
         public double ExtentHeight { get { return ActualHeight + ScrollableHeight; } }
 
         public void ScrollToVerticalOffset(double offset) { SetValue(VerticalOffsetProperty, Math.Max(0, Math.Min(offset, ScrollableHeight))); }
+        public void ScrollToHorizontalOffset(double offset) { SetValue(HorizontalOffsetProperty, Math.Max(0, Math.Min(offset, ScrollableWidth))); }
 
         /// <summary>
         /// A list's ScrollViewer shows the list's items. The phone keeps the "ScrollStates" group
@@ -619,7 +615,6 @@ namespace System.Windows.Controls
             VisualStateManager.GetVisualStateGroups(presenter).Add(states);
             Content = presenter;
         }
-        public void ScrollToHorizontalOffset(double offset) { SetValue(HorizontalOffsetProperty, Math.Max(0, Math.Min(offset, ScrollableWidth))); }
 
         public static ScrollBarVisibility GetVerticalScrollBarVisibility(DependencyObject element) { return (ScrollBarVisibility)element.GetValue(VerticalScrollBarVisibilityProperty); }
         public static void SetVerticalScrollBarVisibility(DependencyObject element, ScrollBarVisibility value) { element.SetValue(VerticalScrollBarVisibilityProperty, value); }
