@@ -52,19 +52,6 @@ namespace Microsoft.Phone.Controls
 
     public class Pivot : TemplatedItemsControl<PivotItem>
     {
-        /// <summary>A tap on (or inside) a pivot item's header selects that item.</summary>
-        internal static void SelectByHeader(UIElement tapped)
-        {
-            for (var fe = tapped as FrameworkElement; fe != null; fe = fe.Parent as FrameworkElement)
-            {
-                var item = fe.Parent as PivotItem;
-                if (item == null || !ReferenceEquals(item.Header, fe)) continue;
-                var pivot = item.Parent as Pivot;
-                if (pivot != null) pivot.SelectedItem = item;
-                return;
-            }
-        }
-
         public event EventHandler<PivotItemEventArgs> LoadingPivotItem;
         public event EventHandler<PivotItemEventArgs> LoadedPivotItem;
         public event EventHandler<PivotItemEventArgs> UnloadingPivotItem;
@@ -81,7 +68,7 @@ namespace Microsoft.Phone.Controls
         }
     }
 
-    /// <summary>A header that is an element is part of the tree.</summary>
+    /// <summary>A header that is an element is part of the tree; a tap on it selects the item.</summary>
     public class PivotItem : ContentControl
     {
         public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(object), typeof(PivotItem), new PropertyMetadata(OnHeaderChanged));
@@ -93,6 +80,18 @@ namespace Microsoft.Phone.Controls
         {
             FrameworkElement.Orphan(d, e.OldValue);
             FrameworkElement.Adopt(d, e.NewValue);
+        }
+
+        /// <summary>A tap on (or inside) the header selects this item in its pivot.</summary>
+        protected override void OnTap(System.Windows.Input.GestureEventArgs e)
+        {
+            for (var fe = e.OriginalSource as FrameworkElement; fe != null && fe != this; fe = fe.Parent as FrameworkElement)
+            {
+                if (!ReferenceEquals(fe, Header)) continue;
+                var pivot = Parent as Pivot;
+                if (pivot != null) pivot.SelectedItem = this;
+                return;
+            }
         }
     }
 

@@ -20,8 +20,8 @@ namespace System.Windows
         /// <summary>
         /// A tap: on a button it presses and clicks it (Click, then Command); an app-bar button or menu item
         /// is clicked; any other element gets MouseLeftButtonDown, MouseLeftButtonUp and Tap, which bubbles
-        /// up the tree (a list item it passes selects itself). A tap on a pivot item's header first selects
-        /// that item. Disabled or hidden elements ignore it. Returns false when nothing took the tap.
+        /// up the tree (a list item it passes selects itself, as does a pivot item whose header it passes),
+        /// before a button's click. Disabled or hidden elements ignore it. Returns false when nothing took the tap.
         /// </summary>
         public static bool Tap(object target)
         {
@@ -36,7 +36,6 @@ namespace System.Windows
             if (el == null || el.Visibility != Visibility.Visible || !el.IsHitTestVisible) return false;
             var control = el as Control;
             if (control != null && !control.IsEnabled) return false;
-            Gestures.Pivot.SelectByHeader(el);
             el.RaiseManipulationStarted(new ManipulationStartedEventArgs { OriginalSource = el, ManipulationContainer = el });
             el.RaiseMouseLeftButtonDown(new MouseButtonEventArgs { OriginalSource = el });
             el.RaiseMouseLeftButtonUp(new MouseButtonEventArgs { OriginalSource = el });
