@@ -76,7 +76,7 @@ namespace DorviNix.Tests
         {
             using (AppUnderTest app = OpenAddresses("buyer1", "test1234"))
             {
-                Do(app, "select listbox_address 1", "tap button_edit");
+                Do(app, "tap listbox_address/1/button_edit");
                 Assert.Equal("浙江省杭州市滨江区", ((Button)app.Phone.Find("button_region")).Content);
                 Do(app, "tap button_region", "select locationItemListBox 2", "select locationItemListBox 1", "select locationItemListBox 1", "tap button_save");
 
@@ -90,12 +90,12 @@ namespace DorviNix.Tests
         {
             using (AppUnderTest app = OpenAddresses("buyer1", "test1234"))
             {
-                Do(app, "select listbox_address 1", "tap button_setdefault");
+                Do(app, "tap listbox_address/1/button_setdefault");
                 Assert.Contains("默认地址设置成功", Toasts());
                 Assert.Contains("  0: 张小花 | 13800000001 | 浙江省杭州市滨江区 | 江南大道 588 号 公司前台 | 默认", app.Phone.Show());
                 Assert.Equal(new[] { "张小花 浙江省杭州市滨江区 Visible", "张小花 浙江省杭州市西湖区 Collapsed" }, Rows(app));
 
-                Do(app, "select listbox_address 1", "tap button_delete");
+                Do(app, "tap listbox_address/1/button_delete");
                 Assert.Contains("地址删除成功", Toasts());
                 Assert.Equal(new[] { "张小花 浙江省杭州市滨江区 Visible" }, Rows(app));
                 Assert.Equal("1002", app.Server.Store.Users["buyer1"].Addresses.Single().Id);

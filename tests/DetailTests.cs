@@ -73,7 +73,7 @@ namespace DorviNix.Tests
         }
 
         [Fact]
-        public void ALikedGoodIsListedFirstAmongAtMostTwentyOpensFromTheListAndTheListClearsOnlyWhenConfirmed()
+        public void ALikedGoodIsListedFirstAmongAtMostTwentyOpensFromTheListARowsButtonRemovesItAndTheListClearsOnlyWhenConfirmed()
         {
             using (AppUnderTest app = AppUnderTest.Start())
             {
@@ -97,9 +97,12 @@ namespace DorviNix.Tests
                 Assert.False(((Button)app.Phone.Find("button_like")).IsEnabled);
 
                 app.Phone.Do("back");
+                app.Phone.Do("tap lbMylike/1/button_delete");
+                Assert.IsType<MylikeView>(app.Phone.Page);
+                Assert.Equal(new[] { "30003", "30028" }, ((ItemsControl)app.Phone.Find("lbMylike")).Items.Cast<MylikeItemData>().Take(2).Select(l => l.Num_iid));
                 app.Phone.Do("answer cancel");
                 app.Phone.Do("tap button_clear");
-                Assert.Equal(20, ((ItemsControl)app.Phone.Find("lbMylike")).Items.Count);
+                Assert.Equal(19, ((ItemsControl)app.Phone.Find("lbMylike")).Items.Count);
                 app.Phone.Do("tap button_clear");
                 Assert.Empty(((ItemsControl)app.Phone.Find("lbMylike")).Items);
                 Assert.False(((Button)app.Phone.Find("button_clear")).IsEnabled);
