@@ -137,7 +137,7 @@ namespace DorviNix.Tests
         }
 
         [Fact]
-        public void EditingWithoutSavingKeepsTheItemAndDeletesGoFromTheEditPageAndBothListsAfterConfirmation()
+        public void EditingWithoutSavingKeepsTheItemAndTheTickedOnesAndDeletesGoFromTheEditPageAndBothListsAfterConfirmation()
         {
             using (AppUnderTest app = AppUnderTest.Start())
             {
@@ -151,22 +151,24 @@ namespace DorviNix.Tests
                 Assert.Equal(new[] { "30015 368 1" }, Rows(app, "ValidShoppingCartList2"));
                 Assert.Equal(new[] { "30012 158 1", "30008 199 1" }, Rows(app));
 
+                Tick(app, 1);
                 OpenRow(app, 0);
                 app.Phone.Do("tap btn_Minus");
                 Assert.Equal("1", Text(app, "textblock_quantity"));
                 app.Phone.Do("tap btn_Plus");
                 app.Phone.Do("back");
                 Assert.Equal(new[] { "30012 158 1", "30008 199 1" }, Rows(app));
+                Assert.Equal("199.00", ((Run)app.Phone.Find("tbl_TotalPrice")).Text);
+                app.Phone.Do("answer cancel");
+                app.Phone.Do("tap button_delete");
+                Assert.Equal(3, cart.Count);
+                app.Phone.Do("tap button_delete");
+                Assert.Equal(new[] { "30012 158 1" }, Rows(app));
+                Assert.Equal(new[] { "30015", "30012" }, cart.Select(l => l.Good.Id));
+
                 OpenRow(app, 0);
                 app.Phone.Do("tap button_delete");
                 Assert.Equal("确定要删除该宝贝吗？", PhoneDialogs.History.Last().Text);
-                Assert.Equal(new[] { "30008 199 1" }, Rows(app));
-
-                Tick(app, 0);
-                app.Phone.Do("answer cancel");
-                app.Phone.Do("tap button_delete");
-                Assert.Equal(2, cart.Count);
-                app.Phone.Do("tap button_delete");
                 Assert.Empty(Rows(app));
                 app.Phone.Do("select pivot 1");
                 Tick(app, 0, "ValidShoppingCartList2");

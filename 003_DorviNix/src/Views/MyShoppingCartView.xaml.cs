@@ -48,10 +48,12 @@ namespace DorviNix.Views
         {
             base.OnNavigatedTo(e);
 
-            // Returning from another page turns the check boxes back on for the first list.
+            // Returning from another page turns the check boxes back on for the first list, and
+            // list holds its checked items again (the edit page was handed the tapped one in it).
             if (e.NavigationMode == NavigationMode.Back)
             {
                 this.ValidShoppingCartList.IsSelectionEnabled = true;
+                ValidShoppingCartList_SelectionChanged(null, null);
             }
         }
 
