@@ -15,6 +15,7 @@ namespace DorviNix.Tests
             using (AppUnderTest app = AppUnderTest.Start())
             {
                 app.Phone.Do("select panorama_main 1");
+                Assert.Equal(((ItemsControl)app.Phone.Find("listbox_banner")).Items.Count, Regex.Matches(app.Phone.Show(), "tbimage_banner \\(TBImage\\) picture=1x1").Count);
                 app.Phone.Do("select listbox_banner 1");
 
                 Assert.IsType<BannersPage>(app.Phone.Page);
@@ -47,6 +48,7 @@ namespace DorviNix.Tests
                 Assert.Equal(theme.name, ((TextBlock)app.Phone.Find("textblock_title")).Text);
                 var rows = ((RecommendsViewModel)app.Phone.ViewModel).AllRecommendListModel.RecommendListModelCollection;
                 Assert.Equal(theme.goods, rows.SelectMany(r => new[] { r.ImgOneID, r.ImgTwoID, r.ImgThreeID }).Where(id => id != null).Select(id => id.Substring(id.IndexOf("::") + 2)));
+                Assert.Equal(theme.goods.Count, Regex.Matches(app.Phone.Show(), "picture=1x1").Count);
 
                 app.Phone.Do("pull listbox_recommends bottom");
 

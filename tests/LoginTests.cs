@@ -98,6 +98,21 @@ namespace DorviNix.Tests
         }
 
         [Fact]
+        public void FastRegisterOpensTheSmsComposerOnlyFromItsBoxsButton()
+        {
+            using (AppUnderTest app = OpenLoginPage())
+            {
+                app.Phone.Do("answer cancel");
+                app.Phone.Do("tap button_register");
+                Assert.Contains("[dialog] Guide.MessageBox: [快速注册示例商城] 中国大陆手机用户编辑短信TB发送到10-55501234 {发送短信}", app.Output.ToString());
+                Assert.DoesNotContain("SmsComposeTask", app.Output.ToString());
+
+                app.Phone.Do("tap button_register");
+                Assert.Contains("[dialog] SmsComposeTask: [10-55501234] TB", app.Output.ToString());
+            }
+        }
+
+        [Fact]
         public void EmptyNameOrPasswordIsRefusedWithoutAskingTheServer()
         {
             using (AppUnderTest app = OpenLoginPage())

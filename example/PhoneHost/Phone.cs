@@ -88,7 +88,9 @@ namespace DorviNix.PhoneHost
         /// Runs the dispatcher until the app has nothing left to do: no queued work, no answer awaited
         /// from the network (as a user waits for a page that loads, for a few seconds at most), and
         /// for a moment nothing arriving and nothing computed in the background; then prints what an
-        /// open popup shows anew.
+        /// open popup shows anew. Whenever the queue is empty the page is laid out, as the phone does
+        /// between its work: the lists that show make their rows, so what the rows fetch (their
+        /// pictures) is awaited too.
         /// </summary>
         public void Settle()
         {
@@ -97,11 +99,30 @@ namespace DorviNix.PhoneHost
             do
             {
                 dispatcher.RunUntilIdle();
+                LayOut(Page);
+                foreach (Popup popup in Popup.OpenPopups)
+                {
+                    LayOut(popup.Child);
+                }
             }
             while (DateTime.UtcNow < end && (Busy(dispatcher) || exchanges > 0 && DateTime.UtcNow < patience));
             foreach (Popup popup in Popup.OpenPopups)
             {
                 ShowPopup(popup);
+            }
+        }
+
+        /// <summary>
+        /// Makes the elements below element that show (not collapsed), a list's rows among them.
+        /// </summary>
+        private static void LayOut(UIElement element)
+        {
+            if (element != null && element.Visibility == Visibility.Visible)
+            {
+                foreach (DependencyObject child in Children(element))
+                {
+                    LayOut(child as UIElement);
+                }
             }
         }
 
@@ -374,7 +395,8 @@ namespace DorviNix.PhoneHost
         /// <summary>
         /// The named elements below element, in the tree's order (collapsed with a collapsed
         /// ancestor); under a list box or a list that shows items, one line a row (its index,
-        /// whether it is selected or ticked, its text) and the row's own named elements.
+        /// whether it is selected or ticked, its text) and the row's named elements, its own top
+        /// element's too.
         /// </summary>
         private static void ShowNamed(TextWriter text, DependencyObject element, string indent, bool hidden)
         {
@@ -395,7 +417,7 @@ namespace DorviNix.PhoneHost
                 {
                     FrameworkElement row = Row(list, i);
                     text.WriteLine(indent + "  " + i + Chosen(list, i) + ": " + PhoneInput.TextOf(row));
-                    ShowNamed(text, row, indent + "    ", collapsed);
+                    ShowNamed(text, list.ItemContainerGenerator.ContainerFromIndex(i), indent + "    ", collapsed);
                 }
             }
         }

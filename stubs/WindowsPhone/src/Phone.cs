@@ -58,7 +58,8 @@ namespace System.Windows
             if (buttons != null && buttons.Count > 0)
             {
                 lock (answers) e.Answer = answers.Count > 0 ? answers.Dequeue() : 0;
-                if (e.Answer.HasValue && e.Answer.Value >= buttons.Count) e.Answer = buttons.Count - 1;
+                // An answer past the box's buttons (Cancel on a box with one) dismisses it, as Back does.
+                if (e.Answer.HasValue && e.Answer.Value >= buttons.Count) e.Answer = null;
             }
             lock (History) History.Add(e);
             var h = Shown;
