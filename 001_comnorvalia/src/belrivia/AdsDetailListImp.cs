@@ -28,7 +28,7 @@ namespace com.norvalia.belrivia
             {
                 DataProvider_AdvertiseItemList.clearData();
             }
-            m_AdsDetailListParam = null;
+            m_AdsDetailListParam = new AdsDetailListParam();
         }
 
         public virtual TbResultCode shutdown()
