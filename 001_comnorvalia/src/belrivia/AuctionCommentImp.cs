@@ -77,6 +77,7 @@ namespace com.norvalia.belrivia
 		}
 		public override void AsyncDataCallback(int reqType, TbResultCode resultInt, string desc, Object context)
 		{
+            this.HandleTBEvent -= DataProvider_AuctionCommentList.handleTBEvent;
             this.HandleTBEvent += DataProvider_AuctionCommentList.handleTBEvent;
             base.AsyncDataCallback(reqType, resultInt, desc, context);		
 		}
