@@ -70,10 +70,14 @@ namespace com.norvalia.belrivia
         }
 
         /// <summary>
-        /// Requires m_Params to be set. After Release or a mismatched SetParams it is null.
+        /// After Release or a mismatched SetParams the parameters are made anew.
         /// </summary>
         public void SetItemId(long _itemid)
         {
+            if (m_Params == null)
+            {
+                m_Params = new AuctionDetailImageParam();
+            }
             m_Params.itemid = _itemid;
         }
 
@@ -87,6 +91,11 @@ namespace com.norvalia.belrivia
             if (m_adireq == null)
             {
                 m_adireq = new com.norvalia.communication.ApiRequest(new com.norvalia.communication.AuctionDetailImageConnHelper());
+            }
+
+            if (m_Params == null)
+            {
+                m_Params = new AuctionDetailImageParam();
             }
 
             m_adireq.setMtopApiParams(AUCTIONDETAILIMAGE_IN_PARAM_ITEMID, m_Params.itemid);
@@ -107,8 +116,10 @@ namespace com.norvalia.belrivia
                     {
                         // Unregistered on each reply so one FetchData produces one callback.
                         if (m_adireq != null)
+                        {
                             m_adireq.removeObserver(this);
-                        m_adireq.getResponseObj();
+                            m_adireq.getResponseObj();
+                        }
                         if (resultInt == com.norvalia.common.TbResultCode.RESULT_OK)
                         {
                             // Expects "picList" to hold only strings. Any other element type
