@@ -72,6 +72,7 @@ namespace com.norvalia.belrivia {
 		 * @brief 获取宝贝详情的SKU中具体的ref
 		 * @see Skus SKU列表
 		 */	
+	    [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
 	    public List<AuctionSkuRef> Skus {
 	        get { return skus; }
 	        set {
