@@ -425,11 +425,17 @@ namespace com.norvalia.belrivia
             switch (reqType)
             {
                 case CommonRes.REQTYPE_GETAUCTIONCOLLECTIONS:
-                    this.HandleTBEvent += DataProvider_AuctionCollectionList.handleTBEvent;
+                    if (DataProvider_AuctionCollectionList != null)
+                    {
+                        this.HandleTBEvent += DataProvider_AuctionCollectionList.handleTBEvent;
+                    }
                     break;
 
                 case CommonRes.REQTYPE_GETSHOPCOLLECTIONS:
-                    this.HandleTBEvent += DataProvider_ShopCollectionList.handleTBEvent;
+                    if (DataProvider_ShopCollectionList != null)
+                    {
+                        this.HandleTBEvent += DataProvider_ShopCollectionList.handleTBEvent;
+                    }
                     break;
 
                 default:
