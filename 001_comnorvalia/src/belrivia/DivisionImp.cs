@@ -199,6 +199,7 @@ namespace com.norvalia.belrivia
                 
             } 
             // Reached for every result, failures included.
+            if (context is DivContext) context = (context as DivContext).context;
             base.AsyncRequestCallback(reqType, _resultInt, description, context, auctionResult);
         }
 
