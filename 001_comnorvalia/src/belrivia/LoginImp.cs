@@ -695,9 +695,13 @@ namespace com.norvalia.belrivia
                             else
                             {
                                 ClearAutoLogin();
-                                String tempdescription = dict["errorinfo"].ToString();
-                                // strTemp was never reassigned on this path, so it is non-null and
-                                // the server errorinfo always replaces description.
+                                String tempdescription = null;
+                                if (dict.TryGetValue("errorinfo", out strTemp))
+                                {
+                                    tempdescription = Convert.ToString(strTemp);
+                                }
+                                // When "errorinfo" is absent or null, strTemp is null and
+                                // description keeps the value passed in.
                                 if (strTemp != null)
                                 {
                                     description = tempdescription;
