@@ -145,8 +145,16 @@ namespace com.norvalia.belrivia
                         {
                             m_LogisticsReq.removeObserver(this);
                         }
-                        LogisticsDetail = (LogisticsDetail)auctionResult["resultData"];
-                        LogisticsDetail.PayOrderId = PayOrderId;
+                        if (resultInt == TbResultCode.RESULT_SUCCESS)
+                        {
+                            object resultData;
+                            LogisticsDetail detail = auctionResult.TryGetValue("resultData", out resultData) ? resultData as LogisticsDetail : null;
+                            if (detail != null)
+                            {
+                                LogisticsDetail = detail;
+                                LogisticsDetail.PayOrderId = PayOrderId;
+                            }
+                        }
 
                         break;
                     }
