@@ -40,7 +40,7 @@ namespace com.norvalia.belrivia
 					var _auctionResult = new Dictionary<string, object>();
 					_auctionResult["resultData"] = PromotionDict[promKey];
 					Deployment.Current.Dispatcher.BeginInvoke(()=>{
-						base.AsyncRequestCallback(TaoApiRequestType.TAOAPITYPE_ITEMMULTIPROM, TbResultCode.SUCCESS, "", context,  _auctionResult);	
+						AsyncRequestCallback(TaoApiRequestType.TAOAPITYPE_ITEMMULTIPROM, TbResultCode.SUCCESS, "", _context,  _auctionResult);	
 					});
 				}
 				else{
@@ -111,9 +111,11 @@ namespace com.norvalia.belrivia
 						var PromItem = (PromotionItem)auctionResult["resultData"];
 						if(context is ContextClass){
 							PromotionDict[(context as ContextClass).Identity] = PromItem;
-							context = (context as ContextClass).mContext;
 						}
                     }
+					if(context is ContextClass){
+						context = (context as ContextClass).mContext;
+					}
                     break;
             }
             base.AsyncRequestCallback(reqType, resultInt, description, context, auctionResult);
