@@ -56,9 +56,18 @@ namespace com.norvalia.belrivia
                     hotWordslist.Clear();
                     // resultData must be a List<object> whose elements are strings. Any other
                     // element type makes the cast throw.
-                    foreach ( string HotWordsResult in ( List<object> )auctionResult["resultData"] )
+                    object resultData = null;
+                    List<object> resultList = null;
+                    if ( null != auctionResult && auctionResult.TryGetValue( "resultData", out resultData ) )
                     {
-                        hotWordslist.Add( HotWordsResult );
+                        resultList = resultData as List<object>;
+                    }
+                    if ( null != resultList )
+                    {
+                        foreach ( string HotWordsResult in resultList )
+                        {
+                            hotWordslist.Add( HotWordsResult );
+                        }
                     }
                     break;
                 default:
