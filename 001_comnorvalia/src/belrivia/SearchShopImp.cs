@@ -152,6 +152,7 @@ namespace com.norvalia.belrivia
         //-----------------------------------CallBackFromDataProvider----------------------------------
         public override void AsyncDataCallback(Int32 reqType, TbResultCode resultInt, string desc, object context)
         {
+            HandleTBEvent -= DataProvider_SearchShop.handleTBEvent;
             HandleTBEvent += DataProvider_SearchShop.handleTBEvent;
             
             base.AsyncDataCallback(reqType, resultInt, desc, context);
