@@ -168,6 +168,7 @@ namespace com.norvalia.belrivia
             else
             {
                 m_AddAuctionAttentionReq = new ApiRequest(new SelfdomConnHelper((int)CommonReqType.AddAuctionAttention));
+                AddAttentionReqDict[key] = m_AddAuctionAttentionReq;
             }
             m_AddAuctionAttentionReq.setMtopApiParams("itemId", param.ItemId);
             m_AddAuctionAttentionReq.setMtopApiParams("isvCode", param.IsvCode);
@@ -195,13 +196,14 @@ namespace com.norvalia.belrivia
             else
             {
                 m_DelAuctionAttentionReq = new ApiRequest(new SelfdomConnHelper((int)CommonReqType.DelAuctionAttention));
+                DelAttentionReqDict[key] = m_DelAuctionAttentionReq;
             }
             m_DelAuctionAttentionReq.setMtopApiParams("itemId", param.ItemId);
             m_DelAuctionAttentionReq.setMtopApiParams("isvCode", param.IsvCode);
             m_DelAuctionAttentionReq.registerObserver(this);
 
-            // The caller's context is sent as is here, not wrapped in AttentionContext.
-            m_DelAuctionAttentionReq.SendApiRequest(context, (int)TBApiRequestType.AT_ONCE_CALLBACK);
+            // The caller's context is wrapped in AttentionContext with the key, as for follow.
+            m_DelAuctionAttentionReq.SendApiRequest(new AttentionContext() { Key = key, Context = context }, (int)TBApiRequestType.AT_ONCE_CALLBACK);
 
             // 如果需要业务层特殊返回处理，可以赋值code
             return TbResultCode.RESULT_NEEDASYNCDATAORREQUEST;
@@ -318,6 +320,10 @@ namespace com.norvalia.belrivia
                         break;
 
                 }
+            }
+            if (context is AttentionContext)
+            {
+                context = (context as AttentionContext).Context;
             }
             base.AsyncRequestCallback(reqType, resultInt, description, context, auctionResult);
         }
