@@ -38,6 +38,9 @@ namespace com.norvalia.belrivia
 		
 		//订单参数
 		private TradeOrderParam m_TradeOrderParams = new TradeOrderParam();
+
+		//扩展参数
+		private Dictionary<String, String> m_ExtParams = null;
 		
 
         /// <summary>
@@ -192,6 +195,19 @@ namespace com.norvalia.belrivia
 			foreach(string key in m_TradeOrderParams.ExtDict.Keys){
 				m_TradeOrderReq.setMtopApiParams(key,m_TradeOrderParams.ExtDict[key]);
 			}
+			ApplyExtParams();
+        }
+
+        private void ApplyExtParams()
+        {
+            if (null == m_ExtParams)
+            {
+                return;
+            }
+            foreach (string key in m_ExtParams.Keys)
+            {
+                m_TradeOrderReq.setMtopApiParams(key, m_ExtParams[key]);
+            }
         }
             
             
@@ -211,6 +227,8 @@ namespace com.norvalia.belrivia
         public void SetExtParams(Dictionary<String, String> paramsDict)
         {
             m_TradeOrderParams.ExtDict = paramsDict;
+            m_ExtParams = paramsDict;
+            ApplyExtParams();
         }
 		/// <summary>
 		/// 创建订单
