@@ -47,11 +47,11 @@ namespace com.norvalia.belrivia
             req.setParam("fields", "status");
             req.setParam("type", 
                 TradesRecordDo.TradeType.auto_delivery.ToString()
-                + TradesRecordDo.TradeType.cod.ToString()
-                + TradesRecordDo.TradeType.ec.ToString()
-                + TradesRecordDo.TradeType.guarantee_trade.ToString()
-                + TradesRecordDo.TradeType.super_market_cod_trade.ToString()
-                + TradesRecordDo.TradeType.super_market_trade.ToString());
+                + "," + TradesRecordDo.TradeType.cod.ToString()
+                + "," + TradesRecordDo.TradeType.ec.ToString()
+                + "," + TradesRecordDo.TradeType.guarantee_trade.ToString()
+                + "," + TradesRecordDo.TradeType.super_market_cod_trade.ToString()
+                + "," + TradesRecordDo.TradeType.super_market_trade.ToString());
             req.setParam("status", tradeStatus.ToString());
 
             if (tradeStatus.Equals(TradesRecordDo.TradeStatus.TRADE_FINISHED))
