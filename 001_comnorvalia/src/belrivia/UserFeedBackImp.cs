@@ -69,6 +69,11 @@ namespace com.norvalia.belrivia
                 m_userfbreq = new ApiRequest(new UserFeedBackConnHelp());
             }
             
+            if(m_userfbparam == null)
+            {
+                m_userfbparam = new UserFeedBackParam();
+            }
+            
             m_userfbparam.SID = _sid;
             m_userfbparam.Content = _content;
             
@@ -121,6 +126,10 @@ namespace com.norvalia.belrivia
                 eArgs.m_Context = context;
                 
                 OnHandleTBEvent(eArgs);
+            }
+            else
+            {
+                base.AsyncRequestCallback(reqType, result, description, context, auctionResult);
             }
         }
     }
