@@ -87,6 +87,14 @@ namespace DorviNix.Tests
                 app.Phone.Do("tap button_pay");
                 Assert.IsType<WAPView>(app.Phone.Page);
                 Assert.Contains("trade_no=" + unpaid[0].PayNo + "&", ((WebBrowser)app.Phone.Find("Phone7WebBrowser")).Source.Query);
+
+                // the server answers an expired session with an error: the list says so and loads no longer
+                app.Phone.Do("back");
+                app.Phone.Do("back");
+                app.Server.Store.Sessions.Clear();
+                app.Server.Store.DeviceSessions.Clear();
+                app.Phone.Do("tap button_refresh");
+                Assert.Contains("listbox_waittopay (TBPageListBox) items=1: 获取数据失败，点击重试", app.Phone.Show());
             }
         }
 

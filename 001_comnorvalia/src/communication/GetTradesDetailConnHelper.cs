@@ -118,9 +118,14 @@ namespace com.norvalia.communication
                 case HttpRequestType.REQUEST_TYPE_GET_TRADES_DETAIL_COUNT_NUM:
 
                     JObject token = jsonObj as JObject;
-                    // Success is set up front. Only the catch below changes it.
+                    // Success is set up front. Only a missing response node or the catch below changes it.
                     uiOutputValue["errCode"] = (int)TbResultCode.RESULT_SUCCESS; 
-                    JToken responeToken = token.SelectToken("trades_bought_get_response");
+                    JToken responeToken = token == null ? null : token.SelectToken("trades_bought_get_response");
+                    if (responeToken == null)
+                    {
+                        uiOutputValue["errCode"] = (int)TbResultCode.RESULT_JSON_FORMAT_ERR;
+                        break;
+                    }
                     
                     string totalResults = Tools.ToString(responeToken.SelectToken("total_results"));
                     // Zero results end parsing early: an empty list, PageInfo(0, 0, 0) and Status
