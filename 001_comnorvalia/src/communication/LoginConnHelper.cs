@@ -103,6 +103,7 @@ namespace com.norvalia.communication
                             {
                                 //SESSION::ERROR_PASSWORD_NOT_MATCH
                                 String errCode = strText.Substring(0, strText.IndexOf("::"));
+                                retMap["errCode"] = IConstValues.ERR_UNKNOW;
                                 if ("ERROR_NEED_CHECK_CODE".Equals(errCode) || "1003".Equals(errCode))
                                 {
                                     JToken retjson = tokenJsonObj.SelectToken("data");
