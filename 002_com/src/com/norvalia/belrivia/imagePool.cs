@@ -141,8 +141,8 @@ namespace com.norvalia.belrivia
             }
             else
             {
-                String[] urlValue = url.Split('?');
-                return urlValue[url.Split('?').Length - 1];
+                String[] urlValue = url.Substring(0, parampos).Split('/');
+                return urlValue[urlValue.Length - 1];
             }
 
         }
