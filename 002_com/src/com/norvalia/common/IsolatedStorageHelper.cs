@@ -272,7 +272,7 @@ namespace com.norvalia.common
                     {
                         // Save file  
                         _CreateDirsOnStore(_storage, fileName);
-                        using (Stream fs = new IsolatedStorageFileStream(fileName, FileMode.OpenOrCreate, _storage))
+                        using (Stream fs = new IsolatedStorageFileStream(fileName, FileMode.Create, _storage))
                         {
                             // true selects SharpSerializer's binary mode;
                             // DeserializeWithSharpSerializer uses the same mode to read these
