@@ -56,9 +56,8 @@ namespace com.norvalia.common
 
             try
             {
-                // Decodes only the first 100 bytes. Shorter data makes GetString throw
-                // ArgumentOutOfRangeException, which the general catch turns into null.
-                return Encoding.GetEncoding("utf-8").GetString(data, 0, 100);
+                // Decodes the whole record.
+                return Encoding.GetEncoding("utf-8").GetString(data, 0, data.Length);
             }
             catch (System.IO.IOException e)
             {
