@@ -454,9 +454,10 @@ namespace com.norvalia.common
         public static String getCurrtimeFromSystem()
         {
             System.Globalization.Calendar cal = new System.Globalization.GregorianCalendar();
-            // Concatenates day of year, day of month and day of week (Sunday = 0) with no
-            // separators. For example, 45, 14 and 0 give "45140", so the length varies.
-            year_month_day = "" + cal.GetDayOfYear(DateTime.Now) + cal.GetDayOfMonth(DateTime.Now) + (int)cal.GetDayOfWeek(DateTime.Now);
+            // Builds year, month and day as one number, so 2024-02-14 gives "20240214" and
+            // later days always give greater values.
+            DateTime now = DateTime.Now;
+            year_month_day = "" + (cal.GetYear(now) * 10000 + cal.GetMonth(now) * 100 + cal.GetDayOfMonth(now));
             return year_month_day;
         }
 
