@@ -102,7 +102,7 @@ namespace com.norvalia.common
             foreach (byte b in bytes)
             {
                 // Lowercase hex per byte, e.g. byte 0x3F gives "%3f".
-                builder.AppendFormat("%{0:x}",b);
+                builder.AppendFormat("%{0:x2}",b);
             }
             return builder.ToString();
         }
@@ -116,7 +116,7 @@ namespace com.norvalia.common
             {
                 // The argument is already a string, so the "x" format has no effect and the digits
                 // stay uppercase, e.g. byte 0xE4 gives "%E4".
-                builder.AppendFormat("%{0:x}", b.ToString("X"));
+                builder.AppendFormat("%{0:x}", b.ToString("X2"));
             }
             return builder.ToString();
         }
