@@ -113,19 +113,19 @@ namespace com.norvalia.communication
             // The state changes before onFinish runs, so a sendReq or cancel issued from inside
             // the callback is handled by TSFinishedState.
             transStateM = new TSFinishedState(result, desc);
+            retryCount = 0;
+            redirectUrl = null;
             // An exception thrown by the callback is logged and swallowed; resources are released
-            // either way.
+            // before it runs.
+            ApiRequest finishedReq = curReq;
+            this.ReleaseResource();
             try
             {
-                curReq.onFinish(result, desc, this);
+                finishedReq.onFinish(result, desc, this);
             }
             catch (Exception ex)
             {
                 LogMgr.warning("ex in onfinish callback stack:" + ex.StackTrace);
-            }
-            finally
-            {
-                this.ReleaseResource();
             }
         }
 
@@ -290,9 +290,11 @@ namespace com.norvalia.communication
 
             RequestState ReqState = (RequestState)state;
 
-            if ((ReqState.request != null) && (timedOut != false))
+            if ((ReqState.request != null) && (timedOut != false) && (transStateM is TSGetResponseState))
             {
                 LogMgr.warning("the WaitHandle timed out");
+                // Leave get-response first so that the callback raised by Abort is rejected.
+                transStateM = new TSInitState();
                 // The abort is wrapped so that the finish below always runs.
                 try
                 {
@@ -364,6 +366,11 @@ namespace com.norvalia.communication
                     
                     LogMgr.info("got all data....");
 
+                    if (rqState.requestData == null)
+                    {
+                        rqState.requestData = new MemoryStream();
+                    }
+
                     // Reports the total size of this response body to the diagnostics listeners.
                     NetworkDiagnosticsHelper.UpdateInfo(new DataSizeEventArgs() { DataSize_CurrentTime = rqState.requestData.Length });
 
@@ -396,6 +403,7 @@ namespace com.norvalia.communication
                             catch (Exception ex)
                             {
                                 LogMgr.log(0, "ex stack" + ex.StackTrace);
+                                this.ToFinishState(TbResultCode.TBR_BAD_RESPONSE_DATA, "bad response data");
                             }
 
                         }
@@ -616,6 +624,12 @@ namespace com.norvalia.communication
                         break;
                     case TransportAction.TA_CANCEL:
                         LogMgr.info("cancel in get response state");
+                        // Leave get-response first so that the callback raised by Abort is rejected.
+                        transport.transStateM = new TSInitState();
+                        if (transport.requestState.TimeOutResetEvent != null)
+                        {
+                            transport.requestState.TimeOutResetEvent.Set();
+                        }
                         try
                         {
                             transport.requestState.request.Abort();
