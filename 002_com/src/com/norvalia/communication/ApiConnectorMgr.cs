@@ -32,11 +32,15 @@ namespace com.norvalia.communication {
         /// </summary>
         public virtual void shutdown()
         {
-            // Drops the pool without cancelling its requests. Afterwards getTransport and the
-            // cancel methods meet a null pool, while releaseApiConnector checks for it.
+            // Cancels the pooled requests and empties the pool, which stays usable afterwards.
             if (m_ConnectorPool != null)
             {
-                m_ConnectorPool = null;
+                // Cancelling releases the connector from the pool, so a copy is walked.
+                foreach (ApiConnector transport in m_ConnectorPool.ToArray())
+                {
+                    transport.cancel();
+                }
+                m_ConnectorPool.Clear();
             }
         }
         /// <summary>
