@@ -318,8 +318,9 @@ namespace com.norvalia.communication {
             string hostPort = "";
             if (fullUrl != null && !"".Equals(fullUrl)) {
                 int index = fullUrl.IndexOf("/", 9);
+                int start = fullUrl.StartsWith("https://", StringComparison.OrdinalIgnoreCase) ? 8 : 7;
                 if (index >= 0) {
-                    hostPort = fullUrl.Substring(7, index - 7);
+                    hostPort = fullUrl.Substring(start, index - start);
                 }
             }
             LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "requestHost=" + hostPort);
