@@ -23,6 +23,7 @@ namespace com.norvalia.datacache
         protected Dictionary<string, string> m_PersistFileStore = new Dictionary<string, string>();
         protected Dictionary<string, TBImage> m_PersistMemStore = new Dictionary<string, TBImage>();
         protected Dictionary<string, string> m_TempFileStore = new Dictionary<string, string>();
+        private readonly object m_StoreLock = new object();
         /// <summary>
         /// The relation file sits inside the persist folder, so deleting TBImages\ removes it too.
         /// </summary>
@@ -53,16 +54,18 @@ namespace com.norvalia.datacache
         /// </summary>
         public override object SyncFetchCache(DataCacheType cacheType = DataCacheType.INVALID, string url = "")
         {
+            lock (m_StoreLock)
+            {
             if (m_MemStore.ContainsKey(url))
             {
                 // The weak target can be collected at any time; an image with zero pixel height
                 // also counts as a miss.
-                if (m_MemStore[url] != null &&
-                    m_MemStore[url].Target != null &&
-                    ((TBImage)m_MemStore[url].Target).GetImage() != null &&
-                    ((BitmapSource)((TBImage)m_MemStore[url].Target).GetImage()).PixelHeight > 0)
+                TBImage memImage = m_MemStore[url] != null ? (TBImage)m_MemStore[url].Target : null;
+                if (memImage != null &&
+                    memImage.GetImage() != null &&
+                    ((BitmapSource)memImage.GetImage()).PixelHeight > 0)
                 {
-                    return (TBImage)m_MemStore[url].Target;
+                    return memImage;
                 }
                 else
                 {
@@ -123,7 +126,7 @@ namespace com.norvalia.datacache
                 }
             }
             return null;
-
+            }
         }
 
         /// <summary>
@@ -178,19 +181,19 @@ namespace com.norvalia.datacache
                     // The URL is indexed only after the file has been saved.
                     if (_SaveImgStreamToFile(imageData.GetStream(), Img_Data_Persist_Path + strFilename))
                     {
-                        m_PersistFileStore[url] = (Img_Data_Persist_Path + strFilename);
+                        lock (m_StoreLock) { m_PersistFileStore[url] = (Img_Data_Persist_Path + strFilename); }
                     }
                     break;
                 case DataCacheType.TEMP_FILE:
                     if (_SaveImgStreamToFile(imageData.GetStream(), Img_Data_Temp_Path + strFilename))
                     {
-                        m_TempFileStore[url] = (Img_Data_Temp_Path + strFilename);
+                        lock (m_StoreLock) { m_TempFileStore[url] = (Img_Data_Temp_Path + strFilename); }
                     }
                     break;
                 // Any other type, INVALID included, keeps only a weak reference, so the image
                 // stays cached only while something else holds it.
                 default:
-                    m_MemStore[url] = new WeakReference(imageData);
+                    lock (m_StoreLock) { m_MemStore[url] = new WeakReference(imageData); }
                     break;
             }
         }
@@ -231,7 +234,7 @@ namespace com.norvalia.datacache
                 // request type 6.
                 case DataCacheType.INVALID:
                     SyncDeleteImgCache();
-                    m_PersistFileStore.Clear();
+                    lock (m_StoreLock) { m_PersistFileStore.Clear(); }
                     ImagePooler.AsyncRequestCallback(6, TbResultCode.TBR_SUCCESS, null, null);
                     break;
                 case DataCacheType.TEMP_FILE:
@@ -271,7 +274,7 @@ namespace com.norvalia.datacache
             // An empty map is not written, so an earlier relation file stays on disk.
             if (m_PersistFileStore.Count > 0)
             {
-                IsolatedStorageHelper.SerializeObject(m_PersistFileStore, Img_Relation_Path);
+                lock (m_StoreLock) { IsolatedStorageHelper.SerializeObject(m_PersistFileStore, Img_Relation_Path); }
             }
         }
     }
