@@ -404,7 +404,7 @@ namespace com.norvalia.datacache
                 return;
             }
             //最后
-            if ((direction == Pool_Direction.POOL_DOWN && m_pi.curPage == m_pi.pageCount && m_pi.pageCount != 0))
+            if ((direction == Pool_Direction.POOL_DOWN && m_pi != null && m_pi.curPage == m_pi.pageCount && m_pi.pageCount != 0))
             {
                 LogMgr.error("last page!");
                 notifyDataDone(m_rmtDataSrc.apiConnHelper.ReqType, TbResultCode.TBR_SUCCESS, null, context);
