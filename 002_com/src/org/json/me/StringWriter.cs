@@ -61,7 +61,7 @@ namespace org.json.me
 
         public void write(string str, int off, int len)
         {
-            this.buf.Append(str.Substring(off, len - off));
+            this.buf.Append(str, off, len);
         }
     }
 }
