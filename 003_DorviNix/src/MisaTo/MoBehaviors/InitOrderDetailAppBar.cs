@@ -37,6 +37,8 @@ namespace DorviNix.MisaTo.MoBehaviors {
 				Text = "确认收货",
 				IconUri = new System.Uri("/MisaTo/Images/AppBarIcon/bar_confirm.png", UriKind.Relative)
 			};
+			bar.Buttons.Add(payBindableApplicationBarIconButton);
+			bar.Buttons.Add(confrimBindableApplicationBarIconButton);
 
 		}
 
