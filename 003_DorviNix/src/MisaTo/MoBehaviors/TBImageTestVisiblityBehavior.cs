@@ -34,10 +34,33 @@ namespace DorviNix.MisaTo.MoBehaviors
         public static readonly DependencyProperty ListBoxNameProperty =
             DependencyProperty.Register("ListBoxName", typeof(string), typeof(TBImageTestVisiblityBehavior), new PropertyMetadata(null));
 
+        private VisualStateGroup subscribedStateGroup;
+        private PhoneApplicationPage subscribedPage;
+
         protected override void OnAttached()
         {
             base.OnAttached();
             this.AssociatedObject.Loaded += AssociatedObject_Loaded;
+            this.AssociatedObject.Unloaded += AssociatedObject_Unloaded;
+        }
+
+        private void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
+        {
+            this.DetachScrollStates();
+        }
+
+        private void ScrollStateGroup_CurrentStateChanged(object sender, VisualStateChangedEventArgs args)
+        {
+            if (args.NewState.Name == "NotScrolling" && null != this.subscribedPage)
+                this.VisibleImage(this.subscribedPage);
+        }
+
+        private void DetachScrollStates()
+        {
+            if (null != this.subscribedStateGroup)
+                this.subscribedStateGroup.CurrentStateChanged -= ScrollStateGroup_CurrentStateChanged;
+            this.subscribedStateGroup = null;
+            this.subscribedPage = null;
         }
 
         private void AssociatedObject_Loaded(object sender, RoutedEventArgs e)
@@ -67,11 +90,10 @@ namespace DorviNix.MisaTo.MoBehaviors
                             VisualStateGroup scrollStateGroup = scrollContent.GetVisualStateGroup("ScrollStates");
                             if (null != scrollStateGroup)
                             {
-                                scrollStateGroup.CurrentStateChanged += (s, args) =>
-                                {
-                                    if (args.NewState.Name == "NotScrolling")
-                                        this.VisibleImage(currentPage);
-                                };
+                                this.DetachScrollStates();
+                                this.subscribedPage = currentPage;
+                                this.subscribedStateGroup = scrollStateGroup;
+                                scrollStateGroup.CurrentStateChanged += ScrollStateGroup_CurrentStateChanged;
                             }
                         }
                     }
@@ -97,6 +119,8 @@ namespace DorviNix.MisaTo.MoBehaviors
         {
             base.OnDetaching();
             this.AssociatedObject.Loaded -= AssociatedObject_Loaded;
+            this.AssociatedObject.Unloaded -= AssociatedObject_Unloaded;
+            this.DetachScrollStates();
         }
     }
  
