@@ -9,7 +9,7 @@ namespace DorviNix.MoControls
     /// </summary>
     public class MoLinePriceTextBlock:ContentControl
     {
-        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(Type),new PropertyMetadata(null));
+        public static readonly DependencyProperty TextProperty = DependencyProperty.Register("Text", typeof(string), typeof(MoLinePriceTextBlock),new PropertyMetadata(null));
         /// <summary>
         /// 文本
         /// </summary>
