@@ -12,8 +12,8 @@ namespace DorviNix.MoConverters
 
         /// <summary>
         /// Visible only when value.Equals(parameter). Equals follows the value's type, so a boxed
-        /// int never equals a string parameter such as "1". A null value or null parameter throws
-        /// ArgumentNullException.
+        /// int never equals a string parameter such as "1". A null value or null parameter gives
+        /// Collapsed.
         /// </summary>
         public object Convert(object value, Type targetType, object parameter,
            System.Globalization.CultureInfo culture)
@@ -31,7 +31,7 @@ namespace DorviNix.MoConverters
             }
             else
             {
-                throw new ArgumentNullException();
+                return Visibility.Collapsed;
             }
         }
 
