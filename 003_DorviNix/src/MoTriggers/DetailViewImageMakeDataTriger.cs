@@ -12,8 +12,8 @@ namespace DorviNix.MoTriggers {
 		protected override void EvaluateBindingChange(object args) {
 			base.EvaluateBindingChange(args);
 
-			// Binding.GetType() throws if Binding is null. Only string values are handled.
-			if (this.Binding.GetType() == typeof(string)) {
+			// A null Binding is skipped. Only string values are handled.
+			if (this.Binding != null && this.Binding.GetType() == typeof(string)) {
 				var uri = Binding as String;
 				if (!String.IsNullOrEmpty(uri)) {
 					TBProgressBar.Show();
@@ -29,8 +29,8 @@ namespace DorviNix.MoTriggers {
 							double imgHeigh = source.PixelHeight;
 							// The size is fixed per image. An 800x200 image gives a width of 1480
 							// and a height of 370. A 300x200 image passes both tests, so the
-							// second wins with 370x246. The progress bar is hidden only when both
-							// sides are at least 400.
+							// second wins with 370x246. The progress bar is hidden once the size
+							// is set.
 							if (imgHeigh < 400) {
 								_tbimage.Width = (int)(370.0 / imgHeigh * imgWidth);
 								_tbimage.Height = 370;
@@ -42,8 +42,8 @@ namespace DorviNix.MoTriggers {
 							if (imgHeigh >= 400 && imgWidth >= 400) {
 								_tbimage.Width = 370;
 								_tbimage.Height = 370;
-								TBProgressBar.Hide();
 							}
+							TBProgressBar.Hide();
 						};
 
 						//后去图片时：显示进度条
