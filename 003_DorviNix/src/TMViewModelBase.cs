@@ -522,7 +522,7 @@ namespace DorviNix
                 IsNeedLogin &&
                 IsLoginIn)
             {
-                foreach (var m in _pauseRunMethodCollection)
+                foreach (var m in _pauseRunMethodCollection.ToList())
                 {
                     TryToRestoreRunMethodWhenStatuIsPaused(m.MethodName, "tombstone_" + m.MethodName);
                 }
@@ -535,7 +535,7 @@ namespace DorviNix
                 // sets it again.
                 IsSessionTimeout = false;
 
-                foreach (var m in _pauseRunMethodCollection)
+                foreach (var m in _pauseRunMethodCollection.ToList())
                     TryToRestoreRunMethodWhenStatuIsPaused(m.MethodName, "session_timeout_" + m.MethodName);
             }
         }
