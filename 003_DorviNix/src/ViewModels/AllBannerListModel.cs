@@ -91,7 +91,7 @@ namespace DorviNix.ViewModels
                                         one.CellOneText = banner.cells[0].labels[0].text;
                                         one.CellOneTextAligh = banner.cells[0].labels[0].fontAlign;
                                         one.CellOneTextColor = "#" + banner.cells[0].labels[0].fontColor;
-                                        one.CellOneTextSize = banner.cells[0].labels[0].fontsize;
+                                        one.CellOneTextSize = (double.Parse(banner.cells[0].labels[0].fontsize) * 0.675) + "";
                                         one.CellOneWidth = "432";
                                         if (i == 0)
                                             one.CellOneMargin = "0,0,0,0";
