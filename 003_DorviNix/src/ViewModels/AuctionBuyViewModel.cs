@@ -421,7 +421,6 @@ namespace DorviNix.ViewModels
                 //为了iventoryview取得手机数量和sku
                 if (skuRef!=null)
                 {
-                    IsCanBuy = true;
 
                     //如果出现切换Sku重新选择数量的时候原来选的数量大于现有库存
                     if (BuyNum>=Convert.ToInt32(skuRef.Quantity))
@@ -441,8 +440,16 @@ namespace DorviNix.ViewModels
                     //skuRef.Price不带购买数量的单价从这边读取
                     TmAuctionBuyItemData.SinglePrice = skuRef.Price;
                     // The price is recomputed after the clamp, so 19.9 × 3 gives "59.70". When no
-                    // SKU matches, every field keeps its value.
+                    // SKU matches, stock, price and skuId return to the snapshot.
                     TmAuctionBuyItemData.EffectivePrice = string.Format("{0:0.00}", _tmAuctionBuyItemData.SinglePrice * _buyNum);
+                    IsCanBuy = true;
+                }
+                else
+                {
+                    IsCanBuy = false;
+                    TmAuctionBuyItemData.Quantity = _init_quantity;
+                    TmAuctionBuyItemData.EffectivePrice = _init_price;
+                    TmAuctionBuyItemData.SkuId = _init_skuid;
                 }
 
             }
