@@ -118,6 +118,9 @@ namespace DorviNix.Tests
 
                 Tick(app, 0);
                 app.Phone.Do("tap button_pay");
+                app.Phone.Do("deactivate");
+                AppUnderTest.EmptyTombstoneFlags();
+                app.Phone.Do("activate tombstoned");   // the restored order page asks again for the same cart lines
                 ListBox shops = (ListBox)app.Phone.Find("listbox_shops");
                 Assert.Equal("云杉旗舰店", shops.Items.Cast<AuctionTradeBuyInfoItemData_List>().Single().ShopName);
                 Assert.Equal("316.00", Text(app, "textblock_listtotal"));

@@ -108,6 +108,8 @@ namespace DorviNix.ViewModels
                                 this._tmAuctionAddressItemData.AddressDesc = this.auctionAddressItemModel.GetAddressDesc(value);
                                 return;
                             }
+                            this._tmAuctionAddressItemData.AddressId = value;
+                            this._tmAuctionAddressItemData.AddressDesc = this.auctionAddressItemModel.GetAddressDesc(value);
                             this.RunMethod("AUCTION_TRADEBUYINFO_REQ", true, false, true, false);
                             return;
                         }
@@ -802,6 +804,7 @@ namespace DorviNix.ViewModels
                 this.Params_BuyToCreateOrder_View_List = TBTombstoneHelper.RestoreClassValue<List<BuyToCreateOrderViewParam>>(pageState, "tombstone_property_params_buy_to_createorder_view_list");
                 this.isFromShoppingCart = bool.Parse(TBTombstoneHelper.RestoreClassValue<object>(pageState, "fromShoppingCart").ToString());
                 this.buyNow = bool.Parse(TBTombstoneHelper.RestoreClassValue<object>(pageState, "buy_Now").ToString());
+                this.CartID = TBTombstoneHelper.RestoreClassValue<List<string>>(pageState, "tombstone_property_cartID") ?? this.CartID;
             }
         }
 
@@ -815,6 +818,7 @@ namespace DorviNix.ViewModels
             TBTombstoneHelper.SaveVaule(pageState, "tombstone_property_params_buy_to_createorder_view_list", this.Params_BuyToCreateOrder_View_List);
             TBTombstoneHelper.SaveVaule(pageState, "fromShoppingCart", isFromShoppingCart);
             TBTombstoneHelper.SaveVaule(pageState, "buy_Now", buyNow);
+            TBTombstoneHelper.SaveVaule(pageState, "tombstone_property_cartID", this.CartID);
         }
     }
 }
