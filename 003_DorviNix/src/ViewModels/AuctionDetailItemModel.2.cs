@@ -173,7 +173,7 @@ namespace DorviNix.ViewModels
                         // Must follow the ServerInfo fill above, since it reads from it.
                         _tmAuctionServiceAssuranceItemData.ServerListStr = sellerServerList();
                         // Same SellerCount source as MonthSales, with a different prefix.
-                        _tmAuctionServiceAssuranceItemData.TaoCountSales = _detailImp.TDetailItem.ExtInfo.ContainsKey("SellerCount") ? "交易" + _detailImp.TDetailItem.ExtInfo["SellerCount"] : "暂无交易";
+                        _tmAuctionServiceAssuranceItemData.TaoCountSales = _detailImp.TDetailItem.ExtInfo != null && _detailImp.TDetailItem.ExtInfo.ContainsKey("SellerCount") ? "交易" + _detailImp.TDetailItem.ExtInfo["SellerCount"] : "暂无交易";
                         // Nicks starting with "tmall" get "TML", all others "TB".
                         _tmAuctionServiceAssuranceItemData.SellerBaobei = _detailImp.TDetailItem.SellerInfo.Nick.StartsWith("tmall")?"TML":"TB";
                     }
