@@ -136,9 +136,8 @@ namespace DorviNix.ViewModels
                                     }
                                     // Each value adds a leading comma that Substring(1) removes,
                                     // so "Red" and "Blue" become "Red,Blue". A property with no
-                                    // values leaves an empty string, and Substring(1) then throws
-                                    // ArgumentOutOfRangeException.
-                                    auctionProperty.Value = values.Substring(1);
+                                    // values leaves an empty string, which is kept as it is.
+                                    auctionProperty.Value = values.Length > 0 ? values.Substring(1) : values;
                                     itemData_detail.AuctionPropertyCollection.Add(auctionProperty);
                                 }
                             }
