@@ -68,7 +68,8 @@ namespace DorviNix.ViewModels
             }
             else if (string.IsNullOrEmpty(InputAuctionFilterItemData.HighPrice) && !string.IsNullOrEmpty(InputAuctionFilterItemData.LowPrice))
             {
-                bool isLowPriceMatch = zhengshuReg.Match(InputAuctionFilterItemData.LowPrice).Success;
+                int lowValue;
+                bool isLowPriceMatch = zhengshuReg.Match(InputAuctionFilterItemData.LowPrice).Success && int.TryParse(InputAuctionFilterItemData.LowPrice, out lowValue);
                 if (!isLowPriceMatch)
                 {
                     Dialog.ShowMessageToast("最低价格输入不合法！");
@@ -87,9 +88,11 @@ namespace DorviNix.ViewModels
             {
                 //价格合法值为整数
                 bool isLowPriceMatch = zhengshuReg.Match(InputAuctionFilterItemData.LowPrice).Success;
-                // Digits-only text can still exceed int range, e.g. "3000000000", and then
-                // int.Parse in the comparison below throws OverflowException.
+                // Digits-only text can still exceed int range, e.g. "3000000000", so the values
+                // are parsed with int.TryParse below and such input is rejected as invalid.
                 bool isHighPriceMatch = zhengshuReg.Match(InputAuctionFilterItemData.HighPrice).Success;
+                int lowValue;
+                int highValue;
 
                 if (!isLowPriceMatch && !isHighPriceMatch)
                 {
@@ -106,7 +109,17 @@ namespace DorviNix.ViewModels
                     Dialog.ShowMessageToast("最高价格输入不合法！");
                     return false;
                 }
-                else if (int.Parse(InputAuctionFilterItemData.LowPrice) > int.Parse(InputAuctionFilterItemData.HighPrice))
+                else if (!int.TryParse(InputAuctionFilterItemData.LowPrice, out lowValue))
+                {
+                    Dialog.ShowMessageToast("最低价格输入不合法！");
+                    return false;
+                }
+                else if (!int.TryParse(InputAuctionFilterItemData.HighPrice, out highValue))
+                {
+                    Dialog.ShowMessageToast("最高价格输入不合法！");
+                    return false;
+                }
+                else if (lowValue > highValue)
                 {
                     Dialog.ShowMessageToast("最低价格不能大于最高价格的值！");
                     return false;
