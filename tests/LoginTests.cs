@@ -71,6 +71,8 @@ namespace DorviNix.Tests
                 app.Phone.Do("tap button_myorder");
                 Assert.IsType<LoginView>(app.Phone.Page);
                 app.Phone.Do("type textbox_username buyer2");
+                app.Phone.Do("type passwordbox_password hello56789");
+                TapLogin(app);   // a mistyped password first: the right one still opens the page once
                 app.Phone.Do("type passwordbox_password hello5678");
                 TapLogin(app);
 
