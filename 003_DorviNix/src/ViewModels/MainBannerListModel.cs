@@ -133,6 +133,10 @@ namespace DorviNix.ViewModels
                             k++;
                             RequestBannerImage();
                         }
+                        else
+                        {
+                            k = 0;
+                        }
                     }
                     break;
             }
