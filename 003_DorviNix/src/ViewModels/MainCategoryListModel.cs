@@ -170,20 +170,20 @@ namespace DorviNix.ViewModels
             return "";
         }
 
-        private const string _Icon_MuYingYongPin = "/MisaTo/MisaTo/Images/MainView/Class_Baby.png";
-        private const string _Icon_WenHuaYuLe = "/MisaTo/MisaTo/Images/MainView/Class_Culture.png";
-        private const string _Icon_JuJuJianCai = "/MisaTo/MisaTo/Images/MainView/Class_Furniture.png";
-        private const string _Icon_JiaYongDianQi = "/MisaTo/MisaTo/Images/MainView/Class_Electrical.png";
-        private const string _Icon_YunDongHuWai = "/MisaTo/MisaTo/Images/MainView/Class_Outing.png";
-        private const string _Icon_QiChePeiJian = "/MisaTo/MisaTo/Images/MainView/Class_Car.png";
-        private const string _Icon_JuJiaShengHuo = "/MisaTo/MisaTo/Images/MainView/Class_Life.png";
-        private const string _Icon_ZhuBaoShiPin = "/MisaTo/MisaTo/Images/MainView/Class_Jewelry.png";
-        private const string _Icon_ShiPinBaoJian = "/MisaTo/MisaTo/Images/MainView/Class_Food.png";
-        private const string _Icon_MeiRongHuFu = "/MisaTo/MisaTo/Images/MainView/Class_Cosmetic.png";
-        private const string _Icon_XieXiangBao = "/MisaTo/MisaTo/Images/MainView/Class_Bag.png";
-        private const string _Icon_ShouJiShuMa = "/MisaTo/MisaTo/Images/MainView/Class_Digital.png";
-        private const string _Icon_JingPingNanZhuang = "/MisaTo/MisaTo/Images/MainView/Class_Mcloth.png";
-        private const string _Icon_PinPaiNvZhuang = "/MisaTo/MisaTo/Images/MainView/Class_Fcloth.png";
+        private const string _Icon_MuYingYongPin = "/MisaTo/Images/MainView/Class_Baby.png";
+        private const string _Icon_WenHuaYuLe = "/MisaTo/Images/MainView/Class_Culture.png";
+        private const string _Icon_JuJuJianCai = "/MisaTo/Images/MainView/Class_Furniture.png";
+        private const string _Icon_JiaYongDianQi = "/MisaTo/Images/MainView/Class_Electrical.png";
+        private const string _Icon_YunDongHuWai = "/MisaTo/Images/MainView/Class_Outing.png";
+        private const string _Icon_QiChePeiJian = "/MisaTo/Images/MainView/Class_Car.png";
+        private const string _Icon_JuJiaShengHuo = "/MisaTo/Images/MainView/Class_Life.png";
+        private const string _Icon_ZhuBaoShiPin = "/MisaTo/Images/MainView/Class_Jewelry.png";
+        private const string _Icon_ShiPinBaoJian = "/MisaTo/Images/MainView/Class_Food.png";
+        private const string _Icon_MeiRongHuFu = "/MisaTo/Images/MainView/Class_Cosmetic.png";
+        private const string _Icon_XieXiangBao = "/MisaTo/Images/MainView/Class_Bag.png";
+        private const string _Icon_ShouJiShuMa = "/MisaTo/Images/MainView/Class_Digital.png";
+        private const string _Icon_JingPingNanZhuang = "/MisaTo/Images/MainView/Class_Mcloth.png";
+        private const string _Icon_PinPaiNvZhuang = "/MisaTo/Images/MainView/Class_Fcloth.png";
         #endregion 绑定分类Icon
 
         #region Tile类型主分类配置
