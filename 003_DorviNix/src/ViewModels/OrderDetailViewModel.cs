@@ -243,7 +243,7 @@ namespace DorviNix.ViewModels
                     Dictionary<string, object> nativeDict = new Dictionary<string, object>();
                     // The confirm URL is URL-encoded before being passed as param_url, while the
                     // pay URL above is passed as is.
-                    nativeDict.Add("param_url", HttpUtility.UrlEncode(TradeOrderImp.GetAlipayUrl((o as OrderDetailViewModel).item.ConfirmGoodsUrl)));
+                    nativeDict.Add("param_url", HttpUtility.UrlEncode((o as OrderDetailViewModel).item.ConfirmGoodsUrl));
                     TryGoToTargetPage("WAPView", nativeDict, false, false);
                 }
             });
