@@ -27,7 +27,8 @@ namespace LanroVik.Actions
             string targetName = e.NewValue as string;
             if (!string.IsNullOrEmpty(targetName))
             {
-                PhoneApplicationPage page = (Application.Current.RootVisual as PhoneApplicationFrame).Content as PhoneApplicationPage;
+                PhoneApplicationFrame frame = Application.Current.RootVisual as PhoneApplicationFrame;
+                PhoneApplicationPage page = frame != null ? frame.Content as PhoneApplicationPage : null;
                 if (page != null)
                 {
                     object targetObject = page.FindName(targetName);
