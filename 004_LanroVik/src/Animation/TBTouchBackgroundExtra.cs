@@ -13,9 +13,10 @@ namespace LanroVik.Animation
         public static readonly DependencyProperty TouchBackgroundProperty = DependencyProperty.RegisterAttached("TouchBackground", typeof(Brush), typeof(TBTouchBackgroundExtra), new PropertyMetadata(TouchBackgroundPropertyChangedCallback));
         /// <summary>
         /// One static slot for all elements holds the Background of whichever element last had the
-        /// property set. MouseLeave restores that brush on any element.
+        /// property set. MouseLeave restores each element's own saved brush instead.
         /// </summary>
         private static Brush brush = null;
+        private static readonly DependencyProperty SavedBackgroundProperty = DependencyProperty.RegisterAttached("SavedBackground", typeof(Brush), typeof(TBTouchBackgroundExtra), new PropertyMetadata(null));
 
         public static Brush GetTouchBackground(DependencyObject obj)
         {
@@ -35,6 +36,7 @@ namespace LanroVik.Animation
             {
                 Border element = obj as Border;
                 brush = element.Background;
+                element.SetValue(SavedBackgroundProperty, element.Background);
                 element.MouseLeave += touchBackgroundElement_MouseLeave;
                 element.MouseLeftButtonDown += touchBackgroundElement_MouseLeftButtonDown;
             }
@@ -42,6 +44,7 @@ namespace LanroVik.Animation
             {
                 StackPanel element = obj as StackPanel;
                 brush = element.Background;
+                element.SetValue(SavedBackgroundProperty, element.Background);
                 element.MouseLeave += touchBackgroundElement_MouseLeave;
                 element.MouseLeftButtonDown += touchBackgroundElement_MouseLeftButtonDown;
             }
@@ -68,16 +71,18 @@ namespace LanroVik.Animation
             if (border != null)
             {
                 // With no saved brush, the pressed brush stays in place.
-                if (brush != null)
+                Brush savedBorder = (Brush)border.GetValue(SavedBackgroundProperty);
+                if (savedBorder != null)
                 {
-                    border.Background = brush;
+                    border.Background = savedBorder;
                 }
                 return;
             }
             StackPanel element = sender as StackPanel;
-            if (brush != null)
+            Brush savedPanel = (Brush)element.GetValue(SavedBackgroundProperty);
+            if (savedPanel != null)
             {
-                element.Background = brush;
+                element.Background = savedPanel;
             }
         }
     }
