@@ -70,7 +70,7 @@ namespace LanroVik.Behaviors
         {
             // Only the first added item counts as selected, because a Pivot selects one item at a
             // time.
-            PivotItem ai = e.AddedItems[0] as PivotItem;
+            PivotItem ai = e.AddedItems.Count > 0 ? e.AddedItems[0] as PivotItem : null;
 
             // A header given as a plain string is not a FrameworkElement and is left uncolored.
             if (ai != null && ai.Header != null)
