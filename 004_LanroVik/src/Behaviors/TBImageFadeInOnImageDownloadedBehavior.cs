@@ -91,7 +91,7 @@ namespace LanroVik.Behaviors
                 if (AssociatedObject.ClearBackgroundOnImageOpened && AssociatedObject.border != null && AssociatedObject.background != null)
                 {
                     AssociatedObject.border.Background = AssociatedObject.background;
-                    DoubleAnimation opacityAnimation = CreateOpacityAnimation(AssociatedObject.border.Background, UIElement.OpacityProperty, 1, 0, DurationInMillisecond);
+                    DoubleAnimation opacityAnimation = CreateOpacityAnimation(AssociatedObject.border.Background, System.Windows.Media.Brush.OpacityProperty, 1, 0, DurationInMillisecond);
                     storyboard.Children.Add(opacityAnimation);
                     // Once the storyboard ends, the border background is cleared so the faded
                     // brush no longer sits behind the image.
