@@ -64,6 +64,8 @@ namespace LanroVik.Controls
             private set;
         }
 
+        private TBQueueDownloadImageProxy currentImageProxy;
+
         /// <summary>
         /// Each call creates a new proxy and subscribes to both of its outcomes. Each handler
         /// detaches only itself.
@@ -73,6 +75,7 @@ namespace LanroVik.Controls
             if (!DownloadImageSuccessed)
             {
                 TBQueueDownloadImageProxy tBQueueDownloadImageProxy = new TBQueueDownloadImageProxy();
+                currentImageProxy = tBQueueDownloadImageProxy;
                 tBQueueDownloadImageProxy.DownloadImageSuccessed += new EventHandler<TBQueueDownloadImageProxyEventArgs>(imageProxy_DownloadImageSuccessed);
                 tBQueueDownloadImageProxy.DownloadImageTimeOut += new EventHandler<TBQueueDownloadImageProxyTimeOutEventArgs>(imageProxy_DownloadImageTimeOut);
                 tBQueueDownloadImageProxy.QueueGetImageWithUrl(this.ImageUrl, com.norvalia.datacache.DataCacheType.BOTH, null);
@@ -90,6 +93,11 @@ namespace LanroVik.Controls
         void imageProxy_DownloadImageSuccessed(object sender, TBQueueDownloadImageProxyEventArgs e)
         {
             (sender as TBQueueDownloadImageProxy).DownloadImageSuccessed -= new EventHandler<TBQueueDownloadImageProxyEventArgs>(imageProxy_DownloadImageSuccessed);
+            // Only the most recently started download may set the picture.
+            if (!ReferenceEquals(sender, currentImageProxy))
+            {
+                return;
+            }
             ImageSource = e.ImageSource;
             DownloadImageSuccessed = true;
         }
