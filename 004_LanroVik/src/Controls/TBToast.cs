@@ -69,12 +69,12 @@ namespace LanroVik.Controls
         #region storyboard
 
         /// <summary>
-        /// The storyboards are static and built only once. They always animate the transform, and
-        /// close the popup, of the instance that first created them.
+        /// Each instance builds its storyboards only once. They animate the transform, and
+        /// close the popup, of that instance.
         /// </summary>
-        private static bool isdisplayInSbRunning = false;
+        private bool isdisplayInSbRunning = false;
 
-        private static Storyboard displayInSb;
+        private Storyboard displayInSb;
 
         private void DisplayInStoryboard()
         {
@@ -121,8 +121,8 @@ namespace LanroVik.Controls
             displayInSb.Begin();
         }
 
-        private static bool isdisplayOutSbRunning = false;
-        private static Storyboard displayOutSb;
+        private bool isdisplayOutSbRunning = false;
+        private Storyboard displayOutSb;
 
         private void DisplayOutStoryboard()
         {
