@@ -450,7 +450,7 @@ namespace LanroVik.Controls
 
                 //对面板中元素的左上角X,Y起始位置变量进行赋值
                 tempY = temp.Direct;
-                temp.Direct += (isHorizontal ? this.HorizontalPadding : this.VerticalPadding) +
+                temp.Direct += (IsTheLastGroupChild(element) ? 0 : (isHorizontal ? this.HorizontalPadding : this.VerticalPadding)) +
                     (isHorizontal ? element.DesiredSize.Width : element.DesiredSize.Height);
 
                 // Column 2 with fixed size 150 and padding 10 gives 2*150+2*10=320.
