@@ -25,6 +25,11 @@ namespace LanroVik.Controls
             if (moreInfoControl != null)
             {
                 moreInfoControl.ContentTemplate = MoreInfoItemTemplate;
+                TBPageListBoxModel model = ItemsSource as TBPageListBoxModel;
+                if (model != null && model.UsingMoreInfoItem)
+                {
+                    moreInfoControl.Content = model.MoreInfoItem;
+                }
             }
         }
 
