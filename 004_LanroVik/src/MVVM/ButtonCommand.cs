@@ -10,10 +10,20 @@ namespace LanroVik.MVVM
 
         public static DependencyProperty CommandParameterProperty = DependencyProperty.RegisterAttached("CommandParameter", typeof(object), typeof(ButtonCommand), null);
 
+        private static DependencyProperty ClickHandlerProperty = DependencyProperty.RegisterAttached("ClickHandler", typeof(RoutedEventHandler), typeof(ButtonCommand), null);
+
         private static void CommandChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ButtonBase button = d as ButtonBase;
             IActionCommand<object> command = e.NewValue as IActionCommand<object>;
+            if (button != null)
+            {
+                RoutedEventHandler oldClick = button.GetValue(ClickHandlerProperty) as RoutedEventHandler;
+                if (oldClick != null)
+                {
+                    button.Click -= oldClick;
+                }
+            }
             // Only a ButtonBase with a non-null IActionCommand is wired. Any other element, or a
             // null or other command type, is ignored.
             if (button == null || command == null)
@@ -21,16 +31,22 @@ namespace LanroVik.MVVM
                 return;
             }
 
-            button.Click += (o, args) =>
+            RoutedEventHandler click = (o, args) =>
             {
                 // The parameter is read at click time, so the latest CommandParameter is passed.
                 command.Execute(GetCommandParameter((DependencyObject)o));
             };
+            button.Click += click;
+            button.SetValue(ClickHandlerProperty, click);
 
             command.CanExecuteChanged += (o, args) =>
             {
                 // IsEnabled is recomputed only when the command raises CanExecuteChanged. Changing
                 // CommandParameter alone does not re-evaluate it.
+                if (GetCommand(button) != command)
+                {
+                    return;
+                }
                 button.IsEnabled = command.CanExecute(GetCommandParameter(d));
             };
 
