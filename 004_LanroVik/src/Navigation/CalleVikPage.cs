@@ -109,6 +109,10 @@ namespace LanroVik.Navigation
                         DataContext = vm;
                     }
                 }
+                else
+                {
+                    vm.OnNavigatedTo(MyNavigationContext, e.NavigationMode, NavigationContext);
+                }
             }
             else if (e.NavigationMode == NavigationMode.Back)
             {
