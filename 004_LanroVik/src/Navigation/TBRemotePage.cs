@@ -129,7 +129,7 @@ namespace LanroVik.Navigation
                         }                            
                     }
                 }
-                else if (RemotePageDownloader != null)
+                else if ((_RemotePageDownloader ?? (_RemotePageDownloader = LoadRemotePageDownloader())) != null)
                 {
                     // Either the success handler or the failure handler hides this bar.
                     TBProgressBar.ShowInRect(new Rect(40, 400, 400, 20));
