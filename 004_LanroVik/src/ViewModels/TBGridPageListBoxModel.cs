@@ -76,7 +76,7 @@ namespace LanroVik.ViewModels
                         // with 3 cells and 2 cells.
                         begin = (totalItemsCount - 1) / itemsNum + 1;
                     }
-                    end = (totalItemsCount + addCount - 1) / itemsNum + 1;
+                    end = (totalItemsCount + addCount + itemsNum - 1) / itemsNum;
 
 
                     for (int i = begin; i < end; i++)
