@@ -138,7 +138,7 @@ namespace LanroVik.ViewModels
                     cache[startIndex] = item;
                     if (CollectionChanged != null)
                     {
-                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, startIndex));
+                        CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, UsingRefreshInfoItem ? startIndex + 1 : startIndex));
                     }
 
                      ++startIndex;
@@ -161,7 +161,7 @@ namespace LanroVik.ViewModels
                 cache[index] = value as TBListItemData;
                 if (CollectionChanged != null)
                 {
-                    CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, value, index));
+                    CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, value, UsingRefreshInfoItem ? index + 1 : index));
                 }
                 return index;
             }
@@ -259,11 +259,16 @@ namespace LanroVik.ViewModels
             if (index >= 0 && index < cache.Count)
             {
                 var listItemData = cache[index];
-                cache.Remove(index);
+                int last = cache.Count - 1;
+                for (int i = index; i < last; i++)
+                {
+                    cache[i] = cache[i + 1];
+                }
+                cache.Remove(last);
 
                 if (CollectionChanged != null)
                 {
-                    CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, listItemData, index));
+                    CollectionChanged(this, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, listItemData, UsingRefreshInfoItem ? index + 1 : index));
                 }
             }
         }
