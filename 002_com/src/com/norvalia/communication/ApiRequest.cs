@@ -179,10 +179,11 @@ namespace com.norvalia.communication
 
             ApiConnectorMgr.getInstance().releaseApiConnector(apiConn);
             LogMgr.fatal("onSAPICallback errCode:" + errCode);
-            onSAPICallback(m_ReqType, errCode, description, m_cbcontext);
-
+            // Cleared before the callback, which may send this request again.
+            Object context = m_cbcontext;
             m_Parser = null;
             m_cbcontext = null;
+            onSAPICallback(m_ReqType, errCode, description, context);
         }
         public virtual void Cancel()
         {
