@@ -62,9 +62,8 @@ namespace com.norvalia.belrivia
                             if (m_updatedoreq != null)
                             {
                                 m_updatedoreq.removeObserver(this);
+                                m_updatedoreq.getResponseObj();
                             }
-
-                            m_updatedoreq.getResponseObj();
 
                             Dictionary<string, object> dic = auctionResult;
                             // A successful reply must hold both "errCode" and "resultData"; a
