@@ -210,9 +210,11 @@ namespace com.norvalia.belrivia {
 	                if(shopRateReq != null) {
 	                    shopRateReq.removeObserver(this);
 	                }
-	                // resultData must hold a ShopRateItem; a missing key or another type throws
+	                // On success resultData must hold a ShopRateItem; another type throws
 	                // here. The field is written directly, so no change is raised.
-	                shopRate = (ShopRateItem)auctionResult["resultData"];
+	                if(resultInt == TbResultCode.RESULT_SUCCESS) {
+	                    shopRate = (ShopRateItem)auctionResult["resultData"];
+	                }
 	                break;
 	            default: break;
 	        }

@@ -84,8 +84,11 @@ namespace com.norvalia.belrivia
                         {
                             m_TradesReqMap[tmpCtx.tradeStatus].removeObserver(this);
                         }
-                        TradesRecordDo tmpTradeDo = (TradesRecordDo)auctionResult["resultData"];
-                        m_TradeRecordDoMap[tmpCtx.tradeStatus] = tmpTradeDo;
+                        if (resultInt == TbResultCode.RESULT_SUCCESS)
+                        {
+                            TradesRecordDo tmpTradeDo = (TradesRecordDo)auctionResult["resultData"];
+                            m_TradeRecordDoMap[tmpCtx.tradeStatus] = tmpTradeDo;
+                        }
                     }
 
                     break;
