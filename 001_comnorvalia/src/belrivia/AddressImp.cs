@@ -233,6 +233,7 @@ namespace com.norvalia.belrivia
                         }
                         // This runs on every address-list callback, whether it succeeded or
                         // failed.
+                        this.HandleTBEvent -= DataProvider_AddressList.handleTBEvent;
                         this.HandleTBEvent += DataProvider_AddressList.handleTBEvent;
                     }
                     break;

@@ -392,6 +392,7 @@ namespace com.norvalia.belrivia
 
             }
             //注册数据库信息通知远端事件
+            this.HandleTBEvent -= DataProvider_SearchAuction.handleTBEvent;
             this.HandleTBEvent += DataProvider_SearchAuction.handleTBEvent;
 
             // The base handler runs for every result, not only RESULT_OK.

@@ -72,6 +72,7 @@ namespace com.norvalia.belrivia
         /// </summary>
         public override void AsyncDataCallback(int reqType, TbResultCode resultInt, string desc, object context)
         {
+            this.HandleTBEvent -= DataProvider_TradesItem.handleTBEvent;
             this.HandleTBEvent += DataProvider_TradesItem.handleTBEvent;
             base.AsyncDataCallback(reqType, resultInt, desc, context);
         }
