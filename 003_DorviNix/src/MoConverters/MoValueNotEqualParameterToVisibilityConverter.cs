@@ -19,7 +19,7 @@ namespace DorviNix.MoConverters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Collapsed when value equals parameter, Visible otherwise. A null on either side
-            // throws ArgumentNullException. Equals is the value's own, so a string "1" against an
+            // gives Visible. Equals is the value's own, so a string "1" against an
             // int 1 counts as unequal and gives Visible.
             if (value != null && parameter != null)
             {
@@ -34,7 +34,7 @@ namespace DorviNix.MoConverters
             }
             else
             {
-                throw new ArgumentNullException();
+                return Visibility.Visible;
             }
         }
 
