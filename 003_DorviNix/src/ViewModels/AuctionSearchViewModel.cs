@@ -690,6 +690,7 @@ namespace DorviNix.ViewModels
                     };
                     break;
                 case "SEARCH_SUGGESSTION_REQ":
+                    this.TMAuctionSearchSuggestionModel.OnRequestCompletedResultStatued -= this.Hsg_OnRequestCompletedResultStatued;
                     this.TMAuctionSearchSuggestionModel.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
                     this.TMAuctionSearchSuggestionModel.FetchData(
                              this.InputSearchKey

@@ -634,14 +634,17 @@ namespace DorviNix.ViewModels
             switch (m)
             {
                 case "MAIN_BANNER_REQ":
+                    mainBannerListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
                     mainBannerListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
                     mainBannerListModel.FetchData();
                     break;
                 case "MAIN_CATEGORY_REQ":
+                    mainCategoryListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
                     mainCategoryListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
                     mainCategoryListModel.FetchData();
                     break;
                 case "MAIN_RECOMMEND_REQ":
+                    mainRecommendListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
                     mainRecommendListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
                     mainRecommendListModel.FetchData();
                     break;
