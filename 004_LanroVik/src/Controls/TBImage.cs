@@ -79,6 +79,8 @@ namespace LanroVik.Controls
             Content = border;
         }
 
+        private TBQueueDownloadImageProxy currentImageProxy;
+
         private void DownloadImage()
         {
             if (!DownloadImageSuccessed)
@@ -91,6 +93,7 @@ namespace LanroVik.Controls
                     ImageDownloadBegin(this, new RoutedEventArgs());
                 }
                 TBQueueDownloadImageProxy tBQueueDownloadImageProxy = new TBQueueDownloadImageProxy();
+                currentImageProxy = tBQueueDownloadImageProxy;
                 tBQueueDownloadImageProxy.DownloadImageSuccessed += imageProxy_DownloadImageSuccessed;
                 tBQueueDownloadImageProxy.DownloadImageTimeOut += imageProxy_DownloadImageTimeOut;
                 tBQueueDownloadImageProxy.QueueGetImageWithUrl(ImageUrl);
@@ -100,6 +103,11 @@ namespace LanroVik.Controls
         void imageProxy_DownloadImageSuccessed(object sender, TBQueueDownloadImageProxyEventArgs e)
         {
             (sender as TBQueueDownloadImageProxy).DownloadImageSuccessed -= imageProxy_DownloadImageSuccessed;
+            // Only the most recently started download may set the picture.
+            if (!ReferenceEquals(sender, currentImageProxy))
+            {
+                return;
+            }
             Source = e.ImageSource;
             DownloadImageSuccessed = true;
             ImageDownloading = false;
