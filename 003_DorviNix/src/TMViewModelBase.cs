@@ -228,7 +228,7 @@ namespace DorviNix
         /// </summary>
         /// <param name="sender">Event sender</param>
         /// <param name="e">Event args</param>
-        protected void Hsg_OnRequestCompletedResultStatued(object sender, RequstDoneResultStatuEventArgs e)
+        protected void itemModel_OnRequestCompletedResultStatued(object sender, RequstDoneResultStatuEventArgs e)
         {
             // The progress bar is hidden on every completion, even for methods that never showed
             // it.
@@ -284,7 +284,7 @@ namespace DorviNix
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The <see cref="LanroVik.ViewModels.TBPageListBoxModelStatusChangedEventArgs"/> instance containing the event data.</param>
-        protected void Hsg_TBPageListBoxModelStatusChanged(object sender, LanroVik.ViewModels.TBPageListBoxModelStatusChangedEventArgs e)
+        protected void listModel_TBPageListBoxModelStatusChanged(object sender, LanroVik.ViewModels.TBPageListBoxModelStatusChangedEventArgs e)
         {
             // Both exception states show the same fixed network message.
             if (e.NewStatus == LanroVik.ViewModels.TBPageListBoxModelStatus.GetDataError ||

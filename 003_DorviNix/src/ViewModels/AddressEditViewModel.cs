@@ -233,30 +233,30 @@ namespace DorviNix.ViewModels
             switch (m)
             {
                 case "CREATE_ADDRESS_REQ":
-                    AddOrEditAddressModel hsg1 = new AddOrEditAddressModel();
-                    ModifyAddressParam csh = new ModifyAddressParam();
-                    csh.addressDetail = itemData.AddressDetail;
+                    AddOrEditAddressModel addModel = new AddOrEditAddressModel();
+                    ModifyAddressParam addParam = new ModifyAddressParam();
+                    addParam.addressDetail = itemData.AddressDetail;
                     // For a new address the division code is the chooser's CategoryID, stored in
                     // Id.
-                    csh.divisionCode = itemData.Id;
-                    csh.fullName = itemData.Consignee;
-                    csh.mobile = itemData.Mobile;
-                    csh.post = itemData.Post;
-                    hsg1.AddAddress(csh);
-                    hsg1.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    addParam.divisionCode = itemData.Id;
+                    addParam.fullName = itemData.Consignee;
+                    addParam.mobile = itemData.Mobile;
+                    addParam.post = itemData.Post;
+                    addModel.AddAddress(addParam);
+                    addModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     break;
                 case "MODIFY_ADDRESS_REQ":
-                    AddOrEditAddressModel hsg2 = new AddOrEditAddressModel();
-                    ModifyAddressParam csh2 = new ModifyAddressParam();
-                    csh2.addressDetail = itemData.AddressDetail;
-                    csh2.divisionCode = itemData.DevisionCode;
-                    csh2.fullName = itemData.Consignee;
-                    csh2.mobile = itemData.Mobile;
-                    csh2.post = itemData.Post;
+                    AddOrEditAddressModel modifyModel = new AddOrEditAddressModel();
+                    ModifyAddressParam modifyParam = new ModifyAddressParam();
+                    modifyParam.addressDetail = itemData.AddressDetail;
+                    modifyParam.divisionCode = itemData.DevisionCode;
+                    modifyParam.fullName = itemData.Consignee;
+                    modifyParam.mobile = itemData.Mobile;
+                    modifyParam.post = itemData.Post;
                     // Modifying also needs the deliver id captured on the New navigation.
-                    csh2.deliverId = deliverID;
-                    hsg2.ModifyAddress(csh2);
-                    hsg2.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    modifyParam.deliverId = deliverID;
+                    modifyModel.ModifyAddress(modifyParam);
+                    modifyModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     break;
                 default:
                     break;

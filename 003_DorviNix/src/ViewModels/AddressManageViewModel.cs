@@ -192,8 +192,8 @@ namespace DorviNix.ViewModels
                 case "GET_ADDRESS_LIST_REQ":
                     // Removing before adding keeps one subscription on the reused list model,
                     // however many times the list is fetched.
-                    AmListModel.OnRequestCompletedResultStatued -= this.Hsg_OnRequestCompletedResultStatued;
-                    AmListModel.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                    AmListModel.OnRequestCompletedResultStatued -= this.itemModel_OnRequestCompletedResultStatued;
+                    AmListModel.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                     AmListModel.FirstFetchData();
                     break;
                 case "SETDEFAULT_ADDRESS_REQ":
@@ -203,7 +203,7 @@ namespace DorviNix.ViewModels
                         AddressManageListItemData item = SingleAddress as AddressManageListItemData;
                         AddressManageModel amModel = new AddressManageModel();
                         // Each request gets a new model with its own completion subscription.
-                        amModel.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                        amModel.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                         amModel.SetDefaultAddress(item.AddresslistItem.DeliverId);
                     }
                     break;
@@ -215,7 +215,7 @@ namespace DorviNix.ViewModels
                     {
                         AddressManageListItemData item = SingleAddress as AddressManageListItemData;
                         AddressManageModel amModel = new AddressManageModel();
-                        amModel.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                        amModel.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                         amModel.DeleteAddress(item.AddresslistItem.DeliverId);
                     }
                     break;

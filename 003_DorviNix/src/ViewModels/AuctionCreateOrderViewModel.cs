@@ -603,25 +603,25 @@ namespace DorviNix.ViewModels
                 case "AUCTION_ADDRESS_REQ":
                     // Each case removes the handler before adding it, so a repeated request never
                     // leaves the model with two subscriptions and the completion runs once.
-                    this.auctionAddressItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
-                    this.auctionAddressItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
+                    this.auctionAddressItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
+                    this.auctionAddressItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
                     this.auctionAddressItemModel.SetParams(this.Params_AddressId).SetItemData(this._tmAuctionAddressItemData).FetchData();
                     break;
                 case "AUCTION_CREATEORDER_REQ":
-                    this.auctionCreateOrderItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
-                    this.auctionCreateOrderItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
+                    this.auctionCreateOrderItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
+                    this.auctionCreateOrderItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
                     this.auctionCreateOrderItemModel.SetItemData(_tmAuctionCreateOrderItemData).SetParams(this._tradeOrderParam).FetchData();
                     break;
                 case "AUCTION_TRADEBUYINFO_REQ":
-                    this.auctionTradeBuyInfoItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
-                    this.auctionTradeBuyInfoItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
+                    this.auctionTradeBuyInfoItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
+                    this.auctionTradeBuyInfoItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
                     // Shipping is requested for the item's sku, id and quantity at the current
                     // address.
                     this.auctionTradeBuyInfoItemModel.SetItemData(_tmAuctionTradeBuyInfoItemData).SetParams(this._tmAuctionCreateOrderItemData.SelectedSkuId, this._tmAuctionCreateOrderItemData.AuctionId, this._tmAuctionCreateOrderItemData.BuyNum.ToString(), this._tmAuctionAddressItemData.AddressId).FetchData();
                     break;
                 case "AUCTION_CART_TRADEBUYINFO_REQ":
-                    this.auctionTradeBuyInfoItemModel_List.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
-                    this.auctionTradeBuyInfoItemModel_List.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
+                    this.auctionTradeBuyInfoItemModel_List.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
+                    this.auctionTradeBuyInfoItemModel_List.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
                     this.auctionTradeBuyInfoItemModel_List.SetParams(new CartTradeBuyInfoParam { CartIds = this.CartID, AddressId = this._tmAuctionAddressItemData.AddressId }).FetchData();
                     break;
                 case "SHOPPINGCART_CREATEORDER_REQ":
@@ -646,8 +646,8 @@ namespace DorviNix.ViewModels
                         cartTradeBuyInfoItem.CartOrderManifestPartList = this.auctionTradeBuyInfoItemModel_List.CartList[0].OrderManifestPart;
                         cartTradeBuyInfoItem.ManifestPart = this.auctionTradeBuyInfoItemModel_List.CartList[0].ManiInfo;
 
-                        this.auctionCreateOrderItemModel_List.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
-                        this.auctionCreateOrderItemModel_List.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.Hsg_OnRequestCompletedResultStatued);
+                        this.auctionCreateOrderItemModel_List.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
+                        this.auctionCreateOrderItemModel_List.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(this.itemModel_OnRequestCompletedResultStatued);
                         this.auctionCreateOrderItemModel_List.SetParams(new CartTradeOrderParam { CartTradeOrderList = temp, CartTradeBuyInfo = cartTradeBuyInfoItem }).FetchData();
                     }
                     break;

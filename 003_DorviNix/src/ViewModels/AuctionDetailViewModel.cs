@@ -347,8 +347,8 @@ namespace DorviNix.ViewModels
                     auctionDetailItemModel.SetItemData(_tmAuctionDetailItemData, _tmAuctionServiceAssuranceItemData).SetAuctionId(Params_AuctionId).FetchData();
                     // Removing before adding keeps exactly one subscription when this runs again
                     // on later tab changes. An equal delegate is matched by target and method.
-                    auctionDetailItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
-                    auctionDetailItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued); ;
+                    auctionDetailItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued);
+                    auctionDetailItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued); ;
                     break;
                 case "AUCTION_COMMENT_REQ":
                     // The seller nick comes from the details reply. Until it arrives, the comment
@@ -360,8 +360,8 @@ namespace DorviNix.ViewModels
                     else
                     {
                         auctionCommentListModelCollection.SetAuctionIdAndNick(this.Params_AuctionId, this.Params_Nick).FirstFetchData();
-                        auctionCommentListModelCollection.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued); ;
-                        auctionCommentListModelCollection.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued); ;
+                        auctionCommentListModelCollection.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued); ;
+                        auctionCommentListModelCollection.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued); ;
                     }
                     break;
                 default:

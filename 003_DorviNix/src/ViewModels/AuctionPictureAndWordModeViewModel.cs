@@ -62,7 +62,7 @@ namespace DorviNix.ViewModels
             switch (m)
             {
                 case "AUCTION_PICTURE_WORD_REQ":
-                    this.auctionPictureAndWordModeItemModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    this.auctionPictureAndWordModeItemModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     // Hands the bound item data instance to the model, so the view binds to the
                     // same object the model receives.
                     this.auctionPictureAndWordModeItemModel.SetParams(Params_AuctionId).SetItemData(this._tmAuctionPictureAndWordModeItemData).FetchData();

@@ -639,8 +639,8 @@ namespace DorviNix.ViewModels
             switch (m)
             {
                 case "SEARCH_POPULARITY_REQ":
-                    this.AuctionSearhPopularityListModelCollection.OnRequestCompletedResultStatued -= this.Hsg_OnRequestCompletedResultStatued;
-                    this.AuctionSearhPopularityListModelCollection.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                    this.AuctionSearhPopularityListModelCollection.OnRequestCompletedResultStatued -= this.itemModel_OnRequestCompletedResultStatued;
+                    this.AuctionSearhPopularityListModelCollection.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                     this.AuctionSearhPopularityListModelCollection.SetParams(this._input_searchKey, this._cateId)
                                                                   .SetAuctionFilterItemData(this.Params_TwoWay_SearchAndFilter_View)
                                                                   .FirstFetchData();
@@ -652,8 +652,8 @@ namespace DorviNix.ViewModels
 
                     break;
                 case "SEARCH_PRICEASC_REQ":
-                    this.AuctionSearhPriceAscListModelCollection.OnRequestCompletedResultStatued -= this.Hsg_OnRequestCompletedResultStatued;
-                    this.AuctionSearhPriceAscListModelCollection.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                    this.AuctionSearhPriceAscListModelCollection.OnRequestCompletedResultStatued -= this.itemModel_OnRequestCompletedResultStatued;
+                    this.AuctionSearhPriceAscListModelCollection.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                     this.AuctionSearhPriceAscListModelCollection.SetParams(this._input_searchKey, this._cateId)
                                                                   .SetAuctionFilterItemData(this.Params_TwoWay_SearchAndFilter_View)
                                                                   .FirstFetchData();
@@ -665,8 +665,8 @@ namespace DorviNix.ViewModels
 
                     break;
                 case "SEARCH_PRICEDESC_REQ":
-                    this.AuctionSearhPriceDescListModelCollection.OnRequestCompletedResultStatued -= this.Hsg_OnRequestCompletedResultStatued;
-                    this.AuctionSearhPriceDescListModelCollection.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                    this.AuctionSearhPriceDescListModelCollection.OnRequestCompletedResultStatued -= this.itemModel_OnRequestCompletedResultStatued;
+                    this.AuctionSearhPriceDescListModelCollection.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                     this.AuctionSearhPriceDescListModelCollection.SetParams(this._input_searchKey, this._cateId)
                                                                   .SetAuctionFilterItemData(this.Params_TwoWay_SearchAndFilter_View)
                                                                   .FirstFetchData();
@@ -678,8 +678,8 @@ namespace DorviNix.ViewModels
 
                     break;
                 case "SEARCH_VOLUME_REQ":
-                    this.AuctionSearhVolumeListModelCollection.OnRequestCompletedResultStatued -= this.Hsg_OnRequestCompletedResultStatued;
-                    this.AuctionSearhVolumeListModelCollection.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                    this.AuctionSearhVolumeListModelCollection.OnRequestCompletedResultStatued -= this.itemModel_OnRequestCompletedResultStatued;
+                    this.AuctionSearhVolumeListModelCollection.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                     this.AuctionSearhVolumeListModelCollection.SetParams(this._input_searchKey, this._cateId)
                                                                   .SetAuctionFilterItemData(this.Params_TwoWay_SearchAndFilter_View)
                                                                   .FirstFetchData();
@@ -690,8 +690,8 @@ namespace DorviNix.ViewModels
                     };
                     break;
                 case "SEARCH_SUGGESSTION_REQ":
-                    this.TMAuctionSearchSuggestionModel.OnRequestCompletedResultStatued -= this.Hsg_OnRequestCompletedResultStatued;
-                    this.TMAuctionSearchSuggestionModel.OnRequestCompletedResultStatued += this.Hsg_OnRequestCompletedResultStatued;
+                    this.TMAuctionSearchSuggestionModel.OnRequestCompletedResultStatued -= this.itemModel_OnRequestCompletedResultStatued;
+                    this.TMAuctionSearchSuggestionModel.OnRequestCompletedResultStatued += this.itemModel_OnRequestCompletedResultStatued;
                     this.TMAuctionSearchSuggestionModel.FetchData(
                              this.InputSearchKey
                              );

@@ -141,7 +141,7 @@ namespace DorviNix.ViewModels
                 case MOTIED_ALL_BANNERS_METHOD:
                     // Set before FetchData so the request is built with the current address.
                     AllBannerListModel.SetParam("requestURL", requestURL);
-                    AllBannerListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    AllBannerListModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     AllBannerListModel.FetchData();
                     break;
             }

@@ -120,8 +120,8 @@ namespace DorviNix.ViewModels
                     {
                         // Removing before adding keeps exactly one subscription across repeated
                         // submissions.
-                        userFeedBackItemModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                        userFeedBackItemModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                        userFeedBackItemModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                        userFeedBackItemModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                         userFeedBackItemModel.FetchData(_messageContent);break;
                     }
             }

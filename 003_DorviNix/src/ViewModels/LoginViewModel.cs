@@ -345,8 +345,8 @@ namespace DorviNix.ViewModels
                 case "LOGIN_REQ" :
                     // Completion goes through the base handler, which marks LOGIN_REQ completed
                     // and calls GetDataCompleted only on success.
-                    _loginItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
-                    _loginItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
+                    _loginItemModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued);
+                    _loginItemModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued);
                     _loginItemModel.SetItemData(_loginItemData).StartLogin(_input_nick, _input_pword, _input_checkCodeStr, _input_isRemeber);
                     break;
             }

@@ -627,31 +627,31 @@ namespace DorviNix.ViewModels
 
         /// <summary>
         /// Called with the request name. Each case hooks the model's completion event to
-        /// Hsg_OnRequestCompletedResultStatued and starts its fetch.
+        /// itemModel_OnRequestCompletedResultStatued and starts its fetch.
         /// </summary>
         protected override void DataBind(string m)
         {
             switch (m)
             {
                 case "MAIN_BANNER_REQ":
-                    mainBannerListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    mainBannerListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    mainBannerListModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    mainBannerListModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     mainBannerListModel.FetchData();
                     break;
                 case "MAIN_CATEGORY_REQ":
-                    mainCategoryListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    mainCategoryListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    mainCategoryListModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    mainCategoryListModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     mainCategoryListModel.FetchData();
                     break;
                 case "MAIN_RECOMMEND_REQ":
-                    mainRecommendListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    mainRecommendListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    mainRecommendListModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    mainRecommendListModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     mainRecommendListModel.FetchData();
                     break;
                 case "GET_USER_INFO_REQ":
                     UserModel = new UserInfoModel();
                     UserModel.FetchData();
-                    UserModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    UserModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     break;
                 default:
                     break;

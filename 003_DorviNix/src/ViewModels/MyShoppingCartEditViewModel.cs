@@ -107,8 +107,8 @@ namespace DorviNix.ViewModels
                 case "DEL_SHOPPINGCART":
                     // Removing before adding keeps a single subscription however often a request
                     // runs.
-                    editListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    editListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    editListModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    editListModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     MyShoppingCartEditListModel cart = editListModel.SetParams();
                     DelCartParam delcartpra = new DelCartParam()
                     {
@@ -118,8 +118,8 @@ namespace DorviNix.ViewModels
                     cart.DeleteShoppingCart(delcartpra);
                     break;
                 case "UPDATE_SHOPPINGCART":
-                    editListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    editListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    editListModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    editListModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     MyShoppingCartEditListModel carts = editListModel.SetParams();
                     UpdateCartCountParam upcartpra = new UpdateCartCountParam()
                     {

@@ -440,8 +440,8 @@ namespace DorviNix.ViewModels
                     {
                         // Removing the handler before adding it keeps exactly one handler
                         // attached, however many requests are started.
-                        shoppingCartListModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
-                        shoppingCartListModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
+                        shoppingCartListModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued);
+                        shoppingCartListModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued);
                         shoppingCartListModel.GetShoppingCart();
                         break;
                     }
@@ -449,8 +449,8 @@ namespace DorviNix.ViewModels
                 case RequestMethod.ShoppingCart_Del_req:
                     {
                         //操作reqmethod的结果处理
-                        shoppingCartListModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
-                        shoppingCartListModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(Hsg_OnRequestCompletedResultStatued);
+                        shoppingCartListModel.OnRequestCompletedResultStatued -= new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued);
+                        shoppingCartListModel.OnRequestCompletedResultStatued += new EventHandler<RequstDoneResultStatuEventArgs>(itemModel_OnRequestCompletedResultStatued);
 
                         // IDs come from the selection list of the pivot at SelectedIndex. Any
                         // other index sends an empty ID list.

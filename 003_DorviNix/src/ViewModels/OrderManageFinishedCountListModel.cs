@@ -30,7 +30,7 @@ namespace DorviNix.ViewModels
         {
             tradesCountImp = new TradesCountImp();
             // Subscribed once per instance. Every FetchData result arrives through this handler.
-            tradesCountImp.HandleTBEvent += Hsg_HandleTBEvent;
+            tradesCountImp.HandleTBEvent += tradesCountImp_HandleTBEvent;
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace DorviNix.ViewModels
         /// </summary>
         /// <param name="sender">sender</param>
         /// <param name="e">事件参数</param>
-        void Hsg_HandleTBEvent(object sender, TBEventArgs e)
+        void tradesCountImp_HandleTBEvent(object sender, TBEventArgs e)
         {
             // The callback is moved onto the UI dispatcher so that subscribers to call can update
             // bound UI.

@@ -297,18 +297,18 @@ namespace DorviNix.ViewModels
                 case "WAIT_BUYER_PAY": //待付款
                     // Removing before adding leaves exactly one subscription, however often the
                     // tab is revisited. Removing a handler that isn't attached has no effect.
-                    OrderManageWaitToPayListModelCollection.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    OrderManageWaitToPayListModelCollection.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    OrderManageWaitToPayListModelCollection.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    OrderManageWaitToPayListModelCollection.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     OrderManageWaitToPayListModelCollection.FirstFetchData();
                     break;
                 case "WAIT_BUYER_CONFIRM_GOODS": //待验收
-                    OrderManageWaitToConfirmListModelCollection.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    OrderManageWaitToConfirmListModelCollection.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    OrderManageWaitToConfirmListModelCollection.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    OrderManageWaitToConfirmListModelCollection.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     OrderManageWaitToConfirmListModelCollection.FirstFetchData();
                     break;
                 case "TRADE_FINISHED":  //已完成
-                    OrderManageFinishedListModelCollection.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    OrderManageFinishedListModelCollection.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    OrderManageFinishedListModelCollection.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    OrderManageFinishedListModelCollection.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     OrderManageFinishedListModelCollection.FirstFetchData();
                     break;
             }

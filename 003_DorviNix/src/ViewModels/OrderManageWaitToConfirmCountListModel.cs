@@ -33,7 +33,7 @@ namespace DorviNix.ViewModels
         {
             // Subscribes once, for the lifetime of this object.
             this.tradesCountImp = new TradesCountImp();
-            this.tradesCountImp.HandleTBEvent +=new EventHandler<TBEventArgs>(Hsg_HandleTBEvent);
+            this.tradesCountImp.HandleTBEvent +=new EventHandler<TBEventArgs>(tradesCountImp_HandleTBEvent);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace DorviNix.ViewModels
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        void Hsg_HandleTBEvent(object sender, TBEventArgs e)
+        void tradesCountImp_HandleTBEvent(object sender, TBEventArgs e)
         {
             // Handlers of call run on the UI thread through the dispatcher.
             Deployment.Current.Dispatcher.BeginInvoke(() =>

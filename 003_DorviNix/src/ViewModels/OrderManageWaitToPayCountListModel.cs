@@ -16,7 +16,7 @@ namespace DorviNix.ViewModels
         public OrderManageWaitToPayCountListModel()
         {
             tradesCountImp = new com.norvalia.belrivia.TradesCountImp();
-            tradesCountImp.HandleTBEvent += Hsg_HandleTBEvent;
+            tradesCountImp.HandleTBEvent += tradesCountImp_HandleTBEvent;
         }
 
         public void FetchData()
@@ -29,7 +29,7 @@ namespace DorviNix.ViewModels
         /// <summary>
         /// Handling runs on the UI dispatcher, so subscribers of call can touch UI elements.
         /// </summary>
-        private void Hsg_HandleTBEvent(object sender, TBEventArgs e) {
+        private void tradesCountImp_HandleTBEvent(object sender, TBEventArgs e) {
             Deployment.Current.Dispatcher.BeginInvoke(delegate() {
                 switch (e.m_EventId)
                 {

@@ -233,8 +233,8 @@ namespace DorviNix.ViewModels
                     // Unsubscribe before subscribing so that refreshes and theme switches, which
                     // all run this case, leave exactly one handler. Removing a handler that is not
                     // attached does nothing.
-                    AllRecommendListModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                    AllRecommendListModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                    AllRecommendListModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                    AllRecommendListModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                     AllRecommendListModel.FetchData();
                     break;
             }

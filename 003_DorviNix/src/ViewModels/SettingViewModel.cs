@@ -64,8 +64,8 @@ namespace DorviNix.ViewModels
                     {
                         // Removing before adding leaves exactly one handler subscribed, however
                         // many times the clear command runs.
-                        this.tmClearCacheItemModel.OnRequestCompletedResultStatued -= Hsg_OnRequestCompletedResultStatued;
-                        this.tmClearCacheItemModel.OnRequestCompletedResultStatued += Hsg_OnRequestCompletedResultStatued;
+                        this.tmClearCacheItemModel.OnRequestCompletedResultStatued -= itemModel_OnRequestCompletedResultStatued;
+                        this.tmClearCacheItemModel.OnRequestCompletedResultStatued += itemModel_OnRequestCompletedResultStatued;
                         // The command name passed to RunMethod must match this case label and the
                         // one in GetDataCompleted.
                         this.tmClearCacheItemModel.FetchData();
