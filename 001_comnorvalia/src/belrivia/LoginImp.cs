@@ -76,15 +76,15 @@ namespace com.norvalia.belrivia
             }
             if (m_loginreq == null)
             {
-                m_loginreq = new ApiRequest(new LoginConnHelper(272));
+                m_loginreq = new ApiRequest(new LoginConnHelper(BusinessRequestType.LOGIN_REQ));
             }
             if (m_getapptokenreq == null)
             {
-                m_getapptokenreq = new ApiRequest(new LoginConnHelper(274));
+                m_getapptokenreq = new ApiRequest(new LoginConnHelper(BusinessRequestType.GET_APPTOKEN));
             }
             if (m_autologinreq == null)
             {
-                m_autologinreq = new ApiRequest(new LoginConnHelper(273));
+                m_autologinreq = new ApiRequest(new LoginConnHelper(BusinessRequestType.AUTO_LOGIN_REQ));
             }
         }
 
@@ -258,7 +258,7 @@ namespace com.norvalia.belrivia
             // The request is recreated here in case Release has run.
             if (m_loginreq == null)
             {
-                m_loginreq = new ApiRequest(new LoginConnHelper(272));
+                m_loginreq = new ApiRequest(new LoginConnHelper(BusinessRequestType.LOGIN_REQ));
             }
             // The same lTime feeds both the t parameter and the top token hash. Computing them
             // separately could make the two disagree.
@@ -301,7 +301,7 @@ namespace com.norvalia.belrivia
             // Only the 274 reply starts the next step. Any other request type is ignored here.
             switch (reqType)
             {
-                case 274:
+                case BusinessRequestType.GET_APPTOKEN:
                     {
                         if (result == TbResultCode.RESULT_NOERROR)
                         {
@@ -332,7 +332,7 @@ namespace com.norvalia.belrivia
                         // If the timestamp cannot be fetched, stored auto-login is dropped and a
                         // 273 failure is reported with an empty result dictionary.
                         ClearAutoLogin();
-                        base.AsyncRequestCallback(273,
+                        base.AsyncRequestCallback(BusinessRequestType.AUTO_LOGIN_REQ,
                                                     e.m_Result,
                                                     e.m_Description,
                                                     e.m_Context,
@@ -371,7 +371,7 @@ namespace com.norvalia.belrivia
                 m_lr.token = Convert.ToString(PersistMgr.getInstance().load("TOKEN"));
                 if (m_autologinreq == null)
                 {
-                    m_autologinreq = new ApiRequest(new LoginConnHelper(273));
+                    m_autologinreq = new ApiRequest(new LoginConnHelper(BusinessRequestType.AUTO_LOGIN_REQ));
                 }
                 long lTime = Tools.getLongDateTime() / 1000;
                 m_loginparam.m_token = m_lr.token;
@@ -442,7 +442,7 @@ namespace com.norvalia.belrivia
             // throws KeyNotFoundException.
             switch (reqType)
             {
-                case 274:
+                case BusinessRequestType.GET_APPTOKEN:
                     {
                         if (result == TbResultCode.RESULT_NOERROR)
                         {
@@ -467,7 +467,7 @@ namespace com.norvalia.belrivia
                                 // A server error on 274 is reported as a 272 event, so listeners
                                 // see one login request type. LoginFailed is not raised on this
                                 // path.
-                                TBEventArgs tbEvent = new TBEventArgs(272);
+                                TBEventArgs tbEvent = new TBEventArgs(BusinessRequestType.LOGIN_REQ);
                                 if (errCode != TbResultCode.RESULT_NOERROR)
                                 {
                                     tbEvent.m_Result = errCode;
@@ -482,15 +482,15 @@ namespace com.norvalia.belrivia
                         {
                             // A failed 274 request is also passed on as 272, again without raising
                             // LoginFailed.
-                            base.AsyncRequestCallback(272, result, description, context, auctionResult);
+                            base.AsyncRequestCallback(BusinessRequestType.LOGIN_REQ, result, description, context, auctionResult);
                         }
                         break;
                     }
-                case 272:
+                case BusinessRequestType.LOGIN_REQ:
                     {
                         if (result == TbResultCode.RESULT_NOERROR)
                         {
-                            TBEventArgs tbEvent = new TBEventArgs(272);
+                            TBEventArgs tbEvent = new TBEventArgs(BusinessRequestType.LOGIN_REQ);
                             m_loginreq.getResponseObj();
                             Dictionary<String, Object> dict = auctionResult;
                             Object strTemp = "";
@@ -638,16 +638,16 @@ namespace com.norvalia.belrivia
                         {
                             // LoginFailed is raised with null args before the base callback runs.
                             OnLoginFailed(null);
-                            base.AsyncRequestCallback(272, result, description, context, auctionResult);
+                            base.AsyncRequestCallback(BusinessRequestType.LOGIN_REQ, result, description, context, auctionResult);
                         }
                     }
                     break;
 
-                case 273:
+                case BusinessRequestType.AUTO_LOGIN_REQ:
                     {
                         if (result == TbResultCode.RESULT_NOERROR)
                         {
-                            TBEventArgs tbEvent = new TBEventArgs(273);
+                            TBEventArgs tbEvent = new TBEventArgs(BusinessRequestType.AUTO_LOGIN_REQ);
                             m_autologinreq.getResponseObj();
                             Dictionary<String, Object> dict = auctionResult;
                             TbResultCode errCode = (TbResultCode)dict["errCode"];
@@ -725,7 +725,7 @@ namespace com.norvalia.belrivia
                             // base callback runs before LoginFailed, the opposite order to the 272
                             // case.
                             ClearAutoLogin();
-                            base.AsyncRequestCallback(273, result, description, context, auctionResult);
+                            base.AsyncRequestCallback(BusinessRequestType.AUTO_LOGIN_REQ, result, description, context, auctionResult);
                             OnLoginFailed(null);
                         }
                         break;

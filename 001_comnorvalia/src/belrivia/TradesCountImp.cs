@@ -75,7 +75,7 @@ namespace com.norvalia.belrivia
             // 检查请求类型
             switch (reqType)
             {
-                case 217:
+                case (int)ApiRequest.ApiRequestType.My_TradesCount:
                     if (context is TradeCountContext)
                     {
                         TradeCountContext tmpCtx = context as TradeCountContext;
