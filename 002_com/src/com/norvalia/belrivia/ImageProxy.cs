@@ -72,8 +72,8 @@ namespace com.norvalia.belrivia
             hashtable.Add("resultData", reqImage);
             if (reqImage != null)
             {
-                // Cache hit: answered at once with reqType 3 and no network request.
-                AsyncRequestCallback(3, TbResultCode.TBR_SUCCESS, null, appContext, hashtable);
+                // Cache hit: answered at once with FETCH_PICTUR and no network request.
+                AsyncRequestCallback(BaseRequestType.FETCH_PICTUR, TbResultCode.TBR_SUCCESS, null, appContext, hashtable);
                 return;
             }
             //从请求池找是否有未请求完的相同请求，有的话添加监听器直接返回

@@ -378,9 +378,9 @@ namespace com.norvalia.communication
 
                     if (curReq != null)
                     {
-                        // Type 3 replies are handed over as raw bytes through onImageReceive. All
+                        // Picture replies are handed over as raw bytes through onImageReceive. All
                         // others are decoded as text with charset, which is utf-8.
-                        if (curReq.getM_ReqType() == 3)
+                        if (curReq.getM_ReqType() == ConnectorHelper.BUILDER_REQ_TYPE_IMG)
                         {
                             bytes = rqState.requestData.ToArray();
                             curReq.onImageReceive(TbResultCode.TBR_SUCCESS, bytes);

@@ -231,11 +231,11 @@ namespace com.norvalia.datacache
             switch (cacheType)
             {
                 // Wipes the whole image folder and the persist index, then notifies the pool with
-                // request type 6.
+                // DELETE_CACHE_DATA.
                 case DataCacheType.INVALID:
                     SyncDeleteImgCache();
                     lock (m_StoreLock) { m_PersistFileStore.Clear(); }
-                    ImagePooler.AsyncRequestCallback(6, TbResultCode.TBR_SUCCESS, null, null);
+                    ImagePooler.AsyncRequestCallback(BaseRequestType.DELETE_CACHE_DATA, TbResultCode.TBR_SUCCESS, null, null);
                     break;
                 case DataCacheType.TEMP_FILE:
                     // Temp index entries stay; SyncFetchCache drops each one once loading its file
