@@ -72,7 +72,7 @@ namespace com.norvalia.communication {
         public virtual void cancelAllHttpConnect() {
             LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpAllConnect");
             for (int i = 0; i < m_ConnectorPool.Count; i++) {
-                ApiConnector transport = (ApiConnector)m_ConnectorPool[i];
+                ApiConnector transport = m_ConnectorPool[i];
                 LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "ApiConnector, not null");
                 // Cancels every pooled request but leaves the connectors in the pool.
                 transport.curReq.Cancel();
@@ -87,7 +87,7 @@ namespace com.norvalia.communication {
             LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpFrontConnect");
             for (int i = 0; i < m_ConnectorPool.Count; i++)
             {
-                ApiConnector transport = (ApiConnector)m_ConnectorPool[i];
+                ApiConnector transport = m_ConnectorPool[i];
                 // Requests of type REQ_MORE are spared, so paging loads keep running.
                 if (transport != null && transport.curReq.getM_ReqType() != (int)ApiRequestType.REQ_MORE)
                 {
@@ -105,7 +105,7 @@ namespace com.norvalia.communication {
             LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpPicConnect");
             for (int i = 0; i < m_ConnectorPool.Count; i++)
             {
-                ApiConnector transport = (ApiConnector)m_ConnectorPool[i];
+                ApiConnector transport = m_ConnectorPool[i];
                 // Same filter as cancelFrontHttpConnect: everything except REQ_MORE is cancelled.
                 if (transport != null && transport.curReq.getM_ReqType() != (int)ApiRequestType.REQ_MORE)
                 {
