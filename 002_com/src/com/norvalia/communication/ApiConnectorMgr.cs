@@ -35,11 +35,7 @@ namespace com.norvalia.communication {
             // Cancels the pooled requests and empties the pool, which stays usable afterwards.
             if (m_ConnectorPool != null)
             {
-                // Cancelling releases the connector from the pool, so a copy is walked.
-                foreach (ApiConnector transport in m_ConnectorPool.ToArray())
-                {
-                    transport.cancel();
-                }
+                cancelAllHttpConnect();
                 m_ConnectorPool.Clear();
             }
         }
@@ -71,11 +67,13 @@ namespace com.norvalia.communication {
         /// </summary>
         public virtual void cancelAllHttpConnect() {
             LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpAllConnect");
-            for (int i = 0; i < m_ConnectorPool.Count; i++) {
-                ApiConnector transport = m_ConnectorPool[i];
+            // Cancelling a request releases its connector from the pool, so a copy is walked; a
+            // connector that is finishing holds no request.
+            foreach (ApiConnector transport in m_ConnectorPool.ToArray()) {
                 LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "ApiConnector, not null");
-                // Cancels every pooled request but leaves the connectors in the pool.
-                transport.curReq.Cancel();
+                if (transport.curReq != null) {
+                    transport.curReq.Cancel();
+                }
             }
         }
 
