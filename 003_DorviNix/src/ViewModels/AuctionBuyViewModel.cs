@@ -439,29 +439,20 @@ namespace DorviNix.ViewModels
 
                     //skuRef.Price不带购买数量的单价从这边读取
                     TmAuctionBuyItemData.SinglePrice = skuRef.Price;
-                    // The price is recomputed after the clamp, so 19.9 × 3 gives "59.70". When no
-                    // SKU matches, stock, price and skuId return to the snapshot.
+                    // The price is recomputed after the clamp, so 19.9 × 3 gives "59.70".
                     TmAuctionBuyItemData.EffectivePrice = string.Format("{0:0.00}", _tmAuctionBuyItemData.SinglePrice * _buyNum);
                     IsCanBuy = true;
-                }
-                else
-                {
-                    IsCanBuy = false;
-                    TmAuctionBuyItemData.Quantity = _init_quantity;
-                    TmAuctionBuyItemData.EffectivePrice = _init_price;
-                    TmAuctionBuyItemData.SkuId = _init_skuid;
+                    return;
                 }
 
             }
-            else
-            {//将默认sku的信息赋值
-                // An incomplete selection is not buyable. Stock, price and skuId return to the
-                // snapshot, while BuyNum is kept.
-                IsCanBuy = false;
-                TmAuctionBuyItemData.Quantity = _init_quantity;
-                TmAuctionBuyItemData.EffectivePrice = _init_price;
-                TmAuctionBuyItemData.SkuId = _init_skuid;
-            }
+            //将默认sku的信息赋值
+            // An incomplete selection, or one that matches no SKU, is not buyable. Stock, price and
+            // skuId return to the snapshot, while BuyNum is kept.
+            IsCanBuy = false;
+            TmAuctionBuyItemData.Quantity = _init_quantity;
+            TmAuctionBuyItemData.EffectivePrice = _init_price;
+            TmAuctionBuyItemData.SkuId = _init_skuid;
         }
 
         /// <summary>
