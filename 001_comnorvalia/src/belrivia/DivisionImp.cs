@@ -187,9 +187,6 @@ namespace com.norvalia.belrivia
                         if (context is DivContext)
                         {
                             m_DivisionDic[(context as DivContext).divisionCode] = (List<Object>)auctionResult["resultData"];
-                            // The original caller context is unwrapped, so the base and observers
-                            // get what was passed to fetchDivisionData.
-                            context = (context as DivContext).context;
                         }
                         break;
                     default:
@@ -198,7 +195,8 @@ namespace com.norvalia.belrivia
                 }
                 
             } 
-            // Reached for every result, failures included.
+            // Reached for every result, failures included. The original caller context is
+            // unwrapped, so the base and observers get what was passed to fetchDivisionData.
             if (context is DivContext) context = (context as DivContext).context;
             base.AsyncRequestCallback(reqType, _resultInt, description, context, auctionResult);
         }
