@@ -1,5 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Windows;
+using System.Windows.Controls.Primitives;
 using DorviNix.ApiServer;
 using DorviNix.PhoneHost;
 using DorviNix.ViewModels;
@@ -46,6 +49,29 @@ namespace DorviNix.Tests
                 phone.Do("select tbpagelistbox_priceasc 0");
                 Assert.IsType<AuctionDetailView>(phone.Page);
                 Assert.Equal(first, ((AuctionDetailViewModel)phone.ViewModel).Params_AuctionId);
+            }
+        }
+
+        [Fact]
+        public void AFailedSearchIsRetriedByScrollingAndOnlyTheNewAnswerIsShown()
+        {
+            using (AppUnderTest app = AppUnderTest.Start())
+            {
+                using (new LoopbackServer(request => "{\"ret\":[\"FAIL_SYS_SERVICE_BUSY::服务器忙\"],\"data\":{}}"))
+                {
+                    OpenSearch(app, Keyword);
+                }
+                Assert.Contains("[toast] 服务器忙", app.Output.ToString());
+                Assert.Contains("获取数据失败，点击重试", app.Phone.Show());
+                Environment.SetEnvironmentVariable("DORVINIX_API_BASE", app.Server.BaseUrl);
+                // the toast has gone, so a toast shown again would show
+                Assert.True(Deployment.Current.Dispatcher.RunUntil(() => Popup.OpenPopups.Count == 0, TimeSpan.FromSeconds(10)));
+                int shown = app.Output.ToString().Length;
+
+                app.Phone.Do("scroll tbpagelistbox_popularity");
+
+                Assert.Equal(12, ((AuctionSearchViewModel)app.Phone.ViewModel).AuctionSearhPopularityListModelCollection.ListItemCount);
+                Assert.Equal(new[] { "[toast] 共搜索到17条结果" }, app.Output.ToString().Substring(shown).Split('\n').Where(l => l.StartsWith("[toast]")));
             }
         }
 

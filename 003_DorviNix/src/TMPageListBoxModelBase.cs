@@ -42,14 +42,12 @@ namespace DorviNix
         void TMPageListBoxModelBase_TBPageListBoxModelStatusChanged(object sender, TBPageListBoxModelStatusChangedEventArgs e)
         {
             LanroVik.Core.TBLog.WriteLine("NewStatus-->" + e.NewStatus + "      OldStatus-->" + e.OldStatus);
-            // The requesting states also raise, carrying the code and message from the last
-            // response. Before any response these hold their defaults.
+            // Only the states a response leads to raise, so the code and message are those of
+            // that response.
             if (e.NewStatus == TBPageListBoxModelStatus.NoNetworkConnection ||
                e.NewStatus == TBPageListBoxModelStatus.GetDataError ||
                e.NewStatus == TBPageListBoxModelStatus.NoData ||
-               e.NewStatus == TBPageListBoxModelStatus.WaitToAddListItems ||
-               e.NewStatus == TBPageListBoxModelStatus.FetchingData ||
-               e.NewStatus == TBPageListBoxModelStatus.RefreshingData)
+               e.NewStatus == TBPageListBoxModelStatus.WaitToAddListItems)
             {
                 RaiseRequstCompletedResultStatu(this.GetMethod());
             }
