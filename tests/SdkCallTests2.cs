@@ -138,6 +138,14 @@ namespace DorviNix.Tests
             Assert.Equal(TbResultCode.TBR_CONN_ERROR, SdkCall.Run("config").Event.m_Result);
             var second = (TBImage)Ok("image", url).Held;
             Assert.Equal(first.GetStream().ToArray(), second.GetStream().ToArray());
+
+            // An answer from the cache hands back the caller's context, as a download does.
+            ImageProxy proxy = new ImageProxy();
+            TBEventArgs hit = null;
+            proxy.HandleTBEvent += (s, e) => hit = e;
+            proxy.FetchImage(url, "3,1");
+            Assert.True(SpinWait.SpinUntil(() => hit != null, 5000));
+            Assert.Equal("3,1", hit.m_Context);
         }
 
         [Fact]

@@ -120,8 +120,8 @@ namespace com.norvalia.datacache
         }
 
         /// <summary>
-        /// Returns false when the caller must not notify observers. On return the context is
-        /// normally replaced by the caller's own context held in the CacheContext.
+        /// Returns false when the caller must not notify observers. On return a CacheContext is
+        /// normally replaced by the caller's own context that it holds.
         /// </summary>
         public override bool CallBackStrategy(int reqType, ref TbResultCode resultInt, ref object context, object callbackData)
         {
@@ -166,7 +166,7 @@ namespace com.norvalia.datacache
             }
             else
             {
-                context = cacheContext;
+                // Any other context is already the caller's own and is handed on as it is.
                 return true;
             }
         }

@@ -221,8 +221,7 @@ namespace com.norvalia.datacache
                 context = cacheContext.Context;
                 return true;
             }
-            // Without a CacheContext, context is set to null.
-            context = cacheContext;
+            // Without a CacheContext, as on a hit in the image pool, context is the caller's own.
             return true;
         }
 
