@@ -58,24 +58,26 @@ namespace DorviNix.Views
         private List<BannerProperty> bannerPropertyCollection = new List<BannerProperty>();
         private void ListboxVisibleItemsBehavior_VisibleItemsChanged(object sender, VisibleItemsChangeEventArgs e)
         {
-            // The list is rebuilt on every change, so queued indexes refer to positions among the
-            // rows visible at that moment.
-            bannerPropertyCollection.Clear();
-
+            // A row is added once and stays, so a queued index still names its row when the
+            // picture arrives after the visible rows have changed.
             for (int i = 0; i < e.VisibleItems.Count; i++)
             {
                 BannerProperty bannerProperty = e.VisibleItems[i] as BannerProperty;
-                bannerPropertyCollection.Add(bannerProperty);
+                if (!bannerPropertyCollection.Contains(bannerProperty))
+                {
+                    bannerPropertyCollection.Add(bannerProperty);
+                }
+                int index = bannerPropertyCollection.IndexOf(bannerProperty);
 
                 // Only cells with no image yet and a non-empty URL are requested, so loaded
                 // pictures are not downloaded again.
                 if (null == bannerProperty.CellOneImgSource && !string.IsNullOrEmpty(bannerProperty.CellOneImgURL))
                 {
-                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellOneImgURL, DataCacheType.PERSIST_FILE, i + ",1");
+                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellOneImgURL, DataCacheType.PERSIST_FILE, index + ",1");
                 }
                 if (null == bannerProperty.CellTwoImgSource && !string.IsNullOrEmpty(bannerProperty.CellTwoImgURL))
                 {
-                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellTwoImgURL, DataCacheType.PERSIST_FILE, i + ",2");
+                    imageProxy.QueueGetImageWithUrl(bannerProperty.CellTwoImgURL, DataCacheType.PERSIST_FILE, index + ",2");
                 }
             }
         }
