@@ -83,11 +83,11 @@ namespace com.norvalia.communication {
         public virtual void cancelFrontHttpConnect()
         {
             LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpFrontConnect");
-            for (int i = 0; i < m_ConnectorPool.Count; i++)
+            // As in cancelAllHttpConnect, a copy is walked and a finishing connector is skipped.
+            foreach (ApiConnector transport in m_ConnectorPool.ToArray())
             {
-                ApiConnector transport = m_ConnectorPool[i];
                 // Requests of type REQ_MORE are spared, so paging loads keep running.
-                if (transport != null && transport.curReq.getM_ReqType() != (int)ApiRequestType.REQ_MORE)
+                if (transport.curReq != null && transport.curReq.getM_ReqType() != (int)ApiRequestType.REQ_MORE)
                 {
                     LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "ApiConnector, not null");
                     transport.curReq.Cancel();
@@ -101,11 +101,11 @@ namespace com.norvalia.communication {
         public virtual void cancelPicConnect()
         {
             LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "cancle HttpPicConnect");
-            for (int i = 0; i < m_ConnectorPool.Count; i++)
+            // As in cancelAllHttpConnect, a copy is walked and a finishing connector is skipped.
+            foreach (ApiConnector transport in m_ConnectorPool.ToArray())
             {
-                ApiConnector transport = m_ConnectorPool[i];
-                // Same filter as cancelFrontHttpConnect: everything except REQ_MORE is cancelled.
-                if (transport != null && transport.curReq.getM_ReqType() != (int)ApiRequestType.REQ_MORE)
+                // Only picture requests are cancelled; data requests keep running.
+                if (transport.curReq != null && transport.curReq.getM_ReqType() == ConnectorHelper.BUILDER_REQ_TYPE_IMG)
                 {
                     LogMgr.log(LogMgr.DEBUG_LEVEL_INFO, "ApiConnector, not null");
                     transport.curReq.Cancel();
