@@ -327,7 +327,7 @@ namespace DorviNix.ViewModels
             // indexes change nothing.
             switch (SelectedIndex)
             {
-                case 1:
+                case 0:
                     IsPayEnabled = true;
                     IsDelEnabled = true;
 
@@ -342,7 +342,7 @@ namespace DorviNix.ViewModels
                         ShoppingCartListModel.ValidTotalPriceVisibility = Visibility.Collapsed;
                     }
                     break;
-                case 0:
+                case 1:
                     IsPayEnabled = false;
                     IsDelEnabled = true;
                     this.InValidSelectionEnabled = true;
