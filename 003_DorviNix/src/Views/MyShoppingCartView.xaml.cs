@@ -170,7 +170,10 @@ namespace DorviNix.Views
                 }
                 else
                 {
-                    TMMesssageToast.Show(e.m_Description);
+                    Deployment.Current.Dispatcher.BeginInvoke(() =>
+                    {
+                        TMMesssageToast.Show(e.m_Description);
+                    });
                 }
             }
         }
